@@ -1,0 +1,64 @@
+using System;
+using System.Text;
+using Serialization;
+using UnityEngine;
+
+/// <summary>
+/// Stores each save under a preference key equal to fileName. customPath is not part of the key.
+/// </summary>
+public class PlayerPrefsWrapper : IFile
+{
+	public void WriteToDisk(string file, string fileName, string customPath = "")
+	{
+		PlayerPrefs.SetString(fileName, file);
+	}
+
+	public void WriteToDisk(byte[] file, string fileName, string customPath = "")
+	{
+		PlayerPrefs.SetString(fileName, StringFromBytes(file));
+	}
+
+	public T ReadFromDisk<T>(string fileName, string customPath = "") where T : class
+	{
+		if (typeof(T) == typeof(string))
+		{
+			// A missing key reads back as an empty string.
+			return PlayerPrefs.GetString(fileName) as T;
+		}
+		if (typeof(T) == typeof(byte[]))
+		{
+			return ByteFromString(PlayerPrefs.GetString(fileName)) as T;
+		}
+
+		throw new Exception("Invalid retrieval type, can only return byte[] or string");
+	}
+
+	public string GetSaveLocationPrefix()
+	{
+		// Empty because keys are not file paths.
+		return string.Empty;
+	}
+
+	public bool CheckFileExists(string fileName, string customPath = "")
+	{
+		return PlayerPrefs.HasKey(fileName);
+	}
+
+	public void DeleteFile(string fileName, string customPath = "")
+	{
+		if (CheckFileExists(fileName, customPath))
+		{
+			PlayerPrefs.DeleteKey(fileName);
+		}
+	}
+
+	private byte[] ByteFromString(string input)
+	{
+		return Encoding.UTF8.GetBytes(input);
+	}
+
+	private string StringFromBytes(byte[] bytes)
+	{
+		return Encoding.UTF8.GetString(bytes);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PushwooshInitialiser : MonoBehaviour
+{
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        gameObject.AddComponent<PushNotificationsAndroid>();
+    }
+}

@@ -1,0 +1,17 @@
+using ParseModule.LocalData;
+using UnityEngine;
+
+using UnityEngine.UI;
+
+using UI;
+using UI.Popup;
+using UserInterface.System;
+
+/// <summary>
+/// All behaviour comes from Popup; this only names the UI to load.
+/// </summary>
+public class RateAppPopup : Popup
+{
+    protected override string UiToLoad => "RateAppPopup";
+    
+}

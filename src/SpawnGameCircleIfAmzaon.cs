@@ -1,0 +1,18 @@
+using UnityEngine;
+using SocialModule;
+
+/// <summary>
+/// Empty behaviour with no effect.
+/// </summary>
+public class SpawnGameCircleIfAmzaon : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

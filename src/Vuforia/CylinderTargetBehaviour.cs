@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Vuforia
+{
+    public class CylinderTargetBehaviour : CylinderTargetAbstractBehaviour
+    {
+    } 
+} // namespace Vuforia
