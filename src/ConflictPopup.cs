@@ -4,7 +4,6 @@ using SocialModule;
 using System;
 using UnityEngine;
 using UserInterface;
-using UserInterface.Graph;
 using UserInterface.System;
 
 /// <summary>

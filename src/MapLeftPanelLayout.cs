@@ -1,5 +1,4 @@
 using UnityEngine;
-using Soomla.Store;
 using I2.Loc;
 using UserInterface.System;
 

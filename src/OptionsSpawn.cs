@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using UserInterface.Notification;
 using UserInterface.System;
 
 public class OptionsSpawn : MonoBehaviour

@@ -1,13 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using AchievementModule;
 using ParseModule;
 using ParseModule.LocalData;
 using Purchasing;
-using Uniject;
 using UserInterface;
-using UserInterface.PlayerPurchaseSystems;
 using AnimalProduct = Purchasing.AnimalProduct;
 
 /// <summary>

@@ -3,8 +3,6 @@ using UnityEngine;
 
 using UnityEngine.UI;
 
-using UI;
-using UI.Popup;
 using UserInterface.System;
 
 /// <summary>

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using ParseModule;
 using ParseModule.LocalData;
-using ParseModule.RemoteData;
-using UI.Routing;
 using UnityEngine;
 
 using UnityEngine.UI;
 
-using UI;
-using UI.Popup;
 
 public class RequestTicketPopup : SelectFriendsPopup
 {

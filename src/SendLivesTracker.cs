@@ -3,7 +3,6 @@ using System.Collections;
 using ParseModule;
 using SocialModule;
 using System.Collections.Generic;
-using SocialModule.Html5;
 using UserInterface.System;
 using System;
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using ParseModule;
 using SocialModule;
 using UserInterface;
-using UserInterface.Animation;
 
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Text;
-using Belmevex;
 using I2.Loc;
 using UnityEngine;
 using ParseModule.LocalData;

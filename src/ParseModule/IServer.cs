@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Parse;
-using ArabicSupport;
 
 namespace ParseModule
 {

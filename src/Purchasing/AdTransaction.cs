@@ -3,7 +3,6 @@ using I2.Loc;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UserInterface;
-using UserInterface.Products;
 using UserInterface.System;
 
 namespace Purchasing

@@ -4,7 +4,6 @@ using I2.Loc;
 using ParseModule;
 using UnityEngine;
 using UserInterface;
-using UserInterface.Products;
 using UserInterface.System;
 using UnityEngine.EventSystems;
 

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ParseModule;
-using UI;
-using UI.PlayerPurchaseSystems;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UserInterface;
-using UserInterface.PlayerPurchaseSystems;
 
 namespace Purchasing
 {

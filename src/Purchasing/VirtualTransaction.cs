@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UserInterface;
-using UserInterface.Products;
 using UserInterface.Store;
 using UserInterface.System;
 

@@ -1,0 +1,241 @@
+// The host program: does the engine's part for the game on the engine stand-in (data paths, the frame loop, input) and reads typed commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// Starts the game the way the engine would: sets the data paths, adds GameInitialiser to a new GameObject
+    /// and runs frames on simulated time. Commands come from standard input, or from a script file given as an argument.
+    /// </summary>
+    public static class Program
+    {
+        private const string Help =
+@"commands:
+  frames N                    run N frames (1/60 s each)
+  seconds S                   run S seconds of frames
+  print                       the current state, the open popups and the active objects with their texts
+  call PATH COMPONENT.METHOD [ARG...]
+                              call a method on a component of the active object PATH (a name or a/b/c path), as its button would
+  tap X Y                     press and release the mouse at world point X,Y
+  drag X1 Y1 X2 Y2 [X Y...]   press at the first world point, move through the others, release at the last
+  back                        press the back key
+  quit                        exit";
+
+        public static int Main(string[] args)
+        {
+            string dataFolder = "playerdata";
+            string script = null;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data" && i + 1 < args.Length) dataFolder = args[++i];
+                else if (args[i] == "--help") { Console.WriteLine("usage: Player [--data FOLDER] [SCRIPT]\n" + Help); return 0; }
+                else script = args[i];
+            }
+            Application.dataPath = FindSource();
+            Application.persistentDataPath = Path.GetFullPath(dataFolder);
+            Directory.CreateDirectory(Application.persistentDataPath);
+            Debug.ToConsole = true;
+            Engine.Reset();
+            Start();
+
+            TextReader input = script != null ? new StreamReader(script) : Console.In;
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                Console.WriteLine("> " + line);
+                try
+                {
+                    if (!Run(line)) return 0;
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("error: " + ex.Message);
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>The game's start: GameInitialiser on a new GameObject, as the first scene holds it.</summary>
+        private static void Start()
+        {
+            Type initialiser = Type.GetType("GameInitialiser, Game");
+            GameObject go = new GameObject("GameInitialiser");
+            if (initialiser != null) go.AddComponent(initialiser);
+            else Console.WriteLine("GameInitialiser is not in the build: running an empty scene");
+        }
+
+        /// <summary>The folder holding Resources: src beside the working folder or above the program.</summary>
+        private static string FindSource()
+        {
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            {
+                for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    string src = Path.Combine(dir.FullName, "src");
+                    if (File.Exists(Path.Combine(src, "Game.csproj"))) return src;
+                }
+            }
+            return Path.GetFullPath("src");
+        }
+
+        private static bool Run(string line)
+        {
+            string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            switch (words[0])
+            {
+                case "frames":
+                    Engine.Run(int.Parse(words[1]));
+                    break;
+                case "seconds":
+                    Engine.Run((int)Math.Ceiling(Float(words[1]) / Engine.FrameTime));
+                    break;
+                case "print":
+                    Console.Write(Describe());
+                    break;
+                case "call":
+                    Call(words[1], words[2], words.Skip(3).ToArray());
+                    Engine.Step();
+                    break;
+                case "tap":
+                    Drag(new[] { Point(words, 1) });
+                    break;
+                case "drag":
+                    List<Vector3> points = new List<Vector3>();
+                    for (int i = 1; i + 1 < words.Length; i += 2) points.Add(Point(words, i));
+                    Drag(points);
+                    break;
+                case "back":
+                    Input.SetKey(KeyCode.Escape, true);
+                    Engine.Step();
+                    Input.SetKey(KeyCode.Escape, false);
+                    Engine.Step();
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    Console.WriteLine(Help);
+                    break;
+            }
+            if (Application.QuitRequested) Console.WriteLine("(the game asked to quit)");
+            return true;
+        }
+
+        private static float Float(string word)
+        {
+            return float.Parse(word, CultureInfo.InvariantCulture);
+        }
+
+        private static Vector3 Point(string[] words, int index)
+        {
+            return new Vector3(Float(words[index]), Float(words[index + 1]), 0f);
+        }
+
+        /// <summary>Presses at the first world point, moves through the rest a few frames each, and releases.</summary>
+        private static void Drag(IList<Vector3> points)
+        {
+            MoveMouse(points[0]);
+            Input.SetMouseButton(0, true);
+            Engine.Step();
+            for (int i = 1; i < points.Count; i++)
+            {
+                for (int step = 1; step <= 4; step++)
+                {
+                    MoveMouse(Vector3.Lerp(points[i - 1], points[i], step / 4f));
+                    Engine.Step();
+                }
+            }
+            Input.SetMouseButton(0, false);
+            Engine.Step();
+            Engine.Step();
+        }
+
+        private static void MoveMouse(Vector3 world)
+        {
+            Camera camera = Camera.main;
+            Input.mousePosition = camera != null ? camera.WorldToScreenPoint(world) : world;
+        }
+
+        private static void Call(string path, string target, string[] args)
+        {
+            int dot = target.LastIndexOf('.');
+            string componentName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+            GameObject go = Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && (PathOf(g) == path || PathOf(g).EndsWith("/" + path) || g.name == path));
+            if (go == null) throw new ArgumentException("no active object " + path);
+            Component component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == componentName || c.GetType().FullName == componentName);
+            if (component == null) throw new ArgumentException(path + " has no " + componentName);
+            MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+            if (method == null) throw new ArgumentException(componentName + " has no method " + methodName + " taking " + args.Length + " arguments");
+            object[] values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+            try
+            {
+                method.Invoke(component, values);
+            }
+            catch (TargetInvocationException ex)
+            {
+                Debug.LogException(ex.InnerException);
+            }
+        }
+
+        private static object Convert(string word, Type type)
+        {
+            if (type.IsEnum) return Enum.Parse(type, word, true);
+            return System.Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+        }
+
+        private static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+            return path;
+        }
+
+        /// <summary>The current state, the open popups and the active objects with their texts.</summary>
+        private static string Describe()
+        {
+            StringBuilder text = new StringBuilder();
+            object state = Static("UserInterface.System.StateMachine", "State");
+            text.AppendLine("state: " + (state == null ? "none" : state.GetType().Name));
+            object popups = Static("UserInterface.System.PopupMachine", "ActivePopups");
+            if (popups is System.Collections.IEnumerable list)
+                text.AppendLine("popups: " + string.Join(", ", list.Cast<object>().Select(p => p.GetType().Name)));
+            text.AppendLine("objects:");
+            foreach (GameObject root in Engine.RootObjects())
+                if (root.activeInHierarchy) DescribeObject(root, 1, text);
+            return text.ToString();
+        }
+
+        private static object Static(string typeName, string member)
+        {
+            Type type = Type.GetType(typeName + ", Game");
+            if (type == null) return null;
+            PropertyInfo p = type.GetProperty(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            if (p != null) return p.GetValue(null);
+            FieldInfo f = type.GetField(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            return f != null ? f.GetValue(null) : null;
+        }
+
+        private static void DescribeObject(GameObject go, int depth, StringBuilder text)
+        {
+            text.Append(new string(' ', depth * 2)).Append(go.name);
+            string[] components = go.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name).ToArray();
+            if (components.Length > 0) text.Append(" [" + string.Join(", ", components) + "]");
+            UnityEngine.UI.Text label = go.GetComponent<UnityEngine.UI.Text>();
+            if (label != null && label.enabled && label.text.Length > 0) text.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
+            TextMesh mesh = go.GetComponent<TextMesh>();
+            if (mesh != null && mesh.text.Length > 0) text.Append(" \"" + mesh.text.Replace("\n", "\\n") + "\"");
+            text.AppendLine();
+            foreach (Transform child in go.transform)
+                if (child.gameObject.activeSelf) DescribeObject(child.gameObject, depth + 1, text);
+        }
+    }
+}

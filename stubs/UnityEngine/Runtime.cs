@@ -1,0 +1,439 @@
+// Stand-in for the Unity engine's runtime services: Time, Input, Screen, Application, Debug, PlayerPrefs and Random, set and read by the host.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    /// <summary>Simulated time: each frame adds 1/60 s; nothing sleeps.</summary>
+    public static class Time
+    {
+        private static float _levelLoadTime;
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1f;
+
+        public static float unscaledDeltaTime
+        {
+            get { return deltaTime; }
+        }
+
+        public static float realtimeSinceStartup
+        {
+            get { return time; }
+        }
+
+        public static float timeSinceLevelLoad
+        {
+            get { return time - _levelLoadTime; }
+        }
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            deltaTime = dt;
+            time += dt;
+        }
+
+        internal static void Reset()
+        {
+            time = 0f;
+            deltaTime = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+
+        internal static void LevelLoaded()
+        {
+            _levelLoadTime = time;
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Return = 13,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48,
+        Alpha1 = 49,
+        A = 97,
+        D = 100,
+        S = 115,
+        W = 119,
+        Mouse0 = 323,
+        Mouse1 = 324
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    /// <summary>Input state that only the host sets (mouse, keys, touches); presses and releases last one frame.</summary>
+    public static class Input
+    {
+        private static readonly bool[] _mouse = new bool[3];
+        private static readonly bool[] _mouseDown = new bool[3];
+        private static readonly bool[] _mouseUp = new bool[3];
+        private static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
+        private static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
+
+        public static Vector3 mousePosition { get; set; }
+        public static Touch[] touches { get; set; } = new Touch[0];
+        public static bool multiTouchEnabled { get; set; }
+
+        public static int touchCount
+        {
+            get { return touches.Length; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            return touches[index];
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return _mouse[button];
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return _mouseDown[button];
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return _mouseUp[button];
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return _keys.Contains(key);
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return _keysDown.Contains(key);
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return _keysUp.Contains(key);
+        }
+
+        public static float GetAxis(string axisName)
+        {
+            float v;
+            return _axes.TryGetValue(axisName, out v) ? v : 0f;
+        }
+
+        /// <summary>Host: presses or releases a mouse button at the current mouse position.</summary>
+        public static void SetMouseButton(int button, bool pressed)
+        {
+            if (_mouse[button] == pressed) return;
+            _mouse[button] = pressed;
+            if (pressed) _mouseDown[button] = true;
+            else _mouseUp[button] = true;
+        }
+
+        /// <summary>Host: presses or releases a key.</summary>
+        public static void SetKey(KeyCode key, bool pressed)
+        {
+            if (pressed && _keys.Add(key)) _keysDown.Add(key);
+            if (!pressed && _keys.Remove(key)) _keysUp.Add(key);
+        }
+
+        /// <summary>Host: sets an axis value (for example "Mouse ScrollWheel").</summary>
+        public static void SetAxis(string axisName, float value)
+        {
+            _axes[axisName] = value;
+        }
+
+        internal static void EndFrame()
+        {
+            Array.Clear(_mouseDown, 0, 3);
+            Array.Clear(_mouseUp, 0, 3);
+            _keysDown.Clear();
+            _keysUp.Clear();
+        }
+
+        internal static void Reset()
+        {
+            Array.Clear(_mouse, 0, 3);
+            EndFrame();
+            _keys.Clear();
+            _axes.Clear();
+            mousePosition = Vector3.zero;
+            touches = new Touch[0];
+        }
+    }
+
+    public enum ScreenOrientation
+    {
+        Unknown,
+        Portrait,
+        PortraitUpsideDown,
+        LandscapeLeft,
+        LandscapeRight,
+        AutoRotation
+    }
+
+    /// <summary>The screen: a portrait phone by default; the host may change it.</summary>
+    public static class Screen
+    {
+        public static int width { get; set; } = 720;
+        public static int height { get; set; } = 1280;
+        public static float dpi { get; set; } = 320f;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        WebGLPlayer = 17
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
+    }
+
+    /// <summary>The application: data paths set by the host; OpenURL and Quit are recorded, not acted on.</summary>
+    public static class Application
+    {
+        internal static int _pendingIndex;
+
+        public static string dataPath { get; set; }
+        public static string persistentDataPath { get; set; }
+        public static string temporaryCachePath { get { return persistentDataPath; } }
+        public static NetworkReachability internetReachability { get; set; }
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static bool isMobilePlatform { get { return true; } }
+        public static string version { get; set; } = "1.0";
+        public static int targetFrameRate { get; set; }
+        public static int loadedLevel { get; internal set; }
+        public static string loadedLevelName { get; internal set; }
+
+        /// <summary>Addresses the game asked to open, in order.</summary>
+        public static readonly List<string> OpenedUrls = new List<string>();
+
+        /// <summary>True once the game asked to quit.</summary>
+        public static bool QuitRequested { get; private set; }
+
+        internal static void Reset()
+        {
+            OpenedUrls.Clear();
+            QuitRequested = false;
+            internetReachability = NetworkReachability.NotReachable;
+        }
+
+        public static void OpenURL(string url)
+        {
+            OpenedUrls.Add(url);
+            Debug.Log("Application.OpenURL: " + url);
+        }
+
+        public static void Quit()
+        {
+            QuitRequested = true;
+            Debug.Log("Application.Quit");
+        }
+
+        public static void LoadLevel(string name)
+        {
+            Engine.RequestScene(name, 0);
+        }
+
+        public static void LoadLevel(int index)
+        {
+            Engine.RequestScene(null, index);
+        }
+    }
+
+    public enum LogType
+    {
+        Error,
+        Assert,
+        Warning,
+        Log,
+        Exception
+    }
+
+    /// <summary>Logging: printed to standard output when the host asks, and always handed to Debug.LogMessage.</summary>
+    public static class Debug
+    {
+        /// <summary>Whether log lines go to standard output (the player sets this).</summary>
+        public static bool ToConsole { get; set; }
+
+        /// <summary>Every line logged, with its kind.</summary>
+        public static event Action<LogType, string> LogMessage;
+
+        public static bool isDebugBuild
+        {
+            get { return false; }
+        }
+
+        private static void Write(LogType type, object message)
+        {
+            string text = message == null ? "Null" : message.ToString();
+            LogMessage?.Invoke(type, text);
+            if (ToConsole) Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+        }
+
+        public static void Log(object message) { Write(LogType.Log, message); }
+        public static void Log(object message, Object context) { Write(LogType.Log, message); }
+        public static void LogWarning(object message) { Write(LogType.Warning, message); }
+        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
+        public static void LogError(object message) { Write(LogType.Error, message); }
+        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
+        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+    }
+
+    /// <summary>Key-value settings kept in a file under Application.persistentDataPath.</summary>
+    public static class PlayerPrefs
+    {
+        private static Dictionary<string, JsonElement> _values = new Dictionary<string, JsonElement>();
+
+        private static string FilePath
+        {
+            get { return Application.persistentDataPath == null ? null : Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); }
+        }
+
+        internal static void Reload()
+        {
+            _values = new Dictionary<string, JsonElement>();
+            string path = FilePath;
+            if (path != null && File.Exists(path))
+                _values = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path));
+        }
+
+        public static void Save()
+        {
+            string path = FilePath;
+            if (path == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, JsonSerializer.Serialize(_values));
+        }
+
+        private static void Set(string key, object value)
+        {
+            _values[key] = JsonSerializer.SerializeToElement(value);
+            Save();
+        }
+
+        public static bool HasKey(string key) { return _values.ContainsKey(key); }
+        public static void DeleteKey(string key) { if (_values.Remove(key)) Save(); }
+        public static void DeleteAll() { _values.Clear(); Save(); }
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value); }
+
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            JsonElement e;
+            return _values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            JsonElement e;
+            return _values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            JsonElement e;
+            return _values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
+        }
+    }
+
+    /// <summary>A seeded generator: the same seed gives the same sequence (the game's files depend on it).</summary>
+    public static class Random
+    {
+        private static int _seed = Environment.TickCount;
+        private static System.Random _random = new System.Random(_seed);
+
+        public static int seed
+        {
+            get { return _seed; }
+            set
+            {
+                _seed = value;
+                _random = new System.Random(value);
+            }
+        }
+
+        public static void InitState(int seed)
+        {
+            Random.seed = seed;
+        }
+
+        public static float value
+        {
+            get { return (float)_random.NextDouble(); }
+        }
+
+        /// <summary>An int from min (inclusive) to max (exclusive).</summary>
+        public static int Range(int min, int max)
+        {
+            return max <= min ? min : _random.Next(min, max);
+        }
+
+        /// <summary>A float from min to max, both inclusive.</summary>
+        public static float Range(float min, float max)
+        {
+            return min + (float)_random.NextDouble() * (max - min);
+        }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                double a = _random.NextDouble() * Math.PI * 2, r = Math.Sqrt(_random.NextDouble());
+                return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
+            }
+        }
+    }
+}
