@@ -258,7 +258,7 @@ public class AchievementTriggers : MonoBehaviour
 
     public static void UnlockQualityDocumentation()
     {
-        if(!CheckUnlockStatus("Quality Documentation") && BestiaryData.GetUnlockedInCategory(BestiaryData.BestiaryCategory.Plant) >= 9)
+        if(!CheckUnlockStatus("Quality Documentation") && BestiaryData.GetUnlockedInCategory(1) >= 9) // category 1: the forests, the plant entries
         {
             UnlockAchievement("Quality Documentation");
         }

@@ -67,7 +67,7 @@ public static class FileIO
 		return SerializerInterface.Deserialize<T>(file);
 	}
 
-	public static T Deserialize<T>(byte[] bytes, bool secure)
+	public static T Deserialize<T>(byte[] bytes, bool secure = false)
 	{
 		return SerializerInterface.Deserialize<T>(bytes, secure);
 	}

@@ -120,7 +120,7 @@ public class GridViewer : MonoBehaviour
 
         // The file name is fixed, so each save overwrites the same level file.
         int number = 15;
-        byte[] bytes = FileIO.Serialize(loadedPuzzle);
+        byte[] bytes = FileIO.Serialize(loadedPuzzle, false);
         FileIO.WriteToDisk(bytes, "level" + number + ".bytes", savePath + "/");
     }
 

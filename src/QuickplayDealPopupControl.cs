@@ -99,7 +99,7 @@ public class QuickplayDealPopupControl : AnimatedPopupControl
         Store.Purchase(_product, (result, receipt) =>
         {
             // Failed or cancelled purchases leave the popup unchanged, so buying can be retried.
-            if (result != PurchaseResult.ValidPurchase) return;
+            if (result != PurchaseResult.Succeeded) return;
             // If a download is needed and none is running, OnPurchase is handed to the download
             // popup; otherwise it runs now.
             if (AssetLibrary.IsDownloadRequired() && !AssetDownloader.isDownloading)

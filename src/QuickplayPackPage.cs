@@ -154,8 +154,8 @@ public class QuickplayPackPage : MonoBehaviour
     public void PurchaseSubpack()
     {
         QuickplayMediator.Purchase(_packIndex, _subpackIndex, ( PurchaseResult result ) => {
-            // Only a placed purchase reloads the page; other results leave the page unchanged.
-            if(result != PurchaseResult.Placed)
+            // Only a successful purchase reloads the page; other results leave the page unchanged.
+            if(result != PurchaseResult.Succeeded)
                 return;
 
             if(QuickplayMediator.PackFilesDownloaded(_packIndex, _subpackIndex))

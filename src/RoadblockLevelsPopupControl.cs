@@ -368,7 +368,7 @@ public class RoadblockLevelsPopupControl : AnimatedPopupControl
             RoadblockSkipPopup deletePopup = new RoadblockSkipPopup(() => Purchasing.Store.Purchase
                 (skip, (result, receipt) =>
             {
-                if (result == PurchaseResult.Success)
+                if (result == PurchaseResult.Succeeded)
                 {
                     RemoveNotification();
                     Close();

@@ -150,7 +150,7 @@ public class UnityPurchasingWrapper : IStoreListener, IBill
         PurchaseResult reason = PurchaseResult.Failed;
         if (p == PurchaseFailureReason.UserCancelled)
         {
-            reason = PurchaseResult.Canceled;
+            reason = PurchaseResult.Cancelled;
         }
         else
         {

@@ -100,7 +100,7 @@ namespace Generator
             set
             {
                 _cachedInputs = value;
-                File.WriteAllBytes(ConfigSavePath + "Inputs", FileIO.Serialize(_cachedInputs));
+                File.WriteAllBytes(ConfigSavePath + "Inputs", FileIO.Serialize(_cachedInputs, false));
             }
         }
 
@@ -131,7 +131,7 @@ namespace Generator
         {
             SavedTemplates.Add(template);
             // The whole list is rewritten on every add, keeping the file in step with memory.
-            File.WriteAllBytes(ConfigSavePath + "Templates", FileIO.Serialize(SavedTemplates));
+            File.WriteAllBytes(ConfigSavePath + "Templates", FileIO.Serialize(SavedTemplates, false));
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace Generator
 
         public static void SaveLevel(PuzzleData puzzle)
         {
-            byte[] serialisedPuzzle = FileIO.Serialize(puzzle);
+            byte[] serialisedPuzzle = FileIO.Serialize(puzzle, false);
             // The next number is the count of all files in the folder, so with 3 files the new
             // level is "Puzzle 3.bytes"; any other files in the folder shift the count.
             int currentNumber = Directory.GetFiles(LevelSavePath).Length;

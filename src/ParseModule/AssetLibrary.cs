@@ -4,6 +4,7 @@ using ParseModule.LocalData;
 using ParseModule.ServerData;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
+using AssetMetaData = ParseModule.LocalData.AssetMetaData;
 
 namespace ParseModule
 {

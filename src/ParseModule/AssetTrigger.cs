@@ -4,6 +4,7 @@ using System.Linq;
 using ParseModule.LocalData;
 using ParseModule.ServerData;
 using UnityEngine;
+using AssetMetaData = ParseModule.LocalData.AssetMetaData;
 
 namespace ParseModule
 {
@@ -53,7 +54,7 @@ namespace ParseModule
             triggerMet = TriggerCondition.Required;
 
             // A bundle not built for this platform is never required, whatever its triggers say.
-            if (!assetData.Platforms.Contains(AssetDownloader.GetCurrentPlatform()))
+            if (!assetData.Platforms.Contains(AssetDownloader.GetCurrentPlatform(false)))
                 return false;
 
             var triggers = softCheck ? new List<string>(assetData.SoftTrigger) : new List<string>(assetData.HardTrigger);

@@ -12,7 +12,7 @@ namespace ParseModule
     {
         #region Variables
 
-        public static Config Config { get; set; }
+        public static Config Config { get; set; } = new Config();
 
         private static DateTime LastConfigRefresh
         {

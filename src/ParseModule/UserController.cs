@@ -20,7 +20,7 @@ namespace ParseModule {
         public static Payload LocalUser { get; private set; }
         public static ServerData.User ServerUser { get; private set; }
 
-        public static ParseModule.SerializedUser serializedUser;
+        public static SerializedUser serializedUser;
         #endregion
 
         private static System.Action _loginCompleteCallback;

@@ -81,7 +81,7 @@ namespace Purchasing
 			// product already granted.
 			transaction.Purchase((result, receipt) =>
 			                     {
-				if (result == PurchaseResult.Success)
+				if (result == PurchaseResult.Succeeded)
 				{
 					product.Apply();
 				}

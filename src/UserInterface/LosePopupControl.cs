@@ -62,7 +62,7 @@ namespace UserInterface {
       if (WalletController.Currency >= moreMoves.Price(Currency.Virtual))
       { Purchasing.Store.Purchase(moreMoves, (result, receipt) => {
         // The popup stays open unless the purchase completes.
-        if (result == PurchaseResult.Complete)
+        if (result == PurchaseResult.Succeeded)
         { Close(); }
       }); }
       else { OpenGoldStore(); }
@@ -72,7 +72,7 @@ namespace UserInterface {
       if (Ads.AdVendor.Video.IsAvailable(true)) {
         Ads.AdVendor.Video.Launch(result => {
           // A move is added only if the ad finished and the puzzle still exists.
-          if (result == Ads.AdResult.Success && Puzzle.Instance) {
+          if (result == Ads.AdResult.Finished && Puzzle.Instance) {
             Puzzle.Instance.AddMovesContinue(1);
             AnalyticsEventHandler.addPass.FireEvent("Add Extra Move");
             Close();

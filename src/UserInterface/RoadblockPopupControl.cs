@@ -103,7 +103,7 @@ namespace UserInterface
                 RoadblockSkipPopup deletePopup = new RoadblockSkipPopup(() => Purchasing.Store.Purchase
                     (skip, (result, receipt) =>
                     {
-                        if (result == PurchaseResult.Success)
+                        if (result == PurchaseResult.Succeeded)
                         {
                             if (FirstPlayAnalytics.IsFirstPlay())
                             {
@@ -127,7 +127,7 @@ namespace UserInterface
 	        {
 	            AdVendor.Video.Launch((result =>
 	            {
-	                if (result == AdResult.Success)
+	                if (result == AdResult.Finished)
 	                {
 	                    AnalyticsEventHandler.addPass.FireEvent("Pass Roadblock Stage");
 

@@ -4,8 +4,16 @@ using System.Text;
 
 namespace UnityEngine
 {
+    public enum FilterMode
+    {
+        Point,
+        Bilinear,
+        Trilinear
+    }
+
     public class Texture : Object
     {
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public virtual int width { get; set; } = 64;
         public virtual int height { get; set; } = 64;
     }
@@ -200,6 +208,11 @@ namespace UnityEngine
             this.keys = keys;
         }
 
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+        }
+
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
@@ -309,5 +322,17 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DisallowMultipleComponent : Attribute
     {
+    }
+}
+
+namespace UnityEngine.Serialization
+{
+    /// <summary>The field's earlier name in saved data.</summary>
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public sealed class FormerlySerializedAs : Attribute
+    {
+        public FormerlySerializedAs(string oldName)
+        {
+        }
     }
 }

@@ -68,6 +68,16 @@ namespace UnityEngine
             return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
 
+        public Rect pixelRect
+        {
+            get { return new Rect(0f, 0f, Screen.width, Screen.height); }
+        }
+
+        public Ray ViewportPointToRay(Vector3 position)
+        {
+            return ScreenPointToRay(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
+        }
+
         public Ray ScreenPointToRay(Vector3 position)
         {
             Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, 0f));
@@ -194,6 +204,10 @@ namespace UnityEngine
     {
     }
 
+    public class ParticleSystemRenderer : Renderer
+    {
+    }
+
     public class TextMesh : Component
     {
         public string text = "";
@@ -220,6 +234,7 @@ namespace UnityEngine
         public void Emit(int count) { }
         public void Simulate(float t) { }
         public void Simulate(float t, bool withChildren) { }
+        public void Simulate(float t, bool withChildren, bool restart) { }
     }
 
     public struct AnimatorStateInfo
@@ -299,6 +314,8 @@ namespace UnityEngine
     public class AnimationState
     {
         public string name;
+        public bool enabled;
+        public float weight;
         public float speed = 1f;
         public float time;
         public float length;

@@ -29,6 +29,8 @@ namespace UnityEngine
             return copy;
         }
 
+        public HideFlags hideFlags { get; set; }
+
         public int GetInstanceID()
         {
             return _instanceId;
@@ -336,6 +338,20 @@ namespace UnityEngine
         {
             return Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
+    }
+
+    [Flags]
+    public enum HideFlags
+    {
+        None = 0,
+        HideInHierarchy = 1,
+        HideInInspector = 2,
+        DontSaveInEditor = 4,
+        NotEditable = 8,
+        DontSaveInBuild = 16,
+        DontUnloadUnusedAsset = 32,
+        DontSave = 52,
+        HideAndDontSave = 61
     }
 
     public enum SendMessageOptions

@@ -88,6 +88,11 @@ namespace UnityEngine
         {
             _fields[fieldName] = i.ToString();
         }
+
+        public void AddBinaryData(string fieldName, byte[] contents, string fileName)
+        {
+            _fields[fieldName] = fileName;
+        }
     }
 
     /// <summary>

@@ -437,3 +437,20 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>Immediate-mode GUI: nothing is drawn, no button is ever pressed.</summary>
+    public static class GUI
+    {
+        public static void Box(Rect position, string text) { }
+        public static bool Button(Rect position, string text) { return false; }
+    }
+
+    /// <summary>Editor gizmos: nothing is drawn.</summary>
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+    }
+}

@@ -137,6 +137,8 @@ namespace UnityEngine.UI
         public Font font;
         public TextAnchor alignment;
         public bool supportRichText = true;
+        public bool resizeTextForBestFit;
+        public int resizeTextMaxSize = 40;
     }
 
     public class Image : MaskableGraphic
@@ -181,6 +183,11 @@ namespace UnityEngine.UI
         }
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public Image image
+        {
+            get { return targetGraphic as Image ?? GetComponent<Image>(); }
+        }
     }
 
     public class Toggle : Selectable

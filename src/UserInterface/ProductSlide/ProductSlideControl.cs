@@ -151,7 +151,7 @@ namespace UserInterface.ProductSlide
 
 		public void PurchaseProduct()
 		{
-			Store.Purchase(_productSlideData.product, (result, receipt) => Debug.Log("Purchase Complete: " + result));
+			Purchasing.Store.Purchase(_productSlideData.product, (result, receipt) => Debug.Log("Purchase Complete: " + result));
 		}
 
 		/// <summary>

@@ -52,6 +52,8 @@ namespace UserInterface.System {
                 }
 
                 newUi.name = "UI";
+                // Kept across scene loads, with the depth levels built under it.
+                GameObject.DontDestroyOnLoad(newUi);
                 // Placed last among root objects of the scene hierarchy.
                 newUi.transform.SetAsLastSibling();
                 var canvas = newUi.GetComponentInChildren<Canvas>();
