@@ -1,0 +1,146 @@
+// Test helpers: each test runs in its own load context (the game keeps its state in statics, as Unity games do), and
+// boots the game as the player does, on a data folder of its own.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+using UnityEngine;
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs a test body with fresh copies of the game and its stand-ins, so no static state leaks between tests.
+    /// </summary>
+    public static class Isolated
+    {
+        private class Context : AssemblyLoadContext
+        {
+            private readonly string _folder = AppContext.BaseDirectory;
+
+            public Context() : base("test", true)
+            {
+            }
+
+            protected override Assembly Load(AssemblyName name)
+            {
+                if (name.Name.StartsWith("System") || name.Name.StartsWith("xunit") || name.Name.StartsWith("Microsoft"))
+                    return null;
+                string path = Path.Combine(_folder, name.Name + ".dll");
+                return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+            }
+        }
+
+        /// <summary>Runs a non-capturing lambda in a fresh context; the data folder is handed to GameHost.Boot.</summary>
+        public static void Run(Action body, string dataFolder = null)
+        {
+            AppContext.SetData("GameHost.DataFolder", dataFolder ?? NewDataFolder());
+            Context context = new Context();
+            try
+            {
+                Assembly tests = context.LoadFromAssemblyPath(typeof(Isolated).Assembly.Location);
+                MethodInfo method = body.Method;
+                Type type = tests.GetType(method.DeclaringType.FullName, true);
+                object target = method.IsStatic ? null : Activator.CreateInstance(type, true);
+                MethodInfo copy = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                    .First(m => m.Name == method.Name);
+                copy.Invoke(target, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+            finally
+            {
+                context.Unload();
+            }
+        }
+
+        public static string NewDataFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+    }
+
+    /// <summary>
+    /// Boots and drives the game inside an isolated test body, the way the player does.
+    /// </summary>
+    public static class GameHost
+    {
+        public static string DataFolder
+        {
+            get { return (string)AppContext.GetData("GameHost.DataFolder"); }
+        }
+
+        public static string SourceFolder
+        {
+            get
+            {
+                for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+                    if (File.Exists(Path.Combine(dir.FullName, "src", "Game.csproj"))) return Path.Combine(dir.FullName, "src");
+                throw new DirectoryNotFoundException("src");
+            }
+        }
+
+        /// <summary>Sets the data paths, opens an empty scene and, unless told otherwise, adds GameInitialiser.</summary>
+        public static void Boot(bool start = true)
+        {
+            Application.dataPath = SourceFolder;
+            Application.persistentDataPath = DataFolder;
+            Engine.Reset();
+            if (start) new GameObject("GameInitialiser").AddComponent(Type.GetType("GameInitialiser, Game", true));
+        }
+
+        /// <summary>Runs frames until the condition holds, failing the test when it does not within the limit.</summary>
+        public static void RunUntil(Func<bool> condition, string what, int maxFrames = 3000)
+        {
+            if (!Engine.RunUntil(condition, maxFrames))
+                throw new Xunit.Sdk.XunitException("not reached within " + maxFrames + " frames: " + what + Errors());
+        }
+
+        private static string Errors()
+        {
+            return Engine.Exceptions.Count == 0 ? "" : "; exceptions: " + string.Join(" | ", Engine.Exceptions.Select(e => e.GetType().Name + ": " + e.Message));
+        }
+
+        private static void MoveMouse(Vector3 world)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+        }
+
+        /// <summary>Presses at the first world point, moves through the rest a few frames each and releases, as the player's drag.</summary>
+        public static void Drag(params Vector3[] points)
+        {
+            MoveMouse(points[0]);
+            Input.SetMouseButton(0, true);
+            Engine.Step();
+            for (int i = 1; i < points.Length; i++)
+            {
+                for (int step = 1; step <= 4; step++)
+                {
+                    MoveMouse(Vector3.Lerp(points[i - 1], points[i], step / 4f));
+                    Engine.Step();
+                }
+            }
+            Input.SetMouseButton(0, false);
+            Engine.Step();
+            Engine.Step();
+        }
+
+        public static void Tap(Vector3 world)
+        {
+            Drag(world);
+        }
+
+        public static void Back()
+        {
+            Input.SetKey(KeyCode.Escape, true);
+            Engine.Step();
+            Input.SetKey(KeyCode.Escape, false);
+            Engine.Step();
+        }
+    }
+}
