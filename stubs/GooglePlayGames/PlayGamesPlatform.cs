@@ -53,6 +53,11 @@ namespace GooglePlayGames
         {
         }
 
+        public void LoadAchievements(Action<IAchievement[]> callback)
+        {
+            callback?.Invoke(new IAchievement[0]);
+        }
+
         /// <summary>The player, never signed in: no id, no name, no picture.</summary>
         private sealed class SignedOutUser : ILocalUser
         {

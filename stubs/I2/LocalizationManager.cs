@@ -1,4 +1,4 @@
-// Stand-in for I2 Localization's LocalizationManager: keeps the list of language sources it is given.
+// Stand-in for I2 Localization's LocalizationManager: keeps the list of language sources and the current language it is given.
 using System.Collections.Generic;
 
 namespace I2.Loc
@@ -7,6 +7,9 @@ namespace I2.Loc
     public static class LocalizationManager
     {
         public static List<LanguageSource> Sources { get; set; } = new List<LanguageSource>();
+
+        /// <summary>The language the game asked for; the terms file is the same whatever it is.</summary>
+        public static string CurrentLanguage { get; set; } = "English";
 
         public static void AddSource(LanguageSource source)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's web requests (WWW: file:// only, nothing else answers here), asset bundles (plain text lists), Social (never signed in) and Unity IAP (every purchase unpaid).
+// Stand-in for the Unity engine's web requests (WWW: file:// only, nothing else answers here; Ping: nothing answers), asset bundles (plain text lists), Social (never signed in) and Unity IAP (every purchase unpaid).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -71,6 +71,34 @@ namespace UnityEngine
         }
 
         public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
+    /// A ping to an address. Nothing answers on this host, as it has no network: isDone stays
+    /// false and time stays -1.
+    /// </summary>
+    public sealed class Ping
+    {
+        public Ping(string address)
+        {
+            ip = address;
+        }
+
+        public string ip { get; private set; }
+
+        public bool isDone
+        {
+            get { return false; }
+        }
+
+        public int time
+        {
+            get { return -1; }
+        }
+
+        public void DestroyPing()
         {
         }
     }
@@ -212,6 +240,7 @@ namespace UnityEngine.SocialPlatforms
         ILocalUser localUser { get; }
         void ShowAchievementsUI();
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void LoadAchievements(Action<IAchievement[]> callback);
     }
 
     /// <summary>The engine's own social platform: no game service runs on this host, so the user never signs in.</summary>
@@ -235,6 +264,11 @@ namespace UnityEngine.SocialPlatforms
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             callback?.Invoke(false);
+        }
+
+        public void LoadAchievements(Action<IAchievement[]> callback)
+        {
+            callback?.Invoke(new IAchievement[0]);
         }
     }
 }
@@ -266,6 +300,11 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             _active.ReportProgress(achievementID, progress, callback);
+        }
+
+        public static void LoadAchievements(Action<IAchievement[]> callback)
+        {
+            _active.LoadAchievements(callback);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's runtime services: Time, Input, Screen, Application, Debug, PlayerPrefs and Random, set and read by the host.
+// Stand-in for the Unity engine's runtime services: Time, Input, Screen, SystemInfo, Application, Debug, PlayerPrefs and Random, set and read by the host.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -232,6 +232,30 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork
     }
 
+    /// <summary>The device the game runs on, as the host describes it.</summary>
+    public static class SystemInfo
+    {
+        public static string deviceModel { get; set; } = "Host";
+        public static string operatingSystem { get; set; } = System.Runtime.InteropServices.RuntimeInformation.OSDescription;
+    }
+
+    /// <summary>The device's language; the host may set Application.systemLanguage.</summary>
+    public enum SystemLanguage
+    {
+        Chinese,
+        Dutch,
+        English,
+        French,
+        German,
+        Italian,
+        Japanese,
+        Korean,
+        Portuguese,
+        Russian,
+        Spanish,
+        Unknown
+    }
+
     /// <summary>The application: data paths set by the host; OpenURL and Quit are recorded, not acted on.</summary>
     public static class Application
     {
@@ -241,6 +265,7 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; }
         public static string temporaryCachePath { get { return persistentDataPath; } }
         public static NetworkReachability internetReachability { get; set; }
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
@@ -261,6 +286,7 @@ namespace UnityEngine
             OpenedUrls.Clear();
             QuitRequested = false;
             internetReachability = NetworkReachability.NotReachable;
+            systemLanguage = SystemLanguage.English;
         }
 
         public static void OpenURL(string url)
