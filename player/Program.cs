@@ -67,10 +67,7 @@ namespace Player
         /// <summary>The game's start: GameInitialiser on a new GameObject, as the first scene holds it.</summary>
         private static void Start()
         {
-            Type initialiser = Type.GetType("GameInitialiser, Game");
-            GameObject go = new GameObject("GameInitialiser");
-            if (initialiser != null) go.AddComponent(initialiser);
-            else Console.WriteLine("GameInitialiser is not in the build: running an empty scene");
+            new GameObject("GameInitialiser").AddComponent<GameInitialiser>();
         }
 
         /// <summary>The folder holding Resources: src beside the working folder or above the program.</summary>

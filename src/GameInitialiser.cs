@@ -3,10 +3,13 @@ using Parse;
 using ParseModule;
 using ParseModule.ServerData;
 using UnityEngine;
+using UserInterface;
+using UserInterface.System;
 
 /// <summary>
 /// The start of the program, on the first scene: creates the objects that scene holds, kept
-/// across scene loads, and initialises Parse from the settings file.
+/// across scene loads, initialises Parse from the settings file, and then opens the first load
+/// screen.
 /// </summary>
 public class GameInitialiser : MonoBehaviour
 {
@@ -14,7 +17,20 @@ public class GameInitialiser : MonoBehaviour
 	{
 		DontDestroyOnLoad(gameObject);
 		gameObject.AddComponent<ThreadManager>();
+		gameObject.AddComponent<AssetLoader>();
+		gameObject.AddComponent<AssetDownloader>();
+		gameObject.AddComponent<AssetCache>();
+		if (AudioPool.Instance == null)
+			gameObject.AddComponent<AudioPool>();
 		InitialiseParse();
+	}
+
+	/// <summary>
+	/// Runs once every object of the scene is awake.
+	/// </summary>
+	private void Start()
+	{
+		StateMachine.NewState(new FirstLoadState());
 	}
 
 	/// <summary>

@@ -4,6 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -47,8 +49,39 @@ namespace UnityEngine
             SceneLoaded(null, 0);
         }
 
-        /// <summary>Runs one frame.</summary>
+        /// <summary>
+        /// Runs task continuations that game code schedules during a frame at once, on the main thread, so a
+        /// server reply reaches the game in a known frame rather than whenever a worker thread gets to it.
+        /// </summary>
+        private sealed class FrameTaskScheduler : TaskScheduler
+        {
+            protected override void QueueTask(Task task)
+            {
+                TryExecuteTask(task);
+            }
+
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
+            {
+                return TryExecuteTask(task);
+            }
+
+            protected override IEnumerable<Task> GetScheduledTasks()
+            {
+                return Enumerable.Empty<Task>();
+            }
+        }
+
+        private static readonly TaskScheduler _frameScheduler = new FrameTaskScheduler();
+
+        /// <summary>Runs one frame, with the frame's task continuations scheduled on the main thread.</summary>
         public static void Step()
+        {
+            Task frame = new Task(RunFrame);
+            frame.RunSynchronously(_frameScheduler);
+            if (frame.IsFaulted) ExceptionDispatchInfo.Capture(frame.Exception.InnerException).Throw();
+        }
+
+        private static void RunFrame()
         {
             Time.Advance(FrameTime);
             RunStarts();

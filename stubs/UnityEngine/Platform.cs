@@ -144,8 +144,22 @@ namespace UnityEngine
             string path;
             if (_destroyed || !_assets.TryGetValue(name, out path)) return null;
             Object asset = Resources.Load(path, type);
-            if (asset == null && type == typeof(Object)) asset = Resources.Blank(typeof(Sprite), name);
+            if (asset == null && type == typeof(Object)) asset = Resources.Blank(BlankType(path), name);
             return asset;
+        }
+
+        /// <summary>The kind of blank asset a bundled path stands for: sound files (.wav, .mp3, .ogg) are clips, anything else a sprite.</summary>
+        private static Type BlankType(string path)
+        {
+            switch (Path.GetExtension(path).ToLowerInvariant())
+            {
+                case ".wav":
+                case ".mp3":
+                case ".ogg":
+                    return typeof(AudioClip);
+                default:
+                    return typeof(Sprite);
+            }
         }
 
         public Object[] LoadAllAssets()

@@ -1,0 +1,46 @@
+using UserInterface.System;
+
+/// <summary>
+/// The landing screen, reached after the download screen and from the menus. A popup given to the
+/// constructor opens once the screen is up; the back key asks to quit the app.
+/// </summary>
+public class SplashState : UiState
+{
+    private readonly Popup _shownAfterLoad;
+
+    public SplashState()
+    {
+    }
+
+    public SplashState(Popup shownAfterLoad)
+    {
+        _shownAfterLoad = shownAfterLoad;
+    }
+
+    public override string SceneToLoad
+    {
+        get { return "Splash"; }
+    }
+
+    protected override string UiToLoad
+    {
+        get { return "SplashUi"; }
+    }
+
+    public override void BeginState()
+    {
+        base.BeginState();
+
+        if (_shownAfterLoad != null)
+        {
+            PopupMachine.Spawn(_shownAfterLoad);
+        }
+    }
+
+    public override void Escape()
+    {
+        base.Escape();
+
+        PopupMachine.Spawn(new AppExitConfirmationPopup());
+    }
+}
