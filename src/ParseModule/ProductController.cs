@@ -19,24 +19,13 @@ namespace ParseModule
         public static List<LocalData.AnimalProduct> AnimalProducts { get; private set; }
 
         /// <summary>
-        /// Fetches the catalogue when the saved one is missing or older than the config refresh
-        /// interval, then fills the four lists and calls back; a failed fetch falls back to the
-        /// saved or the shipped catalogue.
+        /// Fetches the catalogue from the server and saves it, then fills the four lists and calls
+        /// back; when the fetch fails, the saved catalogue is used, or else the shipped one.
         /// </summary>
         public static void CheckProductRefresh(Action callback)
         {
             if (Log.Validate(Log.Type.Server, Log.Verbosity.Entry))
                 Debug.Log("ProductController - CheckProductRefresh()");
-
-            ProductCatalogue saved = RetrieveSavedCatalogue();
-            TimeSpan refreshInterval = TimeSpan.FromHours(ConfigController.Config.ConfigRefreshInterval);
-            if (saved != null && DateTime.UtcNow - saved.refreshed <= refreshInterval)
-            {
-                Populate(saved);
-                if (callback != null)
-                    callback();
-                return;
-            }
 
             FetchCatalogue(fetched =>
             {
@@ -47,6 +36,7 @@ namespace ParseModule
                 }
                 else
                 {
+                    ProductCatalogue saved = RetrieveSavedCatalogue();
                     if (Log.Validate(Log.Type.Server, Log.Verbosity.Warning))
                         Debug.LogWarning("ProductController - CheckProductRefresh() - Fetch failed, using the " + (saved != null ? "saved" : "shipped") + " catalogue.");
                     Populate(saved ?? RetrieveShippedCatalogue());
@@ -63,7 +53,7 @@ namespace ParseModule
         /// </summary>
         private static void FetchCatalogue(Action<ProductCatalogue> callback)
         {
-            ProductCatalogue catalogue = new ProductCatalogue { refreshed = DateTime.UtcNow };
+            ProductCatalogue catalogue = new ProductCatalogue();
             Server.CloudCall("FetchProducts", ClassParams("DurableProduct"), (ServerResult<IList<ServerData.DurableProduct>> durable) =>
             {
                 if (!durable.isSuccessful)
@@ -143,11 +133,10 @@ namespace ParseModule
         }
 
         /// <summary>
-        /// The four product lists as saved on disk, with the time they were fetched.
+        /// The four product lists, as saved on disk and shipped in Resources.
         /// </summary>
         private class ProductCatalogue
         {
-            public DateTime refreshed;
             public List<LocalData.DurableProduct> durable;
             public List<LocalData.ConsumableProduct> consumable;
             public List<LocalData.CompositeProduct> composite;
