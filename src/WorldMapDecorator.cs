@@ -564,7 +564,7 @@ public class WorldMapDecorator : MonoBehaviour
 			icon = mapTiler.GetIcon(position.map, position.quest) as QuestIcon;
 			// The target icon is locked before the walk and then fades open, so the unlock happens
 			// in view.
-			icon.SetLocked(locked:true);
+			icon.SetLocked(isLock:true);
 		}
 
 		if ( _iconPulse )

@@ -186,9 +186,7 @@ namespace UserInterface
     public void SetQuestStars()
     {
       var buttonCount = _questButtons.Length;
-      // The second argument is _questData.level, not quest, so the level after it acts as the
-      // progress check's quest slot while GetStars uses the real quest.
-      var questCheck = new LevelData( _questData.map, _questData.level, 0, string.Empty );
+      var questCheck = new LevelData( _questData.map, _questData.quest, 0, string.Empty );
       for( var i = 0; i < buttonCount; i++ )
       {
         questCheck.level = i;
@@ -306,7 +304,7 @@ namespace UserInterface
     public int GetInitialPuzzle()
     {
       var buttonCount = _questButtons.Length;
-      var questCheck = new LevelData( _questData.map, _questData.level, 0, string.Empty );
+      var questCheck = new LevelData( _questData.map, _questData.quest, 0, string.Empty );
       for( var i = 0; i < buttonCount; i++ )
       {
         questCheck.level = i;

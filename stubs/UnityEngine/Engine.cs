@@ -9,7 +9,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// The frame loop. Each Step advances simulated time by 1/60 s and runs Start, mouse events, Update,
-    /// coroutines, Invoke, LateUpdate, end-of-frame coroutines, destruction and scene loads, in that order.
+    /// coroutines, Invoke, LateUpdate, end-of-frame coroutines, destruction and scene loads, in that order
+    /// (a scene asked for between frames loads first).
     /// </summary>
     public static class Engine
     {
@@ -51,6 +52,7 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance(FrameTime);
+            if (_pendingScene != null) LoadPendingScene();
             RunStarts();
             RunMouseEvents();
             foreach (MonoBehaviour mb in _behaviours.ToArray())
