@@ -11,7 +11,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// The frame loop. Each Step advances simulated time by 1/60 s and runs Start, mouse events, Update,
-    /// coroutines, Invoke, LateUpdate, end-of-frame coroutines, destruction and scene loads, in that order.
+    /// coroutines, Invoke, LateUpdate, end-of-frame coroutines, destruction and scene loads, in that order
+    /// (a scene asked for between frames loads first).
     /// </summary>
     public static class Engine
     {
@@ -84,6 +85,7 @@ namespace UnityEngine
         private static void RunFrame()
         {
             Time.Advance(FrameTime);
+            if (_pendingScene != null) LoadPendingScene();
             RunStarts();
             RunMouseEvents();
             foreach (MonoBehaviour mb in _behaviours.ToArray())
