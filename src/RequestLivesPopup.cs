@@ -33,6 +33,6 @@ public class RequestLivesPopup : SelectFriendsPopup
 		// The same "LifeRequest" type must be used for the message, this gate and the data.
 		FriendEnabledCheck checkEnabled = id => MessageTimeGating.CanSendMessage(id, "LifeRequest");
 
-		_data = new SelectFriendData(onSelect, "RLIFE_Title", "RLIFE_Tagline", "GENSF_Button", messageType:"LifeRequest",checkEnabled:checkEnabled);
+		_data = new SelectFriendData(onSelect, "RLIFE_Title", "RLIFE_Tagline", "GENSF_Button", messageType:"LifeRequest",friendEnabledCheck:checkEnabled);
 	}
 }

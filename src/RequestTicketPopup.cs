@@ -32,6 +32,6 @@ public class RequestTicketPopup : SelectFriendsPopup
 		// The same "UnlockRequest" type must be used for the message, this gate and the data.
 		FriendEnabledCheck checkEnabled = id => MessageTimeGating.CanSendMessage(id, "UnlockRequest");
 
-		_data = new SelectFriendData(onSelect, "RBRT_Title", "RBRT_Tagline", "GENSF_Button", messageType:"UnlockRequest", checkEnabled:checkEnabled);
+		_data = new SelectFriendData(onSelect, "RBRT_Title", "RBRT_Tagline", "GENSF_Button", messageType:"UnlockRequest", friendEnabledCheck:checkEnabled);
 	}
 }

@@ -200,7 +200,7 @@ public class TotemControl : UiControl
             _ticker = 0;
             _tickerMax = 10;
 
-            _tutorialOverlay.SetVisible();
+            _tutorialOverlay.SetVisible(true);
         }
     }
 }

@@ -290,6 +290,12 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime) { CurrentState = stateName; }
         public void CrossFade(string stateName, float transitionDuration) { CurrentState = stateName; }
 
+        /// <summary>The controller's state machine behaviour of type T: none, as no animator controller is loaded here.</summary>
+        public T GetBehaviour<T>() where T : StateMachineBehaviour
+        {
+            return null;
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo { _hash = StringToHash(CurrentState), _normalizedTime = 1f, _length = 0f };

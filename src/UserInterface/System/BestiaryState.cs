@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Purchasing;
 using UnityEngine;
 using UserInterface.System;
@@ -78,9 +79,9 @@ namespace UserInterface.System
 
         public override void BeginState()
         {
-            // This holds the game state's own list reference, so EndState can tell whether it was
-            // swapped for another list.
-            SelectedAnimals = ParseModule.GameStateController.GameState.SelectedAnimals;
+            // A copy of the game state's list, so EndState can tell whether the selection changed.
+            List<int> selectedAnimals = ParseModule.GameStateController.GameState.SelectedAnimals;
+            SelectedAnimals = selectedAnimals != null ? new List<int>(selectedAnimals) : null;
             // Animals are marked as seen before base.BeginState spawns the UI, so the control can
             // read the flags during Init.
             SetSeenSelectedAnimals();
@@ -145,10 +146,9 @@ namespace UserInterface.System
         {
             base.EndState();
             
-            // This compares references, not contents. It is true only when SelectedAnimals now
-            // points at a different list than the game state holds. Editing the shared list in
-            // place does not trigger the favourite achievement or the update.
-            if (ParseModule.GameStateController.GameState.SelectedAnimals != SelectedAnimals)
+            // Compares contents, so a selection changed during the visit triggers the favourite
+            // achievement and is saved.
+            if (SelectedAnimals != null && !SelectedAnimals.SequenceEqual(ParseModule.GameStateController.GameState.SelectedAnimals))
             {
                 AchievementTriggers.UnlockNewFavourite();
                 ParseModule.GameStateController.UpdateSelectedAnimals(SelectedAnimals);
