@@ -233,9 +233,10 @@ namespace UnityEngine
             if (go != null)
             {
                 foreach (Transform child in go.transform._children.ToArray()) DestroyNow(child._gameObject);
-                foreach (Component c in go._components.ToArray().Reverse()) DestroyComponent(c);
+                // Detached while its transform still compares equal to itself (a destroyed object equals null).
                 Transform tr = go.transform;
                 if (tr._parent != null) tr._parent._children.Remove(tr);
+                foreach (Component c in go._components.ToArray().Reverse()) DestroyComponent(c);
                 go._destroyed = true;
                 _objects.Remove(go);
                 if (_mouseTarget == go) _mouseTarget = null;
