@@ -132,7 +132,15 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public string text = "";
+        private string _text = "";
+
+        /// <summary>Null is kept as an empty text, as the engine does.</summary>
+        public string text
+        {
+            get { return _text; }
+            set { _text = value ?? ""; }
+        }
+
         public int fontSize = 14;
         public Font font;
         public TextAnchor alignment;
