@@ -21,6 +21,8 @@ public class BestiaryMedalPips : MonoBehaviour {
     /// </summary>
     public void SpawnPips(int count, int selected) {
         ClearPips();
+        // Set first, so the copies made below take the same state.
+        _pip.SetActive(count > 1);
 
         for (var i = 0; i < count; i++) {
             var newPip = i == 0 ? _pip : Instantiate(_pip);
@@ -37,7 +39,6 @@ public class BestiaryMedalPips : MonoBehaviour {
             }
         }
 
-        _pip.SetActive(count > 1);
         _selected = -1;
         SelectPip(Mathf.Clamp(selected, 0, Mathf.Max(count - 1, 0)));
     }

@@ -182,6 +182,10 @@ namespace UnityEngine
                 foreach (object item in (IList)value) copy.Add(CopyValue(item, map, depth + 1));
                 return copy;
             }
+            // Listeners added at run time are not copied: the copy's event starts with none.
+            for (Type b = t; b != null; b = b.BaseType)
+                if (b == typeof(Events.UnityEvent) || (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(Events.UnityEvent<>)))
+                    return Activator.CreateInstance(t);
             if (t.IsClass && t.IsSerializable && !Serialized.IsEngineType(t) && t.GetConstructor(Type.EmptyTypes) != null && !(t.Namespace ?? "").StartsWith("System"))
             {
                 object copy = Activator.CreateInstance(t);
