@@ -82,11 +82,9 @@ public class GridPathObjects : MonoBehaviour {
     {
         bool walkingTest = false;
 
-        // Indexes keys 0 to Count-1. This holds only if the line ids are exactly 0, 1, 2 and so
-        // on; any other id throws.
-        for (int i = 0; i < lineAnimals.Count; i++)
+        foreach (PathObject lineAnimal in lineAnimals.Values)
         {
-            if (lineAnimals[i].walking)
+            if (lineAnimal.walking)
             {
                 walkingTest = true;
             }

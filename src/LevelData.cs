@@ -16,6 +16,14 @@ public struct LevelData
 	/// </summary>
 	public string challenger;
 
+	/// <summary>
+	/// The global quest number, counted across maps from 0.
+	/// </summary>
+	public int Global
+	{
+		get { return MapConstants.GlobalQuestNumber(map, quest); }
+	}
+
 	public LevelData(int map) : this(map, 0, 0, string.Empty)
 	{
 	}

@@ -56,6 +56,33 @@ public class OptionsSpawn : MonoBehaviour
         StateMachine.LoadNewState(new SplashState());
 	}
 
+    /// <summary>
+    /// In a level, asks before leaving it for the map; the level's life is lost.
+    /// </summary>
+    public void QuitLevel ()
+    {
+        SpawnQuitConfirmation(false);
+    }
+
+    /// <summary>
+    /// In a level, asks before playing it again; the level's life is lost.
+    /// </summary>
+    public void RetryLevel ()
+    {
+        SpawnQuitConfirmation(true);
+    }
+
+    private void SpawnQuitConfirmation (bool retry)
+    {
+        GameState state = StateMachine.State as GameState;
+        if ( state == null )
+        {
+            return;
+        }
+        OpenRing(false);
+        PopupMachine.Spawn(new QuitConfirmationPopup(state.LevelData, retry));
+    }
+
     void Start ()
     {
         // The toggles show the muted state, so "on" means sound is off.

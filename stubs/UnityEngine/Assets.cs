@@ -165,9 +165,10 @@ namespace UnityEngine
             _bytes = bytes;
         }
 
+        /// <summary>A fresh copy of the contents on every read, as the engine gives.</summary>
         public byte[] bytes
         {
-            get { return _bytes; }
+            get { return (byte[])_bytes.Clone(); }
         }
 
         public string text
@@ -202,6 +203,10 @@ namespace UnityEngine
     public class AnimationCurve
     {
         public Keyframe[] keys;
+
+        public AnimationCurve() : this(new Keyframe[0])
+        {
+        }
 
         public AnimationCurve(params Keyframe[] keys)
         {

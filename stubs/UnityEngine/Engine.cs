@@ -9,7 +9,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// The frame loop. Each Step advances simulated time by 1/60 s and runs Start, mouse events, Update,
-    /// coroutines, Invoke, LateUpdate, end-of-frame coroutines, destruction and scene loads, in that order.
+    /// coroutines, Invoke, LateUpdate, end-of-frame coroutines, destruction and scene loads, in that order
+    /// (a scene asked for between frames loads first).
     /// </summary>
     public static class Engine
     {
@@ -51,6 +52,7 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance(FrameTime);
+            if (_pendingScene != null) LoadPendingScene();
             RunStarts();
             RunMouseEvents();
             foreach (MonoBehaviour mb in _behaviours.ToArray())
@@ -444,6 +446,8 @@ namespace UnityEngine
 
         private static void LoadPendingScene()
         {
+            // Objects already marked for destruction go before the scene is replaced.
+            RunDestroys();
             string name = _pendingScene;
             _pendingScene = null;
             foreach (GameObject root in RootObjects().ToArray())
