@@ -480,6 +480,8 @@ namespace UnityEngine
 
         private static void LoadPendingScene()
         {
+            // Objects already marked for destruction go before the scene is replaced.
+            RunDestroys();
             string name = _pendingScene;
             _pendingScene = null;
             foreach (GameObject root in RootObjects().ToArray())
