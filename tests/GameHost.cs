@@ -88,6 +88,7 @@ namespace Tests
         /// <summary>Sets the data paths, opens an empty scene and, unless told otherwise, adds GameInitialiser.</summary>
         public static void Boot(bool start = true)
         {
+            Debug.LogMessage += (type, text) => { if (type == LogType.Error || type == LogType.Exception) _errors.Add(text); };
             Application.dataPath = SourceFolder;
             Application.persistentDataPath = DataFolder;
             Engine.Reset();
@@ -101,9 +102,11 @@ namespace Tests
                 throw new Xunit.Sdk.XunitException("not reached within " + maxFrames + " frames: " + what + Errors());
         }
 
+        private static readonly System.Collections.Generic.List<string> _errors = new System.Collections.Generic.List<string>();
+
         private static string Errors()
         {
-            return Engine.Exceptions.Count == 0 ? "" : "; exceptions: " + string.Join(" | ", Engine.Exceptions.Select(e => e.GetType().Name + ": " + e.Message));
+            return _errors.Count == 0 ? "" : "; logged errors: " + string.Join(" | ", _errors);
         }
 
         private static void MoveMouse(Vector3 world)
