@@ -20,6 +20,7 @@ public class GameInitialiser : MonoBehaviour
 		gameObject.AddComponent<AssetLoader>();
 		gameObject.AddComponent<AssetDownloader>();
 		gameObject.AddComponent<AssetCache>();
+		gameObject.AddComponent<LifeTracker>();
 		if (AudioPool.Instance == null)
 			gameObject.AddComponent<AudioPool>();
 		InitialiseParse();

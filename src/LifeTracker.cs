@@ -45,8 +45,7 @@ public class LifeTracker : MonoBehaviour
             {
                 GameObject go = new GameObject("LifeTracker");
                 DontDestroyOnLoad(go);
-                _instance = go.AddComponent<LifeTracker>();
-                _instance.Init();
+                go.AddComponent<LifeTracker>();
             }
             return _instance;
         }
@@ -84,14 +83,13 @@ public class LifeTracker : MonoBehaviour
         set { PlayerPrefs.SetString(_UNLIMITED_KEY, value.Ticks.ToString()); }
     }
 
-    /// <summary>
-    /// Takes the count from the saved game state, then adds the lives that came back since the
-    /// user was last saved.
-    /// </summary>
-    private void Init()
+    private void Awake()
     {
+        if (_instance == null)
+        {
+            _instance = this;
+        }
         _nextLifeAt = Time.realtimeSinceStartup + (float)RegenerationTime.TotalSeconds;
-        CalculateLifeRestore(UserController.LocalUser.ModifiedAt);
     }
 
     /// <summary>
@@ -180,7 +178,7 @@ public class LifeTracker : MonoBehaviour
     private void Update()
     {
         FollowUser();
-        if (_life >= MaxLives || IsUnlimited)
+        if (_source == null || _life >= MaxLives || IsUnlimited)
         {
             return;
         }
@@ -201,14 +199,15 @@ public class LifeTracker : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the count again when the local user's game state was replaced.
+    /// Once a local user exists, and again when it is replaced: takes the count from its game state
+    /// and adds the lives that came back since it was last saved. Following every frame keeps the
+    /// count taken before any change to the stored lives.
     /// </summary>
     private void FollowUser()
     {
-        if (_source != GameStateController.GameState)
+        if (UserController.LocalUser != null && _source != GameStateController.GameState)
         {
-            _source = GameStateController.GameState;
-            _life = _source.Lives;
+            CalculateLifeRestore(UserController.LocalUser.ModifiedAt);
         }
     }
 

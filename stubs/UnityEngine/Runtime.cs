@@ -11,6 +11,7 @@ namespace UnityEngine
     public static class Time
     {
         private static float _levelLoadTime;
+        private static double _time;
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
@@ -36,11 +37,13 @@ namespace UnityEngine
         {
             frameCount++;
             deltaTime = dt;
-            time += dt;
+            _time += dt;
+            time = (float)_time;
         }
 
         internal static void Reset()
         {
+            _time = 0;
             time = 0f;
             deltaTime = 0f;
             frameCount = 0;

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Text;
+using ParseModule;
+using UnityEngine;
+using UserInterface.System;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The local profile: the first login creates and saves the user, a second start loads it; lives.
+    /// </summary>
+    public class ProfileTests
+    {
+        [Fact]
+        public void First_login_creates_and_saves_the_user_and_a_second_start_loads_it()
+        {
+            string folder = Isolated.NewDataFolder();
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                ParseModule.LocalData.User user = UserController.LocalUser;
+                Assert.Equal(3, user.GameState.Hints);
+                Assert.Equal(5, user.GameState.Lives);
+                Assert.Equal(30, user.Wallet.Currency);
+                Assert.StartsWith("U", user.Username);
+                Assert.True(Server.IsUserLoggedIn());
+                Assert.Equal(user.Username, Server.FetchCurrentUser().Username);
+
+                byte[] file = File.ReadAllBytes(Path.Combine(GameHost.DataFolder, "LocalUser"));
+                Assert.DoesNotContain(user.Username, Encoding.UTF8.GetString(file));
+                AppContext.SetData("ProfileTests.Username", user.Username);
+            }, folder);
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                Assert.Equal((string)AppContext.GetData("ProfileTests.Username"), UserController.LocalUser.Username);
+                Assert.Equal(30, WalletController.Currency);
+            }, folder);
+        }
+
+        [Fact]
+        public void A_spent_life_comes_back_after_the_regeneration_time()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                GameStateController.UpdateVirtualGoods(GameStateController.VirtualGoodType.Life, -1);
+                Assert.Equal(4, LifeTracker.Instance.Life);
+                Assert.Equal(4, GameStateController.GameState.Lives);
+                TimeSpan remaining = LifeTracker.Instance.GetRemaining();
+                Assert.True(remaining > TimeSpan.FromMinutes(29) && remaining <= LifeTracker.RegenerationTime);
+
+                Engine.Run((int)(LifeTracker.RegenerationTime.TotalSeconds * 60) - 120);
+                Assert.Equal(4, LifeTracker.Instance.Life);
+                Engine.Run(240);
+                Assert.Equal(5, LifeTracker.Instance.Life);
+                Assert.Equal(5, GameStateController.GameState.Lives);
+                Assert.Equal(TimeSpan.Zero, LifeTracker.Instance.GetRemaining());
+            });
+        }
+    }
+}
