@@ -1,0 +1,109 @@
+using System.Linq;
+using ParseModule;
+using UnityEngine;
+using UserInterface;
+using UserInterface.System;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// A level played on the game screen through GridInput: lines traced by drags at the cells' world positions.
+    /// </summary>
+    public class PuzzleTests
+    {
+        /// <summary>Boots to the splash screen, then opens the game screen for the level.</summary>
+        private static void OpenLevel(LevelData level)
+        {
+            GameHost.Boot();
+            GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+            StateMachine.LoadNewState(new GameState(level));
+            GameHost.RunUntil(() => StateMachine.State is GameState && Puzzle.Instance != null && Puzzle.Instance.PuzzleActive, "the game screen");
+            Engine.Run(10);
+        }
+
+        private static Vector3[] Cells(params int[] xy)
+        {
+            return Enumerable.Range(0, xy.Length / 2).Select(i => Grid.Get(xy[2 * i], xy[2 * i + 1]).transform.position).ToArray();
+        }
+
+        [Fact]
+        public void Tracing_every_line_home_wins_the_level_saves_its_stars_and_advances_progress()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 0, 0));
+                Assert.Equal(new IntVector2(4, 4), Grid.GridSize);
+                Assert.Equal(2, Puzzle.Instance.RequiredPoints);
+                Assert.Equal(-1, StorageMediator.Progress.level);
+                int moves = Puzzle.Instance.AllowedTurns;
+
+                GameHost.Drag(Cells(0, 0, 1, 0, 2, 0, 3, 0, 3, 1, 2, 1, 1, 1, 0, 1));
+                Assert.Equal(1, Puzzle.Instance.CompletedPoints);
+                Assert.Equal(moves - 1, Puzzle.Instance.AllowedTurns);
+                Assert.False(PopupMachine.IsPopupActive);
+
+                GameHost.Drag(Cells(0, 2, 1, 2, 2, 2, 3, 2, 3, 3, 2, 3, 1, 3, 0, 3));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<WinPopup>() != null, "the win popup");
+                Assert.Equal(3, StorageMediator.GetStars(new LevelData(0, 0, 0)));
+                Assert.True(StorageMediator.GetScore(0, 0, 0).score > 0);
+                Assert.True(StorageMediator.Progress.CompareTo(new LevelData(0, 0, 0)) >= 0);
+            });
+        }
+
+        [Fact]
+        public void A_line_drawn_across_another_cuts_it_back()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 0, 0));
+                GameHost.Drag(Cells(0, 0, 1, 0, 2, 0, 3, 0, 3, 1, 2, 1, 1, 1, 0, 1));
+                Assert.Equal(1, Puzzle.Instance.CompletedPoints);
+
+                GameHost.Drag(Cells(0, 2, 1, 2, 1, 1));
+                Assert.Equal(1, Grid.Get(1, 1).node.GetCurrentLineID());
+                Assert.Equal(0, Puzzle.Instance.CompletedPoints);
+                Assert.False(Grid.Get(0, 1).node.VerifyPointCompletion());
+                Assert.True(Grid.Get(2, 1).node.VerifyPointCompletion());
+                Assert.Equal(0, Grid.Get(2, 1).node.GetCurrentLineID());
+            });
+        }
+
+        [Fact]
+        public void Running_out_of_moves_opens_the_lose_popup_and_retry_reopens_the_level()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 0, 1));
+                int moves = Puzzle.Instance.AllowedTurns;
+                for (int i = 0; i < moves; i++)
+                    GameHost.Drag(Cells(0, 0, 0, 1));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LosePopup>() != null, "the lose popup");
+                Puzzle lost = Puzzle.Instance;
+                Engine.Run(30);
+
+                Object.FindObjectOfType<LosePopupControl>().Retry();
+                GameHost.RunUntil(() => Puzzle.Instance != null && Puzzle.Instance != lost && Puzzle.Instance.PuzzleActive, "the level reopened");
+                Assert.Equal(new LevelData(0, 0, 1).CompareTo(((GameState)StateMachine.State).LevelData), 0);
+                Assert.Equal(moves, Puzzle.Instance.AllowedTurns);
+                Assert.Equal(0, Puzzle.Instance.CompletedPoints);
+            });
+        }
+
+        [Fact]
+        public void A_hint_draws_a_line_and_costs_a_hint_and_its_time_penalty()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 0, 1));
+                int hints = GameStateController.GameState.Hints;
+                float timeBefore = Puzzle.Instance.lastTime;
+
+                Puzzle.Instance.UseHint();
+                GameHost.RunUntil(() => Puzzle.Instance.CompletedPoints == 1, "the hint's line home");
+                Assert.Equal(hints - 1, GameStateController.GameState.Hints);
+                Assert.True(Puzzle.Instance.lastTime <= timeBefore - 10f + 0.5f, "time left " + Puzzle.Instance.lastTime + " from " + timeBefore);
+            });
+        }
+    }
+}
