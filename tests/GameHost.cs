@@ -133,6 +133,12 @@ namespace Tests
             Engine.Step();
         }
 
+        /// <summary>The world positions of grid cells given as x, y pairs.</summary>
+        public static Vector3[] Cells(params int[] xy)
+        {
+            return Enumerable.Range(0, xy.Length / 2).Select(i => Grid.Get(xy[2 * i], xy[2 * i + 1]).transform.position).ToArray();
+        }
+
         public static void Tap(Vector3 world)
         {
             Drag(world);

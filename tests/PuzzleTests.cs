@@ -22,11 +22,6 @@ namespace Tests
             Engine.Run(10);
         }
 
-        private static Vector3[] Cells(params int[] xy)
-        {
-            return Enumerable.Range(0, xy.Length / 2).Select(i => Grid.Get(xy[2 * i], xy[2 * i + 1]).transform.position).ToArray();
-        }
-
         [Fact]
         public void Tracing_every_line_home_wins_the_level_saves_its_stars_and_advances_progress()
         {
@@ -38,12 +33,12 @@ namespace Tests
                 Assert.Equal(-1, StorageMediator.Progress.level);
                 int moves = Puzzle.Instance.AllowedTurns;
 
-                GameHost.Drag(Cells(0, 0, 1, 0, 2, 0, 3, 0, 3, 1, 2, 1, 1, 1, 0, 1));
+                GameHost.Drag(GameHost.Cells(0, 0, 1, 0, 2, 0, 3, 0, 3, 1, 2, 1, 1, 1, 0, 1));
                 Assert.Equal(1, Puzzle.Instance.CompletedPoints);
                 Assert.Equal(moves - 1, Puzzle.Instance.AllowedTurns);
                 Assert.False(PopupMachine.IsPopupActive);
 
-                GameHost.Drag(Cells(0, 2, 1, 2, 2, 2, 3, 2, 3, 3, 2, 3, 1, 3, 0, 3));
+                GameHost.Drag(GameHost.Cells(0, 2, 1, 2, 2, 2, 3, 2, 3, 3, 2, 3, 1, 3, 0, 3));
                 GameHost.RunUntil(() => PopupMachine.GetActiveOfType<WinPopup>() != null, "the win popup");
                 Assert.Equal(3, StorageMediator.GetStars(new LevelData(0, 0, 0)));
                 Assert.True(StorageMediator.GetScore(0, 0, 0).score > 0);
@@ -57,10 +52,10 @@ namespace Tests
             Isolated.Run(() =>
             {
                 OpenLevel(new LevelData(0, 0, 0));
-                GameHost.Drag(Cells(0, 0, 1, 0, 2, 0, 3, 0, 3, 1, 2, 1, 1, 1, 0, 1));
+                GameHost.Drag(GameHost.Cells(0, 0, 1, 0, 2, 0, 3, 0, 3, 1, 2, 1, 1, 1, 0, 1));
                 Assert.Equal(1, Puzzle.Instance.CompletedPoints);
 
-                GameHost.Drag(Cells(0, 2, 1, 2, 1, 1));
+                GameHost.Drag(GameHost.Cells(0, 2, 1, 2, 1, 1));
                 Assert.Equal(1, Grid.Get(1, 1).node.GetCurrentLineID());
                 Assert.Equal(0, Puzzle.Instance.CompletedPoints);
                 Assert.False(Grid.Get(0, 1).node.VerifyPointCompletion());
@@ -77,7 +72,7 @@ namespace Tests
                 OpenLevel(new LevelData(0, 0, 1));
                 int moves = Puzzle.Instance.AllowedTurns;
                 for (int i = 0; i < moves; i++)
-                    GameHost.Drag(Cells(0, 0, 0, 1));
+                    GameHost.Drag(GameHost.Cells(0, 0, 0, 1));
                 GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LosePopup>() != null, "the lose popup");
                 Puzzle lost = Puzzle.Instance;
                 Engine.Run(30);

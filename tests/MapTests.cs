@@ -1,0 +1,75 @@
+using System.Linq;
+using UnityEngine;
+using UserInterface;
+using UserInterface.System;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The world map: quest icons open the quest popup, a level played from it returns to the map.
+    /// </summary>
+    public class MapTests
+    {
+        private static void OpenMap()
+        {
+            GameHost.Boot();
+            GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+            Object.FindObjectOfType<SplashControl>().PlayAdventure();
+            GameHost.RunUntil(() => StateMachine.State is MapState && QuestIcons().Length >= 2, "the map with its quest icons");
+            Engine.Run(30);
+        }
+
+        /// <summary>The quest icons of the first map, in the order of their quests along the path.</summary>
+        private static QuestIcon[] QuestIcons()
+        {
+            return Object.FindObjectsOfType<QuestIcon>().Where(i => i.transform.position.z < 20f).OrderBy(i => i.transform.position.z).ThenBy(i => i.transform.position.x).ToArray();
+        }
+
+        private static Vector3 Center(Component icon)
+        {
+            return icon.GetComponent<Collider>().bounds.center;
+        }
+
+        [Fact]
+        public void A_level_played_from_the_map_returns_to_the_map_with_the_stars_won()
+        {
+            Isolated.Run(() =>
+            {
+                OpenMap();
+                GameHost.Tap(Center(QuestIcons()[0]));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<QuestPopup>() != null, "the quest popup");
+                Engine.Run(30);
+
+                Object.FindObjectOfType<QuestPopupControl>().PlayLevel();
+                GameHost.RunUntil(() => StateMachine.State is GameState && Puzzle.Instance != null && Puzzle.Instance.PuzzleActive, "the game screen");
+                Assert.Equal(0, ((GameState)StateMachine.State).LevelData.CompareTo(new LevelData(0, 0, 0)));
+                GameHost.RunUntil(() => !PopupMachine.IsPopupActive, "the quest popup closed");
+                GameHost.Drag(GameHost.Cells(0, 0, 1, 0, 2, 0, 3, 0, 3, 1, 2, 1, 1, 1, 0, 1));
+                GameHost.Drag(GameHost.Cells(0, 2, 1, 2, 2, 2, 3, 2, 3, 3, 2, 3, 1, 3, 0, 3));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<WinPopup>() != null, "the win popup");
+                Engine.Run(60);
+
+                Object.FindObjectOfType<WinPopupControl>().Continue();
+                GameHost.RunUntil(() => StateMachine.State is MapState && QuestIcons().Length >= 2, "back on the map");
+                Engine.Run(60);
+                SpriteRenderer star = QuestIcons()[0].transform.Find("Stars/Star0").GetComponent<SpriteRenderer>();
+                Assert.Equal(Color.white, star.color);
+                Assert.Equal(1, StorageMediator.GetStarsAvg(0, 0));
+            });
+        }
+
+        [Fact]
+        public void A_locked_quest_says_it_is_locked()
+        {
+            Isolated.Run(() =>
+            {
+                OpenMap();
+                GameHost.Tap(Center(QuestIcons()[1]));
+                GameHost.RunUntil(() => PopupMachine.IsPopupActive, "a popup");
+                Assert.NotNull(PopupMachine.GetActiveOfType<GenericTextPopup>());
+                Assert.Null(PopupMachine.GetActiveOfType<QuestPopup>());
+            });
+        }
+    }
+}
