@@ -71,5 +71,40 @@ namespace Tests
                 Assert.Null(PopupMachine.GetActiveOfType<QuestPopup>());
             });
         }
+
+        [Fact]
+        public void With_no_lives_left_play_opens_the_life_popup_instead_of_the_level()
+        {
+            Isolated.Run(() =>
+            {
+                OpenMap();
+                ParseModule.GameStateController.UpdateVirtualGoods(ParseModule.GameStateController.VirtualGoodType.Life, -LifeTracker.Instance.Life);
+                Assert.Equal(0, LifeTracker.Instance.Life);
+                GameHost.Tap(Center(QuestIcons()[0]));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<QuestPopup>() != null, "the quest popup");
+                Engine.Run(30);
+
+                Object.FindObjectOfType<QuestPopupControl>().PlayLevel();
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LifePopup>() != null, "the life popup");
+                Engine.Run(30);
+                Assert.True(StateMachine.State is MapState);
+            });
+        }
+
+        [Fact]
+        public void Maps_quests_and_levels_are_counted_from_the_levels_that_ship()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot(false);
+                Assert.Equal(3, MapConstants.MapAmount());
+                Assert.Equal(2, MapConstants.QuestAmount(0));
+                Assert.Equal(1, MapConstants.QuestAmount(1));
+                Assert.Equal(3, MapConstants.PuzzleAmount(0, 1));
+                Assert.Equal(3, MapConstants.PuzzleAmount(0, -1));
+                Assert.Equal(4, MapConstants.GlobalPuzzleNumber(0, 1, 1));
+                Assert.Equal(2, MapConstants.GlobalQuestNumber(1, 0));
+            });
+        }
     }
 }

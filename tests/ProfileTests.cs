@@ -63,5 +63,20 @@ namespace Tests
                 Assert.Equal(TimeSpan.Zero, LifeTracker.Instance.GetRemaining());
             });
         }
+
+        [Fact]
+        public void Without_a_reachable_server_the_first_login_stays_local()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                Parse.ParseConfig.SettingsFile = Path.Combine(GameHost.DataFolder, "missing.json");
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                Assert.False(Reachability.IsServerReachable);
+                Assert.False(Server.IsUserLoggedIn());
+                Assert.Equal(30, UserController.LocalUser.Wallet.Currency);
+                Assert.True(File.Exists(Path.Combine(GameHost.DataFolder, "LocalUser")));
+            });
+        }
     }
 }

@@ -100,5 +100,38 @@ namespace Tests
                 Assert.True(Puzzle.Instance.lastTime <= timeBefore - 10f + 0.5f, "time left " + Puzzle.Instance.lastTime + " from " + timeBefore);
             });
         }
+
+        [Fact]
+        public void A_bridge_carries_one_line_across_another_but_no_turn_on_it()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 1, 0));
+                Assert.True(Grid.Get(2, 2).node is GridBridgeElement);
+                GameHost.Drag(GameHost.Cells(0, 2, 1, 2, 2, 2, 3, 2, 4, 2));
+                Assert.Equal(1, Puzzle.Instance.CompletedPoints);
+
+                GameHost.Drag(GameHost.Cells(2, 0, 2, 1, 2, 2, 1, 2));
+                Assert.Equal(0, Grid.Get(1, 2).node.GetCurrentLineID());
+                Assert.Equal(1, Puzzle.Instance.CompletedPoints);
+
+                GameHost.Drag(GameHost.Cells(2, 0, 2, 1, 2, 2, 2, 3, 2, 4));
+                Assert.Equal(2, Puzzle.Instance.CompletedPoints);
+            });
+        }
+
+        [Fact]
+        public void A_home_refuses_its_line_until_the_pickup_on_the_way_is_collected()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 0, 2));
+                GameHost.Drag(GameHost.Cells(0, 1, 0, 2, 1, 2, 1, 3, 1, 4, 2, 4, 3, 4, 4, 4));
+                Assert.Equal(0, Puzzle.Instance.CompletedPoints);
+
+                GameHost.Drag(GameHost.Cells(0, 1, 0, 2, 0, 3, 0, 4, 1, 4, 2, 4, 3, 4, 4, 4));
+                Assert.Equal(1, Puzzle.Instance.CompletedPoints);
+            });
+        }
     }
 }
