@@ -65,13 +65,13 @@ namespace Player
         }
 
         /// <summary>The game's start: GameInitialiser on a new GameObject, as the first scene holds it.</summary>
-        private static void Start()
+        public static void Start()
         {
             new GameObject("GameInitialiser").AddComponent<GameInitialiser>();
         }
 
         /// <summary>The folder holding Resources: src beside the working folder or above the program.</summary>
-        private static string FindSource()
+        public static string FindSource()
         {
             foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
             {
@@ -111,10 +111,7 @@ namespace Player
                     Drag(points);
                     break;
                 case "back":
-                    Input.SetKey(KeyCode.Escape, true);
-                    Engine.Step();
-                    Input.SetKey(KeyCode.Escape, false);
-                    Engine.Step();
+                    Back();
                     break;
                 case "quit":
                     return false;
@@ -137,7 +134,7 @@ namespace Player
         }
 
         /// <summary>Presses at the first world point, moves through the rest a few frames each, and releases.</summary>
-        private static void Drag(IList<Vector3> points)
+        public static void Drag(IList<Vector3> points)
         {
             MoveMouse(points[0]);
             Input.SetMouseButton(0, true);
@@ -152,6 +149,15 @@ namespace Player
             }
             Input.SetMouseButton(0, false);
             Engine.Step();
+            Engine.Step();
+        }
+
+        /// <summary>Presses and releases the back key.</summary>
+        public static void Back()
+        {
+            Input.SetKey(KeyCode.Escape, true);
+            Engine.Step();
+            Input.SetKey(KeyCode.Escape, false);
             Engine.Step();
         }
 

@@ -36,11 +36,6 @@ public class Pickups : MonoBehaviour
         }
     }
 
-    public int Remaining
-    {
-        get { return _pickups.FindAll(item => !item.Collected).Count; }
-    }
-
     /// <summary>
     /// Fades in the first pickup still to be collected, so the player sees where it lies.
     /// </summary>

@@ -75,24 +75,14 @@ namespace Tests
             get { return (string)AppContext.GetData("GameHost.DataFolder"); }
         }
 
-        public static string SourceFolder
-        {
-            get
-            {
-                for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-                    if (File.Exists(Path.Combine(dir.FullName, "src", "Game.csproj"))) return Path.Combine(dir.FullName, "src");
-                throw new DirectoryNotFoundException("src");
-            }
-        }
-
         /// <summary>Sets the data paths, opens an empty scene and, unless told otherwise, adds GameInitialiser.</summary>
         public static void Boot(bool start = true)
         {
             Debug.LogMessage += (type, text) => { if (type == LogType.Error || type == LogType.Exception) _errors.Add(text); };
-            Application.dataPath = SourceFolder;
+            Application.dataPath = Player.Program.FindSource();
             Application.persistentDataPath = DataFolder;
             Engine.Reset();
-            if (start) new GameObject("GameInitialiser").AddComponent(Type.GetType("GameInitialiser, Game", true));
+            if (start) Player.Program.Start();
         }
 
         /// <summary>Runs frames until the condition holds, failing the test when it does not within the limit.</summary>
@@ -109,28 +99,10 @@ namespace Tests
             return _errors.Count == 0 ? "" : "; logged errors: " + string.Join(" | ", _errors);
         }
 
-        private static void MoveMouse(Vector3 world)
-        {
-            Input.mousePosition = Camera.main.WorldToScreenPoint(world);
-        }
-
-        /// <summary>Presses at the first world point, moves through the rest a few frames each and releases, as the player's drag.</summary>
+        /// <summary>Presses at the first world point, moves through the rest and releases, as the player's drag.</summary>
         public static void Drag(params Vector3[] points)
         {
-            MoveMouse(points[0]);
-            Input.SetMouseButton(0, true);
-            Engine.Step();
-            for (int i = 1; i < points.Length; i++)
-            {
-                for (int step = 1; step <= 4; step++)
-                {
-                    MoveMouse(Vector3.Lerp(points[i - 1], points[i], step / 4f));
-                    Engine.Step();
-                }
-            }
-            Input.SetMouseButton(0, false);
-            Engine.Step();
-            Engine.Step();
+            Player.Program.Drag(points);
         }
 
         /// <summary>The world positions of grid cells given as x, y pairs.</summary>
@@ -141,15 +113,12 @@ namespace Tests
 
         public static void Tap(Vector3 world)
         {
-            Drag(world);
+            Player.Program.Drag(new[] { world });
         }
 
         public static void Back()
         {
-            Input.SetKey(KeyCode.Escape, true);
-            Engine.Step();
-            Input.SetKey(KeyCode.Escape, false);
-            Engine.Step();
+            Player.Program.Back();
         }
     }
 }

@@ -62,17 +62,6 @@ namespace Parse
         private static readonly Dictionary<string, string> _facebookLinks = new Dictionary<string, string>();
         private static readonly Random _random = new Random();
 
-        internal static void Reset()
-        {
-            lock (Sync)
-            {
-                _rows.Clear();
-                _passwords.Clear();
-                _facebookLinks.Clear();
-                ParseUser.CurrentUser = null;
-            }
-        }
-
         internal static Task Run(Action action)
         {
             try

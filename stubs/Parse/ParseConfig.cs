@@ -111,14 +111,6 @@ namespace Parse
             }
         }
 
-        internal static void ClearCurrent()
-        {
-            lock (_currentLock)
-            {
-                _current = new ParseConfig(new Dictionary<string, object>());
-            }
-        }
-
         private static object FromJson(JsonElement element)
         {
             switch (element.ValueKind)

@@ -20,17 +20,12 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
+        RGB24 = 3
     }
 
-    /// <summary>A blank texture of a given size that keeps its pixels.</summary>
+    /// <summary>A blank texture of a given size.</summary>
     public class Texture2D : Texture
     {
-        private Color[] _pixels;
-
         public Texture2D() : this(64, 64)
         {
         }
@@ -45,29 +40,13 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>Nothing is drawn on this host, so the pixels are not kept.</summary>
         public void SetPixels(Color[] colors)
         {
-            _pixels = colors;
-        }
-
-        public Color[] GetPixels()
-        {
-            return _pixels ?? new Color[width * height];
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return _pixels != null && y * width + x < _pixels.Length ? _pixels[y * width + x] : Color.clear;
         }
 
         public void Apply()
         {
-        }
-
-        /// <summary>Image data is not decoded on this host; the texture stays blank.</summary>
-        public bool LoadImage(byte[] data)
-        {
-            return data != null && data.Length > 0;
         }
     }
 
@@ -137,18 +116,12 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) { _values[name] = value; }
-        public void SetColor(string name, Color value) { _values[name] = value; }
-        public void SetTexture(string name, Texture value) { _values[name] = value; }
 
         public float GetFloat(string name)
         {
             object v;
             return _values.TryGetValue(name, out v) && v is float f ? f : 0f;
         }
-    }
-
-    public class Font : Object
-    {
     }
 
     /// <summary>A text or binary resource.</summary>
@@ -218,11 +191,6 @@ namespace UnityEngine
             return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
         public float Evaluate(float time)
         {
             if (keys == null || keys.Length == 0) return Mathf.Clamp01(time);
@@ -246,10 +214,6 @@ namespace UnityEngine
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
     }

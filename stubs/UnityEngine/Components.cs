@@ -13,8 +13,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float depth;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
 
         public static Camera main
         {
@@ -28,16 +26,6 @@ namespace UnityEngine
         public float aspect
         {
             get { return (float)Screen.width / Screen.height; }
-        }
-
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
         }
 
         private float UnitsPerPixel
@@ -55,17 +43,6 @@ namespace UnityEngine
         {
             Vector3 c = transform.position;
             return new Vector3((position.x - c.x) / UnitsPerPixel + Screen.width / 2f, (position.y - c.y) / UnitsPerPixel + Screen.height / 2f, position.z - c.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            Vector3 s = WorldToScreenPoint(position);
-            return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         }
 
         public Rect pixelRect
@@ -103,11 +80,6 @@ namespace UnityEngine
 
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
-
-        public static int NameToLayer(string layerName)
-        {
-            return layerName == "UI" ? 5 : 0;
-        }
     }
 
     /// <summary>Raycasts along the camera's view: a ray hits the enabled colliders whose bounds hold its x and y.</summary>
@@ -149,7 +121,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
 
         public virtual Bounds bounds
         {
@@ -179,16 +150,10 @@ namespace UnityEngine
         public Material material;
         public Material sharedMaterial;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
 
         public Bounds bounds
         {
             get { return new Bounds(transform.position, transform.lossyScale); }
-        }
-
-        public bool isVisible
-        {
-            get { return enabled && gameObject.activeInHierarchy; }
         }
     }
 
@@ -196,8 +161,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class MeshRenderer : Renderer
@@ -231,7 +194,6 @@ namespace UnityEngine
         public void Pause() { _playing = false; }
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
         public void Simulate(float t) { }
         public void Simulate(float t, bool withChildren) { }
         public void Simulate(float t, bool withChildren, bool restart) { }
@@ -265,18 +227,11 @@ namespace UnityEngine
         public void SetInteger(string name, int value) { _parameters[name] = value; }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
         public void SetTrigger(string name) { _parameters[name] = true; }
-        public void ResetTrigger(string name) { _parameters.Remove(name); }
 
         public bool GetBool(string name)
         {
             object v;
             return _parameters.TryGetValue(name, out v) && v is bool b && b;
-        }
-
-        public int GetInteger(string name)
-        {
-            object v;
-            return _parameters.TryGetValue(name, out v) && v is int i ? i : 0;
         }
 
         public float GetFloat(string name)
@@ -302,15 +257,6 @@ namespace UnityEngine
         }
     }
 
-    public enum WrapMode
-    {
-        Default = 0,
-        Once = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
-    }
-
     public enum QueueMode
     {
         CompleteOthers,
@@ -326,15 +272,12 @@ namespace UnityEngine
         public float time;
         public float length;
         public float normalizedTime;
-        public WrapMode wrapMode;
     }
 
     /// <summary>The legacy animation component: keeps the clip last played; clips have no length, so nothing stays playing.</summary>
     public class Animation : Behaviour, IEnumerable
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
-        public WrapMode wrapMode;
         private readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
 
         public string LastPlayed { get; private set; }
@@ -362,11 +305,7 @@ namespace UnityEngine
         public AnimationState PlayQueued(string animation, QueueMode queue) { LastPlayed = animation; return this[animation]; }
         public void Stop() { }
         public void Stop(string name) { }
-        public bool IsPlaying(string name) { return false; }
         public AnimationClip GetClip(string name) { return clip != null && clip.name == name ? clip : null; }
-        public void AddClip(AnimationClip clip, string newName) { }
-        public void Sample() { }
-        public void Rewind() { }
 
         public IEnumerator GetEnumerator()
         {
@@ -379,7 +318,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
         public bool mute;
         public bool playOnAwake = true;
@@ -400,6 +338,5 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

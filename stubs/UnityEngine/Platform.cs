@@ -65,11 +65,6 @@ namespace UnityEngine
         {
         }
 
-        public static string EscapeURL(string s)
-        {
-            return Uri.EscapeDataString(s);
-        }
-
         public void Dispose()
         {
         }
@@ -383,7 +378,6 @@ namespace UnityEngine.Purchasing
     {
         public string localizedPriceString { get; internal set; } = "";
         public string isoCurrencyCode { get; internal set; } = "";
-        public decimal localizedPrice { get; internal set; }
     }
 
     public class Product
@@ -392,7 +386,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; internal set; } = new ProductMetadata();
         public bool availableToPurchase { get; internal set; } = true;
         public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
     }
 
     public class ProductCollection

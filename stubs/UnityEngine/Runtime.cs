@@ -18,11 +18,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
-        public static float unscaledDeltaTime
-        {
-            get { return deltaTime; }
-        }
-
         public static float realtimeSinceStartup
         {
             get { return time; }
@@ -58,39 +53,10 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48,
-        Alpha1 = 49,
-        A = 97,
-        D = 100,
-        S = 115,
-        W = 119,
-        Mouse0 = 323,
-        Mouse1 = 324
+        Escape = 27
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-    }
-
-    /// <summary>Input state that only the host sets (mouse, keys, touches); presses and releases last one frame.</summary>
+    /// <summary>Input state that only the host sets (mouse and keys; this host has no touch screen); presses and releases last one frame.</summary>
     public static class Input
     {
         private static readonly bool[] _mouse = new bool[3];
@@ -98,21 +64,11 @@ namespace UnityEngine
         private static readonly bool[] _mouseUp = new bool[3];
         private static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
-        private static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
-        public static Touch[] touches { get; set; } = new Touch[0];
-        public static bool multiTouchEnabled { get; set; }
-
         public static int touchCount
         {
-            get { return touches.Length; }
-        }
-
-        public static Touch GetTouch(int index)
-        {
-            return touches[index];
+            get { return 0; }
         }
 
         public static bool GetMouseButton(int button)
@@ -130,25 +86,15 @@ namespace UnityEngine
             return _mouseUp[button];
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return _keys.Contains(key);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return _keysDown.Contains(key);
         }
 
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return _keysUp.Contains(key);
-        }
-
+        /// <summary>No axis is set on this host.</summary>
         public static float GetAxis(string axisName)
         {
-            float v;
-            return _axes.TryGetValue(axisName, out v) ? v : 0f;
+            return 0f;
         }
 
         /// <summary>Host: presses or releases a mouse button at the current mouse position.</summary>
@@ -164,13 +110,7 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed && _keys.Add(key)) _keysDown.Add(key);
-            if (!pressed && _keys.Remove(key)) _keysUp.Add(key);
-        }
-
-        /// <summary>Host: sets an axis value (for example "Mouse ScrollWheel").</summary>
-        public static void SetAxis(string axisName, float value)
-        {
-            _axes[axisName] = value;
+            if (!pressed) _keys.Remove(key);
         }
 
         internal static void EndFrame()
@@ -178,7 +118,6 @@ namespace UnityEngine
             Array.Clear(_mouseDown, 0, 3);
             Array.Clear(_mouseUp, 0, 3);
             _keysDown.Clear();
-            _keysUp.Clear();
         }
 
         internal static void Reset()
@@ -186,20 +125,8 @@ namespace UnityEngine
             Array.Clear(_mouse, 0, 3);
             EndFrame();
             _keys.Clear();
-            _axes.Clear();
             mousePosition = Vector3.zero;
-            touches = new Touch[0];
         }
-    }
-
-    public enum ScreenOrientation
-    {
-        Unknown,
-        Portrait,
-        PortraitUpsideDown,
-        LandscapeLeft,
-        LandscapeRight,
-        AutoRotation
     }
 
     /// <summary>The screen: a portrait phone by default; the host may change it.</summary>
@@ -207,25 +134,15 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static float dpi { get; set; } = 320f;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        WebGLPlayer = 17
+        Android = 11
     }
 
     public enum NetworkReachability
@@ -266,15 +183,11 @@ namespace UnityEngine
 
         public static string dataPath { get; set; }
         public static string persistentDataPath { get; set; }
-        public static string temporaryCachePath { get { return persistentDataPath; } }
         public static NetworkReachability internetReachability { get; set; }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static string version { get; set; } = "1.0";
-        public static int targetFrameRate { get; set; }
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; }
 
@@ -333,11 +246,6 @@ namespace UnityEngine
         /// <summary>Every line logged, with its kind.</summary>
         public static event Action<LogType, string> LogMessage;
 
-        public static bool isDebugBuild
-        {
-            get { return false; }
-        }
-
         private static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
@@ -352,7 +260,6 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
@@ -394,7 +301,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return _values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (_values.Remove(key)) Save(); }
-        public static void DeleteAll() { _values.Clear(); Save(); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
@@ -434,11 +340,6 @@ namespace UnityEngine
             }
         }
 
-        public static void InitState(int seed)
-        {
-            Random.seed = seed;
-        }
-
         public static float value
         {
             get { return (float)_random.NextDouble(); }
@@ -454,15 +355,6 @@ namespace UnityEngine
         public static float Range(float min, float max)
         {
             return min + (float)_random.NextDouble() * (max - min);
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double a = _random.NextDouble() * Math.PI * 2, r = Math.Sqrt(_random.NextDouble());
-                return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
-            }
         }
     }
 }

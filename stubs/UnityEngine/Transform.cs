@@ -108,18 +108,6 @@ namespace UnityEngine
             return Find(name);
         }
 
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t._parent)
-                if (t == other) return true;
-            return false;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent._children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
@@ -135,11 +123,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in _children.ToArray()) child.SetParent(null);
         }
 
         public IEnumerator GetEnumerator()
@@ -220,11 +203,6 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             Vector3 p = Quaternion.Inverse(rotation) * (point - position);
             return new Vector3(Div(p.x, s.x), Div(p.y, s.y), Div(p.z, s.z));
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
         }
 
         public void Rotate(Vector3 eulerAngles)

@@ -49,30 +49,14 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            currentSelectedGameObject = selected;
-        }
     }
 }
 
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
         public int sortingOrder;
-        public float planeDistance = 100f;
-        public float scaleFactor = 1f;
     }
 
     public class CanvasGroup : Behaviour
@@ -82,18 +66,6 @@ namespace UnityEngine
         public bool blocksRaycasts = true;
     }
 
-    public enum TextAnchor
-    {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
-    }
 }
 
 namespace UnityEngine.UI
@@ -105,12 +77,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
 
         public virtual void SetNativeSize()
         {
@@ -118,11 +84,6 @@ namespace UnityEngine.UI
 
         public virtual void SetMaterialDirty()
         {
-        }
-
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            color = new Color(color.r, color.g, color.b, alpha);
         }
     }
 
@@ -141,11 +102,6 @@ namespace UnityEngine.UI
             set { _text = value ?? ""; }
         }
 
-        public int fontSize = 14;
-        public Font font;
-        public TextAnchor alignment;
-        public bool supportRichText = true;
-        public bool resizeTextForBestFit;
         public int resizeTextMaxSize = 40;
     }
 
@@ -160,10 +116,8 @@ namespace UnityEngine.UI
         }
 
         public Sprite sprite;
-        public Sprite overrideSprite;
         public float fillAmount = 1f;
         public Type type;
-        public bool preserveAspect;
     }
 
     public class RawImage : MaskableGraphic
@@ -222,7 +176,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
     }
 
     public class Slider : Selectable
@@ -247,24 +200,11 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-
-        public float normalizedValue
-        {
-            get { return Mathf.InverseLerp(minValue, maxValue, _value); }
-            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-        }
     }
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         public string text = "";
-        public int characterLimit;
-        public Text textComponent;
-        public SubmitEvent onEndEdit = new SubmitEvent();
     }
 
     public class ScrollRect : UIBehaviour
@@ -272,15 +212,11 @@ namespace UnityEngine.UI
         public RectTransform content;
         public bool horizontal = true;
         public bool vertical = true;
-        public Vector2 normalizedPosition;
-        public float verticalNormalizedPosition = 1f;
-        public float horizontalNormalizedPosition;
     }
 
     public class Shadow : UIBehaviour
     {
         public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance = new Vector2(1f, -1f);
     }
 
     public class Outline : Shadow

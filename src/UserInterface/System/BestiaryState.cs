@@ -80,8 +80,7 @@ namespace UserInterface.System
         public override void BeginState()
         {
             // A copy of the game state's list, so EndState can tell whether the selection changed.
-            List<int> selectedAnimals = ParseModule.GameStateController.GameState.SelectedAnimals;
-            SelectedAnimals = selectedAnimals != null ? new List<int>(selectedAnimals) : null;
+            SelectedAnimals = new List<int>(ParseModule.GameStateController.GameState.SelectedAnimals);
             // Animals are marked as seen before base.BeginState spawns the UI, so the control can
             // read the flags during Init.
             SetSeenSelectedAnimals();
@@ -148,7 +147,7 @@ namespace UserInterface.System
             
             // Compares contents, so a selection changed during the visit triggers the favourite
             // achievement and is saved.
-            if (SelectedAnimals != null && !SelectedAnimals.SequenceEqual(ParseModule.GameStateController.GameState.SelectedAnimals))
+            if (!SelectedAnimals.SequenceEqual(ParseModule.GameStateController.GameState.SelectedAnimals))
             {
                 AchievementTriggers.UnlockNewFavourite();
                 ParseModule.GameStateController.UpdateSelectedAnimals(SelectedAnimals);
