@@ -67,7 +67,7 @@ namespace Player
         /// <summary>The game's start: GameInitialiser on a new GameObject, as the first scene holds it.</summary>
         public static void Start()
         {
-            new GameObject("GameInitialiser").AddComponent<GameInitialiser>();
+            Engine.Execute(() => new GameObject("GameInitialiser").AddComponent<GameInitialiser>());
         }
 
         /// <summary>The folder holding Resources: src beside the working folder or above the program.</summary>
@@ -99,7 +99,7 @@ namespace Player
                     Console.Write(Describe());
                     break;
                 case "call":
-                    Call(words[1], words[2], words.Skip(3).ToArray());
+                    Engine.Execute(() => Call(words[1], words[2], words.Skip(3).ToArray()));
                     Engine.Step();
                     break;
                 case "tap":

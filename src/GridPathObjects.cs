@@ -82,9 +82,11 @@ public class GridPathObjects : MonoBehaviour {
     {
         bool walkingTest = false;
 
-        foreach (PathObject lineAnimal in lineAnimals.Values)
+        // Indexes keys 0 to Count-1. This holds only if the line ids are exactly 0, 1, 2 and so
+        // on; any other id throws.
+        for (int i = 0; i < lineAnimals.Count; i++)
         {
-            if (lineAnimal.walking)
+            if (lineAnimals[i].walking)
             {
                 walkingTest = true;
             }

@@ -1,3 +1,4 @@
+// Stand-in for the device's local notifications: it keeps the pending reminder's due time and logs it; nothing is shown.
 using System;
 using UnityEngine;
 

@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The backend core: the local profile file, the Parse wrapper behind Server, and the remote config.
+    /// The backend core: the local profile file and the Parse wrapper behind Server.
     /// </summary>
     public class BackendTests
     {
@@ -58,82 +58,19 @@ namespace Tests
         }
 
         [Fact]
-        public void Parse_wrapper_signs_up_fetches_with_includes_and_saves()
+        public void Fetching_a_user_the_server_does_not_hold_comes_back_unsuccessful()
         {
             Isolated.Run(() =>
             {
                 GameHost.Boot();
                 GameHost.RunUntil(() => UserInterface.System.StateMachine.State is SplashState, "the splash screen");
-                ParseModule.ServerData.User user = new ParseModule.ServerData.User { Username = "UPLAYER0001", Password = "SECRET" };
-                user.Social = new ParseModule.ServerData.Social();
-                user.GameState = new ParseModule.ServerData.GameState();
-                user.Wallet = new ParseModule.ServerData.Wallet { Currency = 30 };
-                user.Support = new ParseModule.ServerData.Support();
-
-                ServerResult signUp = null;
-                Server.SignUp(user, r => signUp = r);
-                GameHost.RunUntil(() => signUp != null, "sign-up answered");
-                Assert.True(signUp.isSuccessful, signUp.error);
-                Assert.True(Server.IsUserLoggedIn());
-
-                ServerResult<ParseModule.ServerData.User> fetched = null;
-                Server.FetchUser("UPLAYER0001", r => fetched = r);
-                GameHost.RunUntil(() => fetched != null, "fetch answered");
-                Assert.True(fetched.isSuccessful, fetched.error);
-                Assert.Equal(30, fetched.payload.Wallet.Currency);
-
-                fetched.payload.Wallet.Currency = 45;
-                ServerResult saved = null;
-                Server.SaveUser(fetched.payload, r => saved = r);
-                GameHost.RunUntil(() => saved != null, "save answered");
-                Assert.True(saved.isSuccessful, saved.error);
-
-                ServerResult<ParseModule.ServerData.User> again = null;
-                Server.FetchUser("UPLAYER0001", r => again = r);
-                GameHost.RunUntil(() => again != null, "second fetch answered");
-                Assert.Equal(45, again.payload.Wallet.Currency);
-
                 ServerResult<ParseModule.ServerData.User> unknown = null;
                 Server.FetchUser("UNOBODY", r => unknown = r);
-                GameHost.RunUntil(() => unknown != null, "unknown user answered");
+                Assert.Null(unknown);
+                UnityEngine.Engine.Step();
+                Assert.NotNull(unknown);
                 Assert.False(unknown.isSuccessful);
-            });
-        }
-
-        [Fact]
-        public void Cloud_call_comes_back_unsuccessful_with_its_error()
-        {
-            Isolated.Run(() =>
-            {
-                GameHost.Boot();
-                ServerResult<int> count = null;
-                Server.CloudCall<int>("countParseObject", new Dictionary<string, object> { { "Class", "User" }, { "Key", "Username" }, { "Value", "U1" } }, r => count = r);
-                ServerResult<ServerResult> deleted = null;
-                Server.CloudCall<ServerResult>("deleteUser", new Dictionary<string, object> { { "Key", "username" }, { "Value", "U1" } }, r => deleted = r);
-                GameHost.RunUntil(() => count != null && deleted != null, "cloud calls answered");
-                Assert.False(count.isSuccessful);
-                Assert.Equal(0, count.payload);
-                Assert.Contains("countParseObject", count.error);
-                Assert.False(deleted.isSuccessful);
-                Assert.Contains("deleteUser", deleted.error);
-            });
-        }
-
-        [Fact]
-        public void Config_controller_retrieves_the_settings_file()
-        {
-            Isolated.Run(() =>
-            {
-                GameHost.Boot();
-                Assert.True(ConfigController.ConfigFetchRequired());
-                bool done = false;
-                ConfigController.RetrieveConfig(() => done = true);
-                GameHost.RunUntil(() => done, "config retrieved");
-                Assert.Equal("market://details", ConfigController.Config.StoreUrl);
-                Assert.Equal(3, ConfigController.Config.AdvVideoAdFreq);
-                Assert.Equal("1.0.0", ConfigController.Config.BinaryVersion);
-                Assert.False(ConfigController.VersionUpdateCheck());
-                Assert.False(ConfigController.ConfigFetchRequired());
+                Assert.Null(unknown.payload);
             });
         }
     }

@@ -45,11 +45,16 @@ namespace Tests
                 object target = method.IsStatic ? null : Activator.CreateInstance(type, true);
                 MethodInfo copy = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
                     .First(m => m.Name == method.Name);
-                copy.Invoke(target, null);
+                // The body runs as the engine runs a frame's code, so the game's task continuations run at once.
+                Type engine = context.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.Engine", true);
+                Action run = () => copy.Invoke(target, null);
+                engine.GetMethod("Execute").Invoke(null, new object[] { run });
             }
             catch (TargetInvocationException e)
             {
-                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                Exception inner = e;
+                while (inner is TargetInvocationException && inner.InnerException != null) inner = inner.InnerException;
+                ExceptionDispatchInfo.Capture(inner).Throw();
             }
             finally
             {

@@ -79,7 +79,7 @@ namespace Tests
 
                 Object.FindObjectOfType<LosePopupControl>().Retry();
                 GameHost.RunUntil(() => Puzzle.Instance != null && Puzzle.Instance != lost && Puzzle.Instance.PuzzleActive, "the level reopened");
-                Assert.Equal(new LevelData(0, 0, 1).CompareTo(((GameState)StateMachine.State).LevelData), 0);
+                Assert.Equal(0, new LevelData(0, 0, 1).CompareTo(((GameState)StateMachine.State).LevelData));
                 Assert.Equal(moves, Puzzle.Instance.AllowedTurns);
                 Assert.Equal(0, Puzzle.Instance.CompletedPoints);
             });

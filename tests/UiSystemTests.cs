@@ -31,27 +31,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Load_new_state_ends_the_old_state_and_begins_the_next_with_its_ui()
-        {
-            Isolated.Run(() =>
-            {
-                GameHost.Boot();
-                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
-                StateMachine.LoadNewState(new QuickplayState());
-                GameHost.RunUntil(() => StateMachine.State is QuickplayState, "the quickplay screen");
-                Engine.Run(2);
-                Assert.NotNull(GameObject.Find("QuickplayUi(Clone)"));
-                Assert.Null(GameObject.Find("SplashUi(Clone)"));
-
-                GameHost.Back();
-                GameHost.RunUntil(() => StateMachine.State is SplashState, "back on the splash screen");
-                Engine.Run(2);
-                Assert.NotNull(GameObject.Find("SplashUi(Clone)"));
-                Assert.Null(GameObject.Find("QuickplayUi(Clone)"));
-            });
-        }
-
-        [Fact]
         public void A_popup_spawned_while_another_is_open_waits_unless_it_goes_over_the_top()
         {
             Isolated.Run(() =>

@@ -37,15 +37,7 @@ namespace ParseModule
 				Action action;
 				lock (_actions)
 					action = _actions.Dequeue();
-				// One failing callback must not stop the ones queued behind it.
-				try
-				{
-					action();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-				}
+				action();
 			}
 		}
 	}

@@ -116,12 +116,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) { _values[name] = value; }
-
-        public float GetFloat(string name)
-        {
-            object v;
-            return _values.TryGetValue(name, out v) && v is float f ? f : 0f;
-        }
     }
 
     /// <summary>A text or binary resource.</summary>

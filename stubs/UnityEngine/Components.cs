@@ -191,7 +191,6 @@ namespace UnityEngine
         public void Play(bool withChildren) { _playing = true; }
         public void Stop() { _playing = false; }
         public void Stop(bool withChildren) { _playing = false; }
-        public void Pause() { _playing = false; }
         public void Clear() { }
         public void Clear(bool withChildren) { }
         public void Simulate(float t) { }
@@ -232,12 +231,6 @@ namespace UnityEngine
         {
             object v;
             return _parameters.TryGetValue(name, out v) && v is bool b && b;
-        }
-
-        public float GetFloat(string name)
-        {
-            object v;
-            return _parameters.TryGetValue(name, out v) && v is float f ? f : 0f;
         }
 
         public void Play(string stateName) { CurrentState = stateName; }
@@ -330,9 +323,6 @@ namespace UnityEngine
 
         public void Play() { _playing = false; }
         public void Stop() { _playing = false; }
-        public void Pause() { _playing = false; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class AudioListener : Behaviour

@@ -77,9 +77,18 @@ namespace UnityEngine
         /// <summary>Runs one frame, with the frame's task continuations scheduled on the main thread.</summary>
         public static void Step()
         {
-            Task frame = new Task(RunFrame);
-            frame.RunSynchronously(_frameScheduler);
-            if (frame.IsFaulted) ExceptionDispatchInfo.Capture(frame.Exception.InnerException).Throw();
+            Execute(RunFrame);
+        }
+
+        /// <summary>
+        /// Runs host code (the start, a player command, a test's call into the game) as a frame's own code runs:
+        /// the task continuations it schedules run at once, on the main thread.
+        /// </summary>
+        public static void Execute(Action action)
+        {
+            Task run = new Task(action);
+            run.RunSynchronously(_frameScheduler);
+            if (run.IsFaulted) ExceptionDispatchInfo.Capture(run.Exception.InnerException).Throw();
         }
 
         private static void RunFrame()
@@ -416,11 +425,6 @@ namespace UnityEngine
         internal static void CancelInvokes(MonoBehaviour owner, string method)
         {
             _invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return _invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
         }
 
         private static void RunInvokes()

@@ -140,11 +140,6 @@ namespace UnityEngine
         public static bool autorotateToLandscapeRight { get; set; } = true;
     }
 
-    public enum RuntimePlatform
-    {
-        Android = 11
-    }
-
     public enum NetworkReachability
     {
         NotReachable,
@@ -185,9 +180,7 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; }
         public static NetworkReachability internetReachability { get; set; }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static bool isPlaying { get { return true; } }
-        public static string version { get; set; } = "1.0";
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; }
 
@@ -309,12 +302,6 @@ namespace UnityEngine
         {
             JsonElement e;
             return _values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number && e.TryGetInt32(out int v) ? v : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            JsonElement e;
-            return _values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
