@@ -19,7 +19,10 @@ namespace Tests
             GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
             StateMachine.LoadNewState(new GameState(level));
             GameHost.RunUntil(() => StateMachine.State is GameState && Puzzle.Instance != null && Puzzle.Instance.PuzzleActive, "the game screen");
-            Engine.Run(10);
+            Engine.Run(30);
+            // A level that names a tutorial opens its popup first: closed as its button would.
+            foreach (Popup tutorial in PopupMachine.ActivePopups) tutorial.SpawnedControl.Close();
+            GameHost.RunUntil(() => !PopupMachine.IsPopupActive, "the tutorial closed");
         }
 
         [Fact]
@@ -98,6 +101,26 @@ namespace Tests
                 GameHost.RunUntil(() => Puzzle.Instance.CompletedPoints == 1, "the hint's line home");
                 Assert.Equal(hints - 1, GameStateController.GameState.Hints);
                 Assert.True(Puzzle.Instance.lastTime <= timeBefore - 10f + 0.5f, "time left " + Puzzle.Instance.lastTime + " from " + timeBefore);
+            });
+        }
+
+        [Fact]
+        public void The_first_level_with_a_pickup_opens_its_tutorial_and_play_goes_on_once_it_is_closed()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                StateMachine.LoadNewState(new GameState(new LevelData(0, 0, 2)));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<TutorialFoodPopup>() != null, "the pickup tutorial");
+                Engine.Run(30);
+                GameHost.Drag(GameHost.Cells(0, 0, 1, 0, 2, 0, 3, 0, 4, 0));
+                Assert.Equal(0, Puzzle.Instance.CompletedPoints);
+
+                PopupMachine.GetActiveOfType<TutorialFoodPopup>().SpawnedControl.Close();
+                GameHost.RunUntil(() => !PopupMachine.IsPopupActive, "the tutorial closed");
+                GameHost.Drag(GameHost.Cells(0, 0, 1, 0, 2, 0, 3, 0, 4, 0));
+                Assert.Equal(1, Puzzle.Instance.CompletedPoints);
             });
         }
 
