@@ -1,6 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
+using ParseModule.LocalData;
 using UnityEngine;
+using UnityEngine.UI;
 using UserInterface;
+using UserInterface.MessageSlide;
 using UserInterface.System;
 using Xunit;
 
@@ -88,6 +92,31 @@ namespace Tests
                 GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LifePopup>() != null, "the life popup");
                 Engine.Run(30);
                 Assert.True(StateMachine.State is MapState);
+            });
+        }
+
+        [Fact]
+        public void The_message_icon_opens_the_inbox_and_a_support_message_is_laid_out_with_the_slides_after_it()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot(false);
+                List<Message> inbox = new List<Message>
+                {
+                    new Message("Support", "foresthome.fiat.acorn.10") { senderId = "Support" },
+                    new Message("Support", "foresthome.fiat.acorn.21") { senderId = "Support" }
+                };
+                FileIO.WriteToDisk(FileIO.Serialize(inbox, true), "Messages", "");
+                OpenMap();
+                MessageIconListener icon = Object.FindObjectOfType<MessageIconListener>();
+                Assert.Equal("2", icon.GetComponentInChildren<Text>().text);
+
+                icon.OpenMessages();
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<MessagesPopup>() != null, "the messages popup");
+                MessageSlideControl[] slides = Object.FindObjectsOfType<MessageSlideControl>();
+                Assert.Equal(2, slides.Length);
+                // The support avatar is shown without its frame.
+                Assert.All(slides, slide => Assert.False(slide.transform.Find("Frame").GetComponent<Image>().enabled));
             });
         }
 
