@@ -17,9 +17,12 @@ namespace Tests
         {
             GameHost.Boot();
             GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+            // A later quest is reached after the earlier ones were played, and their attempts counted.
+            for (int quest = 0; quest < level.quest; quest++) GameStateController.UpdateLevelAttempts(new LevelData(level.map, quest, 0));
             StateMachine.LoadNewState(new GameState(level));
             GameHost.RunUntil(() => StateMachine.State is GameState && Puzzle.Instance != null && Puzzle.Instance.PuzzleActive, "the game screen");
             Engine.Run(30);
+            Assert.Empty(Engine.Exceptions);
             // A level that names a tutorial opens its popup first: closed as its button would.
             foreach (Popup tutorial in PopupMachine.ActivePopups) tutorial.SpawnedControl.Close();
             GameHost.RunUntil(() => !PopupMachine.IsPopupActive, "the tutorial closed");
