@@ -41,7 +41,7 @@ public class GameState : UiState
         BuildBoard(puzzle);
 
         if (LevelData.isFreeplay)
-            GameStateController.UpdateQpAttempts(LevelData.map, LevelData.level);
+            GameStateController.UpdateQpAttempts(LevelData.map, QuickplayMediator.GetPackLevel(LevelData.map, LevelData.quest, LevelData.level));
         else
         {
             if (LevelData.quest >= 0)

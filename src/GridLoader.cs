@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Reads level files: campaign levels from Resources/Levels/level_{map}_{quest}_{level} (quest -1
-/// for a roadblock's puzzles), quickplay levels from the asset bundles as level_F_{pack}_{level}.
+/// for a roadblock's puzzles), quickplay levels from the asset bundles as
+/// level_F_{pack number}_{level}, the pack number being the sub-pack product's own.
 /// </summary>
 public static class GridLoader
 {
@@ -34,7 +35,7 @@ public static class GridLoader
     public static PuzzleData LoadLevel(LevelData data)
     {
         TextAsset asset = data.isFreeplay
-            ? ParseModule.AssetLibrary.Load<TextAsset>(string.Format(_QUICKPLAY_ASSET, data.map, data.level))
+            ? ParseModule.AssetLibrary.Load<TextAsset>(string.Format(_QUICKPLAY_ASSET, QuickplayMediator.GetPackIndex(data.map, data.quest), data.level))
             : Resources.Load<TextAsset>(LevelPath(data.map, data.quest, data.level));
         if (asset == null)
         {

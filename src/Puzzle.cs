@@ -401,8 +401,9 @@ public class Puzzle : MonoBehaviour
         }
         if (data.isFreeplay)
         {
-            GameStateController.UpdateQpStarCount(data.map, data.level, stars);
-            GameStateController.UpdateQpMovesCount(data.map, data.level, _movesUsed);
+            int packLevel = QuickplayMediator.GetPackLevel(data.map, data.quest, data.level);
+            GameStateController.UpdateQpStarCount(data.map, packLevel, stars);
+            GameStateController.UpdateQpMovesCount(data.map, packLevel, _movesUsed);
             PopupMachine.Spawn(new WinPopup(data, completion, 0f));
             return;
         }

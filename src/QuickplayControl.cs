@@ -24,8 +24,10 @@ public class QuickplayControl : UiControl
 
         for (int i = 0; i < QuickplayMediator.PackCount; i++)
         {
+            int pack = i;
             GameObject button = Instantiate(prefab);
             button.name = "Pack" + i;
+            button.GetComponent<Button>().onClick.AddListener(() => OpenPack(pack));
             button.transform.SetParent(_packContainer, false);
             Text label = button.GetComponentInChildren<Text>();
             if (label != null)

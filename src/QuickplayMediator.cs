@@ -98,12 +98,29 @@ public static class QuickplayMediator
     /// </summary>
     public static int GetLevelStars(int pack, int subPack, int level)
     {
+        return GameStateController.GetQpStarCount(pack, GetPackLevel(pack, subPack, level));
+    }
+
+    /// <summary>
+    /// The level's place in the whole pack: the sizes of the earlier sub-packs added.
+    /// </summary>
+    public static int GetPackLevel(int pack, int subPack, int level)
+    {
         int packLevel = level;
         for (int i = 0; i < subPack; i++)
         {
             packLevel += GetPackSize(pack, i);
         }
-        return GameStateController.GetQpStarCount(pack, packLevel);
+        return packLevel;
+    }
+
+    /// <summary>
+    /// The sub-pack product's own pack number, which names its level files; -1 when there is none.
+    /// </summary>
+    public static int GetPackIndex(int pack, int subPack)
+    {
+        QuickPlayPackProduct product = GetProduct(pack, subPack);
+        return product != null ? product.PackIndex : -1;
     }
 
     public static string GetPackName(int pack)
