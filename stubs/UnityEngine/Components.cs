@@ -209,10 +209,12 @@ namespace UnityEngine
         public bool IsName(string name) { return Animator.StringToHash(name) == _hash; }
     }
 
-    /// <summary>An animator: keeps its parameters and the state last played; no clip is run.</summary>
+    /// <summary>An animator: keeps its parameters and the state last played; no clip is run, so a trigger's state ends at once.</summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+        /// <summary>The state machine behaviours of its controller, as its prefab names them (no controller asset ships).</summary>
+        internal StateMachineBehaviour[] _behaviours = new StateMachineBehaviour[0];
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         public string CurrentState { get; private set; }
@@ -225,7 +227,11 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { _parameters[name] = value; }
         public void SetInteger(string name, int value) { _parameters[name] = value; }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
-        public void SetTrigger(string name) { _parameters[name] = true; }
+        public void SetTrigger(string name)
+        {
+            _parameters[name] = true;
+            foreach (StateMachineBehaviour behaviour in _behaviours) behaviour.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+        }
 
         public bool GetBool(string name)
         {
@@ -238,10 +244,10 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime) { CurrentState = stateName; }
         public void CrossFade(string stateName, float transitionDuration) { CurrentState = stateName; }
 
-        /// <summary>The controller's state machine behaviour of type T: none, as no animator controller is loaded here.</summary>
+        /// <summary>The controller's state machine behaviour of type T, or null.</summary>
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
-            return null;
+            return _behaviours.OfType<T>().FirstOrDefault();
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
