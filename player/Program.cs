@@ -23,6 +23,7 @@ namespace Player
   print                       the current state, the open popups and the active objects with their texts
   call PATH COMPONENT.METHOD [ARG...]
                               call a method on a component of the active object PATH (a name or a/b/c path), as its button would
+  press PATH                  press the button of the active object PATH: the listeners the game gave it run
   tap X Y                     press and release the mouse at world point X,Y
   drag X1 Y1 X2 Y2 [X Y...]   press at the first world point, move through the others, release at the last
   back                        press the back key
@@ -102,6 +103,10 @@ namespace Player
                     Engine.Execute(() => Call(words[1], words[2], words.Skip(3).ToArray()));
                     Engine.Step();
                     break;
+                case "press":
+                    Engine.Execute(() => Active(words[1]).GetComponent<UnityEngine.UI.Button>().onClick.Invoke());
+                    Engine.Step();
+                    break;
                 case "tap":
                     Drag(new[] { Point(words, 1) });
                     break;
@@ -171,8 +176,7 @@ namespace Player
         {
             int dot = target.LastIndexOf('.');
             string componentName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-            GameObject go = Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && (PathOf(g) == path || PathOf(g).EndsWith("/" + path) || g.name == path));
-            if (go == null) throw new ArgumentException("no active object " + path);
+            GameObject go = Active(path);
             Component component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == componentName || c.GetType().FullName == componentName);
             if (component == null) throw new ArgumentException(path + " has no " + componentName);
             MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
@@ -187,6 +191,13 @@ namespace Player
             {
                 Debug.LogException(ex.InnerException);
             }
+        }
+
+        private static GameObject Active(string path)
+        {
+            GameObject go = Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && (PathOf(g) == path || PathOf(g).EndsWith("/" + path) || g.name == path));
+            if (go == null) throw new ArgumentException("no active object " + path);
+            return go;
         }
 
         private static object Convert(string word, Type type)
