@@ -31,11 +31,12 @@ namespace Player
         public static int Main(string[] args)
         {
             string dataFolder = "playerdata";
-            string script = null;
+            string script = null, screen = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length) dataFolder = args[++i];
-                else if (args[i] == "--help") { Console.WriteLine("usage: Player [--data FOLDER] [SCRIPT]\n" + Help); return 0; }
+                else if (args[i] == "--screen" && i + 1 < args.Length) screen = args[++i];
+                else if (args[i] == "--help") { Console.WriteLine("usage: Player [--data FOLDER] [--screen PREFAB] [SCRIPT]\n" + Help); return 0; }
                 else script = args[i];
             }
             Application.dataPath = FindSource();
@@ -43,7 +44,8 @@ namespace Player
             Directory.CreateDirectory(Application.persistentDataPath);
             Debug.ToConsole = true;
             Engine.Reset();
-            Start();
+            if (screen != null) OpenScreen(screen);
+            else Start();
 
             TextReader input = script != null ? new StreamReader(script) : Console.In;
             string line;
@@ -68,6 +70,18 @@ namespace Player
         public static void Start()
         {
             Engine.Execute(() => new GameObject("GameInitialiser").AddComponent<GameInitialiser>());
+        }
+
+        /// <summary>
+        /// A developer's screen opened as its own scene instead of the game's start: the screen's prefab, which the
+        /// scene holds again when the game reloads it.
+        /// </summary>
+        public static void OpenScreen(string prefab)
+        {
+            _ = typeof(GameInitialiser).Assembly; // the game's scripts load before any scene, as in the engine
+            Action open = () => UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefab));
+            Engine.Scenes[Application.loadedLevel.ToString()] = open;
+            Engine.Execute(open);
         }
 
         /// <summary>The folder holding Resources: src beside the working folder or above the program.</summary>

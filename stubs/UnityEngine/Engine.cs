@@ -29,6 +29,12 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by game code inside the loop; each is also logged, as the engine does.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
+        /// <summary>
+        /// What the host puts into a scene when the game loads it, by the name or build index it is loaded by, as a
+        /// scene file holds its objects (the player's --screen); other scenes open empty.
+        /// </summary>
+        public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
+
         /// <summary>Clears the scene, time, input and the loaded resources, and opens an empty scene with its main camera.</summary>
         public static void Reset()
         {
@@ -40,6 +46,7 @@ namespace UnityEngine
             _invokes.Clear();
             _destroyQueue.Clear();
             Exceptions.Clear();
+            Scenes.Clear();
             _pendingScene = null;
             _mouseTarget = null;
             Time.Reset();
@@ -491,6 +498,8 @@ namespace UnityEngine
             foreach (GameObject root in RootObjects().ToArray())
                 if (!root._keepOnLoad) DestroyNow(root);
             SceneLoaded(name, Application._pendingIndex);
+            Action fill;
+            if (Scenes.TryGetValue(name, out fill)) fill();
         }
 
         private static void SceneLoaded(string name, int index)

@@ -202,7 +202,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        public string text { get; set; } = "";
     }
 
     public class ScrollRect : UIBehaviour
