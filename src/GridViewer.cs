@@ -34,9 +34,11 @@ public class GridViewer : MonoBehaviour
         loadedPuzzle = puzzle;
         _advancedRender = advanced;
         // The advanced view always rebuilds the grid, since the next puzzle may be a different
-        // size; the plain path reuses it and only clears the sprites.
+        // size; the plain path reuses it and only clears the sprites. Either way the last puzzle's
+        // bridges go.
         if (grid != null && advanced)
         {
+            ClearGrid();
             for (int i = 0; i < grid.Length; i++)
             {
                 Destroy(grid[i].gameObject);

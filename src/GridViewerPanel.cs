@@ -11,9 +11,10 @@ public class GridViewerPanel : MonoBehaviour
 
     string FolderPath { get { return Application.dataPath + "/DevTools/ProceduralGenerator/GeneratedLevels"; } }
     /// <summary>
-    /// Re-listed on every access, so Max and Files always follow deletions.
+    /// Re-listed on every access, so Max and Files always follow deletions; sorted by name, as not every system
+    /// lists a folder in that order.
     /// </summary>
-    private string[] Files { get { return Directory.GetFiles(FolderPath, "*.bytes"); } }
+    private string[] Files { get { return Directory.GetFiles(FolderPath, "*.bytes").OrderBy(f => f).ToArray(); } }
     int Max { get { return Files.Length - 1; } }
     string loadedPuzzle;
 
@@ -40,8 +41,8 @@ public class GridViewerPanel : MonoBehaviour
 
         GridViewer.Instance.Loadlevel(puzzle, blockedPoints, advanced:true);
 
-        // Splits on backslash only, as returned on Windows; elsewhere the whole path is shown.
-        string[] fileSplit = loadedPuzzle.Split("\\"[0]);
+        // Splits on either separator, so only the file name is shown.
+        string[] fileSplit = loadedPuzzle.Split('\\', '/');
         text.text = "Index: " + index + " " + fileSplit.Last();
     }
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 public class KillDuplicatePuzzles : MonoBehaviour
 {
@@ -15,9 +16,9 @@ public class KillDuplicatePuzzles : MonoBehaviour
         for (int i = 0; i < paths.Length; i++)
         {
             PuzzleData puzzle = FileIO.Deserialize<PuzzleData>(File.ReadAllBytes(paths[i]));
-            // List Contains compares line lists with their default equality, so a freshly
-            // deserialised puzzle is matched only if that comparison holds for distinct instances.
-            if (loadedPuzzles.Contains(puzzle.lineData))
+            // A duplicate has the same lines, cell for cell, as a puzzle loaded before it.
+            if (loadedPuzzles.Exists(lines => lines.Count == puzzle.lineData.Count
+                && lines.Zip(puzzle.lineData, (a, b) => a.SequenceEqual(b)).All(same => same)))
             {
                 File.Delete(paths[i]);
                 guard++;
