@@ -2,7 +2,8 @@ using UserInterface.System;
 
 /// <summary>
 /// The landing screen, reached after the download screen and from the menus. A popup given to the
-/// constructor opens once the screen is up; the back key asks to quit the app.
+/// constructor opens once the screen is up, under the update popup when the build is out of date; the
+/// back key asks to quit the app.
 /// </summary>
 public class SplashState : UiState
 {
@@ -35,6 +36,9 @@ public class SplashState : UiState
         {
             PopupMachine.Spawn(_shownAfterLoad);
         }
+
+        // A build older than the config's BinaryVersion is held on the update popup.
+        OldVersionPopup.VersionCheck();
     }
 
     public override void Escape()

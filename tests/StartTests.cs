@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using ParseModule;
 using UnityEngine;
 using UserInterface;
 using UserInterface.System;
@@ -54,6 +56,37 @@ namespace Tests
                 UnityEngine.Object.FindObjectOfType<AppExitConfirmationPopupControl>().ConfirmQuit();
                 Engine.Run(30);
                 Assert.True(Application.QuitRequested);
+            });
+        }
+
+        [Fact]
+        public void The_start_reads_the_remote_settings_file()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                Assert.Equal("market://details", ConfigController.Config.StoreUrl);
+                Assert.Equal("1.0.0", ConfigController.Config.BinaryVersion);
+                Assert.Equal("http://localhost/bundles", ConfigController.Config.FileServerPrefix);
+            });
+        }
+
+        [Fact]
+        public void A_newer_binary_version_holds_the_splash_screen_on_the_update_popup_whose_back_key_opens_the_store()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                string settings = Path.Combine(GameHost.DataFolder, "newer.json");
+                File.WriteAllText(settings, "{\"BinaryVersion\": \"99.0\", \"StoreUrl\": \"market://details?id=newer\"}");
+                Parse.ParseConfig.SettingsFile = settings;
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<OldVersionPopup>() != null, "the update popup");
+                Assert.IsType<SplashState>(StateMachine.State);
+                Engine.Run(30);
+                GameHost.Back();
+                Assert.Equal(new[] { "market://details?id=newer" }, Application.OpenedUrls);
+                Assert.NotNull(PopupMachine.GetActiveOfType<OldVersionPopup>());
             });
         }
     }

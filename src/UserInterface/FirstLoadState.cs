@@ -51,11 +51,15 @@ namespace UserInterface
             _loadControl.SetMessageDisplay(I2.Loc.ScriptLocalization.Get("LDING_Loading"));
 
             _loadsEnded = 0;
-            // Five FinishLoad calls are expected on every path: after social init, after game
-            // service login or skip, after the backend user login, in FinalizeLogin, and after the
-            // product refresh. Adding or removing a FinishLoad call without changing this count
-            // either closes the loader early or never closes it.
-            _loadsStarted = 5; //MUST UPDATE THIS EVERYTIME A LOAD IS ADDED
+            // Six FinishLoad calls are expected on every path: after the config retrieval, after
+            // social init, after game service login or skip, after the backend user login, in
+            // FinalizeLogin, and after the product refresh. Adding or removing a FinishLoad call
+            // without changing this count either closes the loader early or never closes it.
+            _loadsStarted = 6; //MUST UPDATE THIS EVERYTIME A LOAD IS ADDED
+
+            // The remote settings (store address, newest version, file server) are read before
+            // the download and landing screens use them.
+            ParseModule.ConfigController.RetrieveConfig(FinishLoad);
 
             SocialConduit.Init((SocialModule.Result result) =>
                 {
@@ -75,8 +79,8 @@ namespace UserInterface
                     SocialModule.GameService.Service.Init(GameServiceCallback);
                     FinishLoad();
                 });
-            // At this point no load has ended and five have started, so this check does nothing on
-            // the normal path. It only ends the loader right away if _loadsStarted is ever set to
+            // At this point not all six loads have ended, so this check does nothing on the normal
+            // path. It only ends the loader right away if _loadsStarted is ever set to
             // zero.
             CheckLoaded();
         }
