@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using I2.Loc;
 using UnityEngine;
 using UserInterface.System;
 
@@ -154,14 +153,15 @@ namespace Ads
         }
 
         /// <summary>
-        /// True when an ad is ready; when none is and showError is set, the player is told so.
+        /// True when an ad is ready; when none is and showError is set, a warning is logged. The
+        /// callers tell the player themselves.
         /// </summary>
         public bool IsAvailable(bool showError = true)
         {
             bool available = _ad.IsAvailable();
             if (!available && showError)
             {
-                PopupMachine.Spawn(new GenericTextPopup(ScriptLocalization.Get("GSTORE_Fail"), ScriptLocalization.Get("ADFAIL_None"), ScriptLocalization.Get("GSTORE_Okay")));
+                Debug.LogWarning("AdVendor : " + _adId + " has no ad available.");
             }
             return available;
         }
