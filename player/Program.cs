@@ -236,6 +236,8 @@ namespace Player
             if (label != null && label.enabled && label.text.Length > 0) text.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
             TextMesh mesh = go.GetComponent<TextMesh>();
             if (mesh != null && mesh.text.Length > 0) text.Append(" \"" + mesh.text.Replace("\n", "\\n") + "\"");
+            UnityEngine.UI.Toggle toggle = go.GetComponent<UnityEngine.UI.Toggle>();
+            if (toggle != null) text.Append(toggle.isOn ? " (on)" : " (off)");
             Collider collider = go.GetComponent<Collider>();
             if (collider != null && collider.enabled)
                 text.Append(string.Format(CultureInfo.InvariantCulture, " at {0:0.##} {1:0.##}", collider.bounds.center.x, collider.bounds.center.y));
