@@ -61,6 +61,7 @@ namespace Player
                     Console.WriteLine("error: " + ex.Message);
                 }
             }
+            Quit();
             return 0;
         }
 
@@ -68,6 +69,12 @@ namespace Player
         public static void Start()
         {
             Engine.Execute(() => new GameObject("GameInitialiser").AddComponent<GameInitialiser>());
+        }
+
+        /// <summary>The end of the run: the game hears that the player leaves it.</summary>
+        public static void Quit()
+        {
+            Engine.Execute(Engine.Quit);
         }
 
         /// <summary>The folder holding Resources: src beside the working folder or above the program.</summary>
@@ -114,6 +121,7 @@ namespace Player
                     Back();
                     break;
                 case "quit":
+                    Quit();
                     return false;
                 default:
                     Console.WriteLine(Help);

@@ -35,6 +35,21 @@ public class GameInitialiser : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The player leaves the game: the local user is saved, so nothing bought since the last save
+	/// point is lost.
+	/// </summary>
+	private void OnApplicationPause(bool paused)
+	{
+		if (paused)
+			UserController.Save();
+	}
+
+	private void OnApplicationQuit()
+	{
+		UserController.Save();
+	}
+
+	/// <summary>
 	/// Registers the server classes, so queries and the current user come back as them, and points
 	/// the config at the settings file.
 	/// </summary>

@@ -125,5 +125,11 @@ namespace Tests
         {
             Player.Program.Back();
         }
+
+        /// <summary>Ends the run as the player's quit does: the game hears that the player leaves it.</summary>
+        public static void Quit()
+        {
+            Player.Program.Quit();
+        }
     }
 }

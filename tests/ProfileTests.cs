@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using ParseModule;
+using Purchasing;
 using UnityEngine;
 using UserInterface.System;
 using Xunit;
@@ -39,6 +41,28 @@ namespace Tests
                 GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
                 Assert.Equal((string)AppContext.GetData("ProfileTests.Username"), UserController.LocalUser.Username);
                 Assert.Equal(30, WalletController.Currency);
+            }, folder);
+        }
+
+        [Fact]
+        public void Hints_bought_with_acorns_are_kept_when_the_game_quits_straight_after()
+        {
+            string folder = Isolated.NewDataFolder();
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                HintsProduct hints = new HintsProduct("foresthome.virtual.hints.3", "3", new Dictionary<Currency, int> { { Currency.Virtual, 6 } }, 3, ProductDisplayStatus.None, 1f, DateTime.MaxValue);
+                new VirtualTransaction(hints).Purchase((result, receipt) => hints.Apply());
+                Assert.Equal(6, GameStateController.GameState.Hints);
+                GameHost.Quit();
+            }, folder);
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                Assert.Equal(6, GameStateController.GameState.Hints);
+                Assert.Equal(24, WalletController.Currency);
             }, folder);
         }
 

@@ -126,6 +126,13 @@ namespace UnityEngine
             return condition();
         }
 
+        /// <summary>Ends the run as a player leaving the game does: OnApplicationPause(true), then OnApplicationQuit, to every live object.</summary>
+        public static void Quit()
+        {
+            foreach (GameObject go in SceneObjects()) Messages.Send(go, "OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
+            foreach (GameObject go in SceneObjects()) Messages.Send(go, "OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
+        }
+
         /// <summary>The live objects of the scene, in creation order.</summary>
         public static IEnumerable<GameObject> SceneObjects()
         {
