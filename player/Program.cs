@@ -22,7 +22,8 @@ namespace Player
   seconds S                   run S seconds of frames
   print                       the current state, the open popups and the active objects with their texts
   call PATH COMPONENT.METHOD [ARG...]
-                              call a method on a component of the active object PATH (a name or a/b/c path), as its button would
+                              call a method on a component of the active object PATH (a name or a/b/c path) or above it, as its
+                              button would; on a button's own path, the button is selected and the mouse released, as a tap does
   tap X Y                     press and release the mouse at world point X,Y
   drag X1 Y1 X2 Y2 [X Y...]   press at the first world point, move through the others, release at the last
   back                        press the back key
@@ -181,7 +182,16 @@ namespace Player
             string componentName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             GameObject go = Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && (PathOf(g) == path || PathOf(g).EndsWith("/" + path) || g.name == path));
             if (go == null) throw new ArgumentException("no active object " + path);
-            Component component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == componentName || c.GetType().FullName == componentName);
+            if (go.GetComponent<UnityEngine.UI.Selectable>() != null && UnityEngine.EventSystems.EventSystem.current != null)
+            {
+                // A button's own path: it is selected and the mouse released, as a tap on it does; its handler is on it or above it.
+                UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(go);
+                Input.SetMouseButton(0, false);
+                Engine.Step();
+            }
+            Component component = null;
+            for (Transform t = go.transform; t != null && component == null; t = t.parent)
+                component = t.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == componentName || c.GetType().FullName == componentName);
             if (component == null) throw new ArgumentException(path + " has no " + componentName);
             MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);

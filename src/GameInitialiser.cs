@@ -3,13 +3,15 @@ using Parse;
 using ParseModule;
 using ParseModule.ServerData;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UserInterface;
 using UserInterface.System;
 
 /// <summary>
 /// The start of the program, on the first scene: creates the objects that scene holds, kept
-/// across scene loads, initialises Parse from the settings file, and then opens the first load
-/// screen.
+/// across scene loads (the UI event system and the tap sound among them), initialises Parse from
+/// the settings file, and then opens the first load screen; it saves the user when the player
+/// leaves the game.
 /// </summary>
 public class GameInitialiser : MonoBehaviour
 {
@@ -21,6 +23,8 @@ public class GameInitialiser : MonoBehaviour
 		gameObject.AddComponent<AssetDownloader>();
 		gameObject.AddComponent<AssetCache>();
 		gameObject.AddComponent<LifeTracker>();
+		gameObject.AddComponent<EventSystem>();
+		gameObject.AddComponent<CheckUIButton>();
 		if (AudioPool.Instance == null)
 			gameObject.AddComponent<AudioPool>();
 		InitialiseParse();

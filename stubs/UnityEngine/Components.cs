@@ -306,7 +306,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>An audio source: keeps its clip, volume and flags; plays nothing on this host.</summary>
+    /// <summary>An audio source: keeps its clip, volume and flags; plays nothing on this host, and logs what it would play.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -321,7 +321,11 @@ namespace UnityEngine
             get { return _playing; }
         }
 
-        public void Play() { _playing = false; }
+        public void Play()
+        {
+            _playing = false;
+            Debug.Log("AudioSource.Play: " + (clip != null ? clip.name : "no clip") + (mute ? " (muted)" : ""));
+        }
         public void Stop() { _playing = false; }
     }
 

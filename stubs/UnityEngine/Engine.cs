@@ -456,6 +456,8 @@ namespace UnityEngine
         {
             if (Input.GetMouseButtonDown(0))
             {
+                // A press on the world, not on a UI object, clears the UI selection, as the input module does.
+                if (EventSystems.EventSystem.current != null) EventSystems.EventSystem.current.SetSelectedGameObject(null);
                 _mouseTarget = null;
                 Camera cam = Camera.main;
                 RaycastHit hit;

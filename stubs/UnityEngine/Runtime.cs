@@ -97,10 +97,13 @@ namespace UnityEngine
             return 0f;
         }
 
-        /// <summary>Host: presses or releases a mouse button at the current mouse position.</summary>
+        /// <summary>
+        /// Host: presses or releases a mouse button at the current mouse position. A release without a press is the
+        /// end of a tap on a UI button, whose press the event system took.
+        /// </summary>
         public static void SetMouseButton(int button, bool pressed)
         {
-            if (_mouse[button] == pressed) return;
+            if (pressed && _mouse[button]) return;
             _mouse[button] = pressed;
             if (pressed) _mouseDown[button] = true;
             else _mouseUp[button] = true;

@@ -42,11 +42,21 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    /// <summary>The UI event system: holds the selected object.</summary>
+    /// <summary>The UI event system: holds the selected object; the first one enabled is the current one.</summary>
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            currentSelectedGameObject = selected;
+        }
+
+        private void OnEnable()
+        {
+            if (current == null) current = this;
+        }
     }
 }
 
