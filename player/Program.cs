@@ -22,7 +22,8 @@ namespace Player
   seconds S                   run S seconds of frames
   print                       the current state, the open popups and the active objects with their texts
   call PATH COMPONENT.METHOD [ARG...]
-                              call a method on a component of the active object PATH (a name or a/b/c path), as its button would
+                              call a method on a component of the active object PATH (a name or a/b/c path) or above it, as its
+                              button would; on a button's own path, the button is selected and the mouse released, as a tap does
   press PATH                  press the button of the active object PATH: the listeners the game gave it run
   tap X Y                     press and release the mouse at world point X,Y
   drag X1 Y1 X2 Y2 [X Y...]   press at the first world point, move through the others, release at the last
@@ -64,6 +65,7 @@ namespace Player
                     Console.WriteLine("error: " + ex.Message);
                 }
             }
+            Quit();
             return 0;
         }
 
@@ -83,6 +85,12 @@ namespace Player
             Action open = () => UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefab));
             Engine.Scenes[Application.loadedLevel.ToString()] = open;
             Engine.Execute(open);
+        }
+
+        /// <summary>The end of the run: the game hears that the player leaves it.</summary>
+        public static void Quit()
+        {
+            Engine.Execute(Engine.Quit);
         }
 
         /// <summary>The folder holding Resources: src beside the working folder or above the program.</summary>
@@ -133,6 +141,7 @@ namespace Player
                     Back();
                     break;
                 case "quit":
+                    Quit();
                     return false;
                 default:
                     Console.WriteLine(Help);
@@ -191,7 +200,16 @@ namespace Player
             int dot = target.LastIndexOf('.');
             string componentName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
             GameObject go = Active(path);
-            Component component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == componentName || c.GetType().FullName == componentName);
+            if (go.GetComponent<UnityEngine.UI.Selectable>() != null && UnityEngine.EventSystems.EventSystem.current != null)
+            {
+                // A button's own path: it is selected and the mouse released, as a tap on it does; its handler is on it or above it.
+                UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(go);
+                Input.SetMouseButton(0, false);
+                Engine.Step();
+            }
+            Component component = null;
+            for (Transform t = go.transform; t != null && component == null; t = t.parent)
+                component = t.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == componentName || c.GetType().FullName == componentName);
             if (component == null) throw new ArgumentException(path + " has no " + componentName);
             MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
@@ -261,6 +279,8 @@ namespace Player
             if (label != null && label.enabled && label.text.Length > 0) text.Append(" \"" + label.text.Replace("\n", "\\n") + "\"");
             TextMesh mesh = go.GetComponent<TextMesh>();
             if (mesh != null && mesh.text.Length > 0) text.Append(" \"" + mesh.text.Replace("\n", "\\n") + "\"");
+            UnityEngine.UI.Toggle toggle = go.GetComponent<UnityEngine.UI.Toggle>();
+            if (toggle != null) text.Append(toggle.isOn ? " (on)" : " (off)");
             Collider collider = go.GetComponent<Collider>();
             if (collider != null && collider.enabled)
                 text.Append(string.Format(CultureInfo.InvariantCulture, " at {0:0.##} {1:0.##}", collider.bounds.center.x, collider.bounds.center.y));

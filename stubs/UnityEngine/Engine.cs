@@ -133,6 +133,13 @@ namespace UnityEngine
             return condition();
         }
 
+        /// <summary>Ends the run as a player leaving the game does: OnApplicationPause(true), then OnApplicationQuit, to every live object.</summary>
+        public static void Quit()
+        {
+            foreach (GameObject go in SceneObjects()) Messages.Send(go, "OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
+            foreach (GameObject go in SceneObjects()) Messages.Send(go, "OnApplicationQuit", null, SendMessageOptions.DontRequireReceiver);
+        }
+
         /// <summary>The live objects of the scene, in creation order.</summary>
         public static IEnumerable<GameObject> SceneObjects()
         {
@@ -456,6 +463,8 @@ namespace UnityEngine
         {
             if (Input.GetMouseButtonDown(0))
             {
+                // A press on the world, not on a UI object, clears the UI selection, as the input module does.
+                if (EventSystems.EventSystem.current != null) EventSystems.EventSystem.current.SetSelectedGameObject(null);
                 _mouseTarget = null;
                 Camera cam = Camera.main;
                 RaycastHit hit;
