@@ -24,7 +24,10 @@ public struct LevelData
 		get { return MapConstants.GlobalQuestNumber(map, quest); }
 	}
 
-	public LevelData(int map) : this(map, 0, 0, string.Empty)
+	/// <summary>
+	/// The first puzzle of the map's roadblock.
+	/// </summary>
+	public LevelData(int map) : this(map, -1, 0, string.Empty)
 	{
 	}
 

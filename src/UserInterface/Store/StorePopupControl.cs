@@ -56,6 +56,8 @@ namespace UserInterface.Store
             }
 
             ProductSlideControl slide = Instantiate(prefab);
+            // Named after its product, so the tiles of one store can be told apart.
+            slide.name = product.id;
             slide.transform.SetParent(_slideContainer, false);
             slide.SetData(new ProductSlideData { product = product, currency = currency, type = type });
         }
