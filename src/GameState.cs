@@ -11,6 +11,12 @@ using UserInterface.System;
 /// </summary>
 public class GameState : UiState
 {
+    /// <summary>
+    /// The moves boost (accepted from a friend's Moves message or bought) adds this share, in
+    /// percent and rounded up, to the next campaign or roadblock level's moves.
+    /// </summary>
+    private const int _MOVES_BOOST_PERCENT = 20;
+
     public GameState(LevelData data)
     {
         LevelData = data;
@@ -63,7 +69,14 @@ public class GameState : UiState
             packages.Add(0);
         GridSprites.Instance.InitialiseSprites(packages);
 
-        Puzzle.Instance.InitPuzzle(puzzle, lineCount, puzzle.moves, size.x * size.y, LevelData.isFreeplay);
+        int moves = puzzle.moves;
+        // The boost is used up by the level it is added to.
+        if (!LevelData.isFreeplay && GameStateController.GameState.MovesBoost == 1)
+        {
+            moves += UnityEngine.Mathf.CeilToInt(moves * _MOVES_BOOST_PERCENT / 100f);
+            GameStateController.GameState.MovesBoost = 0;
+        }
+        Puzzle.Instance.InitPuzzle(puzzle, lineCount, moves, size.x * size.y, LevelData.isFreeplay);
 
         Grid grid = GetControl<Grid>();
         GridElement[] cells = grid.Init(size);

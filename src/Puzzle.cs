@@ -39,12 +39,6 @@ public class Puzzle : MonoBehaviour
     [SerializeField]
     private float _hintTimePenalty = 10f;
 
-    /// <summary>
-    /// The moves boost (accepted from a friend's Moves message or bought) adds this share, in
-    /// percent and rounded up, to the next campaign or roadblock level's moves.
-    /// </summary>
-    private const int _MOVES_BOOST_PERCENT = 20;
-
     [SerializeField]
     private Text _movesText;
 
@@ -124,12 +118,6 @@ public class Puzzle : MonoBehaviour
         _data = puzzle;
         RequiredPoints = lineCount;
         AllowedTurns = moves;
-        // The boost is used up by the level it is added to.
-        if (!quickPlay && GameStateController.GameState.MovesBoost == 1)
-        {
-            AllowedTurns += Mathf.CeilToInt(moves * _MOVES_BOOST_PERCENT / 100f);
-            GameStateController.GameState.MovesBoost = 0;
-        }
         _cellCount = cellCount;
         IsQuickPlay = quickPlay;
         IsRoadblock = false;

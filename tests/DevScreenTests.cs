@@ -44,6 +44,25 @@ namespace Tests
         }
 
         [Fact]
+        public void The_viewer_opens_on_the_first_generated_level_and_steps_to_the_next()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot(false);
+                Player.Program.OpenScreen("GridViewer");
+                Engine.Run(2);
+                UnityEngine.UI.Text fileName = GameObject.Find("FileName").GetComponent<UnityEngine.UI.Text>();
+                Assert.Equal("Index: 0 Puzzle 0.bytes", fileName.text);
+                Assert.True(Puzzle.Instance.RequiredPoints > 0);
+
+                Object.FindObjectOfType<GridViewerPanel>().OffsetPuzzle(1);
+                Engine.Run(2);
+                Assert.Equal("Index: 1 Puzzle 1.bytes", fileName.text);
+                Assert.Empty(Engine.Exceptions);
+            });
+        }
+
+        [Fact]
         public void KillDuplicatePuzzles_deletes_a_level_with_the_same_lines_as_another()
         {
             Isolated.Run(() =>

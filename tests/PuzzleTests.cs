@@ -12,10 +12,10 @@ namespace Tests
     /// </summary>
     public class PuzzleTests
     {
-        /// <summary>Boots to the splash screen, then opens the game screen for the level.</summary>
-        private static void OpenLevel(LevelData level)
+        /// <summary>Boots (unless booted) to the splash screen, then opens the game screen for the level.</summary>
+        private static void OpenLevel(LevelData level, bool boot = true)
         {
-            GameHost.Boot();
+            if (boot) GameHost.Boot();
             GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
             // A later quest is reached after the earlier ones were played, and their attempts counted.
             for (int quest = 0; quest < level.quest; quest++) GameStateController.UpdateLevelAttempts(new LevelData(level.map, quest, 0));
@@ -49,6 +49,20 @@ namespace Tests
                 Assert.Equal(3, StorageMediator.GetStars(new LevelData(0, 0, 0)));
                 Assert.True(StorageMediator.GetScore(0, 0, 0).score > 0);
                 Assert.True(StorageMediator.Progress.CompareTo(new LevelData(0, 0, 0)) >= 0);
+            });
+        }
+
+        [Fact]
+        public void A_moves_boost_adds_to_the_next_level_s_moves_and_is_used_up()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                GameStateController.UpdateVirtualGoods(GameStateController.VirtualGoodType.MovesPercent);
+                OpenLevel(new LevelData(0, 0, 0), false);
+                Assert.Equal(5, Puzzle.Instance.AllowedTurns);
+                Assert.Equal(0, GameStateController.GameState.MovesBoost);
             });
         }
 
