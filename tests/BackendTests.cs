@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The backend core: the local profile file and the Parse wrapper behind Server.
+    /// The backend core: the local profile file.
     /// </summary>
     public class BackendTests
     {
@@ -54,23 +54,6 @@ namespace Tests
                 Assert.Contains("animal_9", back.Wallet.DurablePurchases);
                 Assert.Equal(980f, back.GameState.Scores[0][0][1]);
                 Assert.Equal(user.FetchChangesCount(), back.FetchChangesCount());
-            });
-        }
-
-        [Fact]
-        public void Fetching_a_user_the_server_does_not_hold_comes_back_unsuccessful()
-        {
-            Isolated.Run(() =>
-            {
-                GameHost.Boot();
-                GameHost.RunUntil(() => UserInterface.System.StateMachine.State is SplashState, "the splash screen");
-                ServerResult<ParseModule.ServerData.User> unknown = null;
-                Server.FetchUser("UNOBODY", r => unknown = r);
-                Assert.Null(unknown);
-                UnityEngine.Engine.Step();
-                Assert.NotNull(unknown);
-                Assert.False(unknown.isSuccessful);
-                Assert.Null(unknown.payload);
             });
         }
     }

@@ -76,22 +76,42 @@ namespace Tests
             });
         }
 
+        private static void OpenLifePopupWithNoLivesLeft()
+        {
+            OpenMap();
+            ParseModule.GameStateController.UpdateVirtualGoods(ParseModule.GameStateController.VirtualGoodType.Life, -LifeTracker.Instance.Life);
+            Assert.Equal(0, LifeTracker.Instance.Life);
+            GameHost.Tap(Center(QuestIcons()[0]));
+            GameHost.RunUntil(() => PopupMachine.GetActiveOfType<QuestPopup>() != null, "the quest popup");
+            Engine.Run(30);
+
+            Object.FindObjectOfType<QuestPopupControl>().PlayLevel();
+            GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LifePopup>() != null, "the life popup");
+            Engine.Run(30);
+        }
+
         [Fact]
         public void With_no_lives_left_play_opens_the_life_popup_instead_of_the_level()
         {
             Isolated.Run(() =>
             {
-                OpenMap();
-                ParseModule.GameStateController.UpdateVirtualGoods(ParseModule.GameStateController.VirtualGoodType.Life, -LifeTracker.Instance.Life);
-                Assert.Equal(0, LifeTracker.Instance.Life);
-                GameHost.Tap(Center(QuestIcons()[0]));
-                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<QuestPopup>() != null, "the quest popup");
-                Engine.Run(30);
-
-                Object.FindObjectOfType<QuestPopupControl>().PlayLevel();
-                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LifePopup>() != null, "the life popup");
-                Engine.Run(30);
+                OpenLifePopupWithNoLivesLeft();
                 Assert.True(StateMachine.State is MapState);
+            });
+        }
+
+        [Fact]
+        public void The_life_popup_refills_the_lives_for_acorns_once_confirmed()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLifePopupWithNoLivesLeft();
+                Object.FindObjectOfType<LifePopupControl>().FillLife();
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LifePurchasePopup>() != null, "the refill confirmation");
+                Engine.Run(30);
+                Object.FindObjectOfType<LifePurchasePopupControl>().Confirm();
+                GameHost.RunUntil(() => LifeTracker.Instance.Life == LifeTracker.MaxLives, "the lives refilled");
+                Assert.Equal(18, ParseModule.WalletController.Currency);
             });
         }
 

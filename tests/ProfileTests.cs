@@ -1,10 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using ParseModule;
-using Purchasing;
 using UnityEngine;
+using UserInterface.ProductSlide;
 using UserInterface.System;
 using Xunit;
 
@@ -45,24 +44,29 @@ namespace Tests
         }
 
         [Fact]
-        public void Hints_bought_with_acorns_are_kept_when_the_game_quits_straight_after()
+        public void Hints_bought_in_the_hint_store_are_kept_when_the_game_quits_straight_after()
         {
             string folder = Isolated.NewDataFolder();
             Isolated.Run(() =>
             {
                 GameHost.Boot();
                 GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
-                HintsProduct hints = new HintsProduct("foresthome.virtual.hints.3", "3", new Dictionary<Currency, int> { { Currency.Virtual, 6 } }, 3, ProductDisplayStatus.None, 1f, DateTime.MaxValue);
-                new VirtualTransaction(hints).Purchase((result, receipt) => hints.Apply());
-                Assert.Equal(6, GameStateController.GameState.Hints);
+                GameStateController.UpdateVirtualGoods(GameStateController.VirtualGoodType.Hint, -GameStateController.GameState.Hints);
+                StateMachine.LoadNewState(new GameState(new LevelData(0, 0, 0)));
+                GameHost.RunUntil(() => Puzzle.Instance != null && Puzzle.Instance.PuzzleActive && !PopupMachine.IsPopupActive, "the game screen");
+                Puzzle.Instance.UseHint();
+                GameHost.RunUntil(() => GameObject.Find("foresthome.virtual.hints.3") != null, "the hint store's 3-hint tile");
+                Engine.Run(30);
+                GameObject.Find("foresthome.virtual.hints.3").GetComponent<ProductSlideControl>().PurchaseProduct();
+                Assert.Equal(3, GameStateController.GameState.Hints);
                 GameHost.Quit();
             }, folder);
             Isolated.Run(() =>
             {
                 GameHost.Boot();
                 GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
-                Assert.Equal(6, GameStateController.GameState.Hints);
-                Assert.Equal(24, WalletController.Currency);
+                Assert.Equal(3, GameStateController.GameState.Hints);
+                Assert.Equal(20, WalletController.Currency);
             }, folder);
         }
 

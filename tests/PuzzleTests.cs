@@ -106,6 +106,34 @@ namespace Tests
         }
 
         [Fact]
+        public void Extra_moves_bought_on_the_lose_popup_cost_acorns_and_too_few_acorns_open_the_gold_store()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 0, 0));
+                for (int i = Puzzle.Instance.AllowedTurns; i > 0; i--) GameHost.Drag(GameHost.Cells(0, 0, 1, 0));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LosePopup>() != null, "the lose popup");
+                Engine.Run(30);
+                Object.FindObjectOfType<LosePopupControl>().BuyMoves();
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<PurchaseSuccessPopup>() != null, "the purchase's success popup");
+                Engine.Run(30);
+                PopupMachine.GetActiveOfType<PurchaseSuccessPopup>().SpawnedControl.Close();
+                GameHost.RunUntil(() => !PopupMachine.IsPopupActive, "the popups closed");
+                Assert.Equal(3, Puzzle.Instance.AllowedTurns);
+                Assert.Equal(20, WalletController.Currency);
+
+                WalletController.Currency = 5;
+                for (int i = 0; i < 3; i++) GameHost.Drag(GameHost.Cells(0, 0, 1, 0));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LosePopup>() != null, "the lose popup again");
+                Engine.Run(30);
+                Object.FindObjectOfType<LosePopupControl>().BuyMoves();
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<UserInterface.Store.StorePopup>() != null, "the gold store");
+                Assert.Equal(0, Puzzle.Instance.AllowedTurns);
+                Assert.Equal(5, WalletController.Currency);
+            });
+        }
+
+        [Fact]
         public void A_hint_draws_a_line_and_costs_a_hint_and_its_time_penalty()
         {
             Isolated.Run(() =>
