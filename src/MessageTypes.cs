@@ -217,7 +217,7 @@ public class SupportMessageLogic : MessageLogic
 	
 	public override MessageSlideData CreateMessageData(LinkedMessage linkedMessage)
 	{
-		Product purchase = ProductList.AllProducts[linkedMessage.message.payload];
+		ProductList.AllProducts.TryGetValue(linkedMessage.message.payload, out Product purchase);
 		
 		string title = MessageTitle;
 		string subText = purchase != null

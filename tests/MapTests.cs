@@ -103,20 +103,23 @@ namespace Tests
                 GameHost.Boot(false);
                 List<Message> inbox = new List<Message>
                 {
+                    new Message("Support", "no.such.product") { senderId = "Support" },
                     new Message("Support", "foresthome.fiat.acorn.10") { senderId = "Support" },
                     new Message("Support", "foresthome.fiat.acorn.21") { senderId = "Support" }
                 };
                 FileIO.WriteToDisk(FileIO.Serialize(inbox, true), "Messages", "");
                 OpenMap();
                 MessageIconListener icon = Object.FindObjectOfType<MessageIconListener>();
-                Assert.Equal("2", icon.GetComponentInChildren<Text>().text);
+                Assert.Equal("3", icon.GetComponentInChildren<Text>().text);
 
                 icon.OpenMessages();
                 GameHost.RunUntil(() => PopupMachine.GetActiveOfType<MessagesPopup>() != null, "the messages popup");
-                MessageSlideControl[] slides = Object.FindObjectsOfType<MessageSlideControl>();
-                Assert.Equal(2, slides.Length);
-                // The support avatar is shown without its frame.
+                MessageSlideControl[] slides = Object.FindObjectOfType<MessagesPopupControl>().GetComponentsInChildren<MessageSlideControl>();
+                Assert.Equal(3, slides.Length);
+                Assert.Equal(I2.Loc.ScriptLocalization.Get("MSGS_SupportError"), slides[0].transform.Find("Text").GetComponent<Text>().text);
+                // The support avatar is shown without its frame, and each slide holds its icon.
                 Assert.All(slides, slide => Assert.False(slide.transform.Find("Frame").GetComponent<Image>().enabled));
+                Assert.All(slides, slide => Assert.NotNull(slide.transform.Find("Icon/Support(Clone)")));
             });
         }
 
