@@ -81,21 +81,11 @@ namespace UnityEngine
         public float length { get; set; }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
-    }
-
-    /// <summary>A material that keeps the values set on it.</summary>
+    /// <summary>A material that keeps its colour and texture.</summary>
     public class Material : Object
     {
-        private readonly System.Collections.Generic.Dictionary<string, object> _values = new System.Collections.Generic.Dictionary<string, object>();
         public Color color = Color.white;
         public Texture mainTexture;
-        public Shader shader;
 
         public Material()
         {
@@ -106,16 +96,10 @@ namespace UnityEngine
             if (source == null) return;
             color = source.color;
             mainTexture = source.mainTexture;
-            shader = source.shader;
             name = source.name;
         }
 
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
-
-        public void SetFloat(string name, float value) { _values[name] = value; }
+        public void SetFloat(string name, float value) { }
     }
 
     /// <summary>A text or binary resource.</summary>

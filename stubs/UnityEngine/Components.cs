@@ -201,10 +201,8 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal int _hash;
-        internal float _normalizedTime;
         internal float _length;
 
-        public float normalizedTime { get { return _normalizedTime; } }
         public float length { get { return _length; } }
         public bool IsName(string name) { return Animator.StringToHash(name) == _hash; }
     }
@@ -252,7 +250,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { _hash = StringToHash(CurrentState), _normalizedTime = 1f, _length = 0f };
+            return new AnimatorStateInfo { _hash = StringToHash(CurrentState), _length = 0f };
         }
     }
 
@@ -273,13 +271,11 @@ namespace UnityEngine
         public float normalizedTime;
     }
 
-    /// <summary>The legacy animation component: keeps the clip last played; clips have no length, so nothing stays playing.</summary>
+    /// <summary>The legacy animation component: clips have no length, so nothing stays playing.</summary>
     public class Animation : Behaviour, IEnumerable
     {
         public AnimationClip clip;
         private readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
-
-        public string LastPlayed { get; private set; }
 
         public AnimationState this[string name]
         {
@@ -296,12 +292,12 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public bool Play() { LastPlayed = clip != null ? clip.name : LastPlayed; return true; }
-        public bool Play(string animation) { LastPlayed = animation; return true; }
-        public void CrossFade(string animation) { LastPlayed = animation; }
-        public void CrossFade(string animation, float fadeLength) { LastPlayed = animation; }
-        public AnimationState PlayQueued(string animation) { LastPlayed = animation; return this[animation]; }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { LastPlayed = animation; return this[animation]; }
+        public bool Play() { return true; }
+        public bool Play(string animation) { return true; }
+        public void CrossFade(string animation) { }
+        public void CrossFade(string animation, float fadeLength) { }
+        public AnimationState PlayQueued(string animation) { return this[animation]; }
+        public AnimationState PlayQueued(string animation, QueueMode queue) { return this[animation]; }
         public void Stop() { }
         public void Stop(string name) { }
         public AnimationClip GetClip(string name) { return clip != null && clip.name == name ? clip : null; }

@@ -54,7 +54,7 @@ namespace UnityEngine
             Resources.ClearCache();
             PlayerPrefs.Reload();
             Application.Reset();
-            SceneLoaded(null, 0);
+            SceneLoaded(0);
         }
 
         /// <summary>
@@ -382,7 +382,7 @@ namespace UnityEngine
                 c._yieldFrame = Time.frameCount;
                 c._waitFor = y;
                 if (y is WaitForSeconds w) c._resumeTime = Time.time + w._seconds;
-                else if (y is IEnumerator e && !(y is CustomYieldInstruction))
+                else if (y is IEnumerator e)
                 {
                     Coroutine nested = StartCoroutine(c._owner, e);
                     c._waitFor = nested;
@@ -400,7 +400,6 @@ namespace UnityEngine
             if (endOfFrame) return false;
             if (y is WaitForSeconds) return Time.time >= c._resumeTime - 0.00001f;
             if (y is Coroutine other) return other._done;
-            if (y is CustomYieldInstruction cy) return !cy.keepWaiting;
             if (y is AsyncOperation op) return op.isDone;
             if (y is WWW www) return www.isDone;
             return c._yieldFrame < Time.frameCount;
@@ -506,14 +505,13 @@ namespace UnityEngine
             _pendingScene = null;
             foreach (GameObject root in RootObjects().ToArray())
                 if (!root._keepOnLoad) DestroyNow(root);
-            SceneLoaded(name, Application._pendingIndex);
+            SceneLoaded(Application._pendingIndex);
             Action fill;
             if (Scenes.TryGetValue(name, out fill)) fill();
         }
 
-        private static void SceneLoaded(string name, int index)
+        private static void SceneLoaded(int index)
         {
-            Application.loadedLevelName = name ?? "";
             Application.loadedLevel = index;
             Time.LevelLoaded();
             GameObject camera = new GameObject("Main Camera");

@@ -78,10 +78,7 @@ namespace UnityEngine
     {
         public Ping(string address)
         {
-            ip = address;
         }
-
-        public string ip { get; private set; }
 
         public bool isDone
         {

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static int frameCount { get; private set; }
-        public static float timeScale { get; set; } = 1f;
 
         public static float realtimeSinceStartup
         {
@@ -42,7 +41,6 @@ namespace UnityEngine
             time = 0f;
             deltaTime = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
 
         internal static void LevelLoaded()
@@ -185,7 +183,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static bool isPlaying { get { return true; } }
         public static int loadedLevel { get; internal set; }
-        public static string loadedLevelName { get; internal set; }
 
         /// <summary>Addresses the game asked to open, in order.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();

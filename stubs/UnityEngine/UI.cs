@@ -137,7 +137,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
 
         public bool IsInteractable()
         {
@@ -156,7 +155,7 @@ namespace UnityEngine.UI
 
         public Image image
         {
-            get { return targetGraphic as Image ?? GetComponent<Image>(); }
+            get { return GetComponent<Image>(); }
         }
     }
 
@@ -193,7 +192,6 @@ namespace UnityEngine.UI
         }
 
         private float _value;
-        public float minValue;
         public float maxValue = 1f;
         public SliderEvent onValueChanged = new SliderEvent();
 
@@ -202,7 +200,7 @@ namespace UnityEngine.UI
             get { return _value; }
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp(value, 0f, maxValue);
                 if (_value == v) return;
                 _value = v;
                 onValueChanged.Invoke(v);
