@@ -56,7 +56,7 @@ public static class DailyDeals
             return;
 
         // For however many discounts we've rolled for
-        for (int i = 0; i < Math.Min(salesRequired, allProducts.Count); i++)
+        for (int i = 0; i < Math.Min(salesRequired, allProducts.Count - currentSales); i++)
         {
             // Get a randome product
             int productIndex = Rand(allProducts);
@@ -68,8 +68,8 @@ public static class DailyDeals
                 productIndex = Rand (allProducts);
             }
 
-            // The loop above keeps drawing until it finds an item not on sale; if every item is on
-            // sale it never ends.
+            // The loop above keeps drawing until it finds an item not on sale; the bound on the for
+            // loop leaves at least one such item on every pass.
             StoreProduct product = allProducts[productIndex];
 
             // Grab a discount scale from the outline, it may be positive (restricted below)
