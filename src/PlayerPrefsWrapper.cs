@@ -54,11 +54,11 @@ public class PlayerPrefsWrapper : IFile
 
 	private byte[] ByteFromString(string input)
 	{
-		return Encoding.UTF8.GetBytes(input);
+		return Convert.FromBase64String(input);
 	}
 
 	private string StringFromBytes(byte[] bytes)
 	{
-		return Encoding.UTF8.GetString(bytes);
+		return Convert.ToBase64String(bytes);
 	}
 }
