@@ -136,7 +136,7 @@ namespace Purchasing {
 				
 				foreach (object priceRecord1 in data1) {
 					var priceRecord2 = (Dictionary<string, object>)priceRecord1;
-					product.prices.Add((string)priceRecord2["currency"], (double)priceRecord2["amount"]);	
+					product.prices.Add((string)priceRecord2["currency"], Convert.ToDouble(priceRecord2["amount"]));	
 				}
 				
 				return true;
@@ -209,10 +209,10 @@ namespace Purchasing {
 			currencyDataTable[ "CHF" ] = new CurrencyData { symbol = "Fr." };
 			currencyDataTable[ "NIO" ] = new CurrencyData { symbol = "C$", pre = true };
 			currencyDataTable[ "JPY" ] = new CurrencyData { symbol = "¥", pre = true };
-			currencyDataTable[ "ISK" ] = new CurrencyData { symbol = "kr;" };
+			currencyDataTable[ "ISK" ] = new CurrencyData { symbol = "kr" };
 			currencyDataTable[ "TWD" ] = new CurrencyData { symbol = "NT$", pre = true };
 			currencyDataTable[ "NZD" ] = new CurrencyData { symbol = "NZ$", pre = true };
-			currencyDataTable[ "CZK" ] = new CurrencyData { symbol = "Kč;", pre = true };
+			currencyDataTable[ "CZK" ] = new CurrencyData { symbol = "Kč", pre = true };
 			currencyDataTable[ "AUD" ] = new CurrencyData { symbol = "$", pre = true };
 			currencyDataTable[ "THB" ] = new CurrencyData { symbol = "฿", pre = true };
 			currencyDataTable[ "BOB" ] = new CurrencyData { symbol = "Bs", pre = true };
@@ -232,7 +232,7 @@ namespace Purchasing {
 			currencyDataTable[ "CAD" ] = new CurrencyData { symbol = "C$", pre = true };
 			currencyDataTable[ "LVL" ] = new CurrencyData { symbol = "Ls", pre = true };
 			currencyDataTable[ "INR" ] = new CurrencyData { symbol = "₹", pre = true };
-			currencyDataTable[ "LTL" ] = new CurrencyData { symbol = "Lt;" };
+			currencyDataTable[ "LTL" ] = new CurrencyData { symbol = "Lt" };
 			currencyDataTable[ "KRW" ] = new CurrencyData { symbol = "₩", pre = true };
 			currencyDataTable[ "GTQ" ] = new CurrencyData { symbol = "Q", pre = true };
 			currencyDataTable[ "AED" ] = new CurrencyData { symbol = "AED" };
