@@ -69,11 +69,11 @@ public class QuickplayPackState : UiState
 
         for (int i = 0; i < data.quest; ++i)
         {
-            end += QuickplayMediator.GetPackSize(PackIndex, i);
+            end += Mathf.CeilToInt(QuickplayMediator.GetPackSize(PackIndex, i) / (_PER_PAGE * 1.0f)) * _PER_PAGE;
         }
 
-        // One-based position of the level across the pack, e.g. quest 1 after a 30-level sub-pack
-        // with level 4 gives 35, which is page 2.
+        // One-based position of the level across the pack's pages, each earlier sub-pack rounded up
+        // to whole pages, e.g. quest 1 after a 20-level sub-pack with level 4 gives 35, which is page 2.
         int level = data.level + 1 + end;
 
         int levelPages = Mathf.CeilToInt(level / (_PER_PAGE * 1.0f));
