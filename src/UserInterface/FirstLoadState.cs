@@ -134,11 +134,10 @@ namespace UserInterface
                         // A failed login still counts as a finished load, so the loader can close
                         // without a game service account.
                         FinishLoad();
+                        // Set only after a failed or cancelled login. Every later launch then takes
+                        // the skip branch below and does not try the game service again.
+                        PlayerPrefs.SetInt("CancelledGameService",1);
                     }
-                    // This is set after any login attempt, whether it succeeded or failed. Every
-                    // later launch then takes the skip branch below and does not try the game
-                    // service again.
-                    PlayerPrefs.SetInt("CancelledGameService",1);
                     UserLogin();
                 });
             }
