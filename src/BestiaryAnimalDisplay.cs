@@ -179,6 +179,7 @@ public class BestiaryAnimalDisplay : MonoBehaviour
                     {
                         // The callback can fire after the user has moved to another animal, so
                         // SpawnDownloadCallback checks the index before spawning.
+                        _animalIndex = animalIndex;
                         SpawnDownloadCallback();
                     },
                     () =>
