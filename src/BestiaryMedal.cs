@@ -220,8 +220,9 @@ public class BestiaryMedal : MonoBehaviour {
         }
 
         _newIcon.SetActive(isOn);
-        // Showing or hiding the icon both mark the animal as seen.
-        BestiaryMediator.SetAnimalSeen(_animal.UniqueId, true);
+        // Hiding the icon marks the animal as seen; showing it leaves it new until then.
+        if (!isOn)
+            BestiaryMediator.SetAnimalSeen(_animal.UniqueId, true);
     }
 
     // Selected icon is what look at to see

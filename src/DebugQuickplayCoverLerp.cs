@@ -41,4 +41,9 @@ public class DebugQuickplayCoverLerp : MonoBehaviour
         _loaded.SetFloat("_Amount", _curve.Evaluate(progress));
         _image.SetMaterialDirty();
     }
+
+    void OnDestroy()
+    {
+        Destroy(_loaded);
+    }
 }

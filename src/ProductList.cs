@@ -384,8 +384,8 @@ public static class ProductList
 		}
 		AllProducts.Add(createdProduct.id, createdProduct);
 		// Bundles whose sale days include today start at 0 instead of 3, so they sort ahead. The
-		// per-store value is subtracted and the result accumulates across stores, e.g. base 3 with
-		// stores (1) then (2) gives positions 2 and then 0.
+		// per-store value is added to that base in each store, e.g. base 3 with stores (1) then (2)
+		// gives positions 4 and then 5.
 		int bundlesOfTheDayPosition = 3;
 		var saleDays = info.SaleDays;
 		if (saleDays.Contains((int) DateTime.UtcNow.DayOfWeek))
@@ -394,14 +394,14 @@ public static class ProductList
 		}
 		foreach (var store in stores)
 		{
-			bundlesOfTheDayPosition -= store.Value;
+			int position = bundlesOfTheDayPosition + store.Value;
 			if (_storeOrderer.ContainsKey(store.Key))
 			{
-				_storeOrderer[store.Key].Add(new OrderedProduct(bundlesOfTheDayPosition, createdProduct));
+				_storeOrderer[store.Key].Add(new OrderedProduct(position, createdProduct));
 			}
 			else
 			{
-				_storeOrderer.Add(store.Key, new List<OrderedProduct>{new OrderedProduct(bundlesOfTheDayPosition, createdProduct)});
+				_storeOrderer.Add(store.Key, new List<OrderedProduct>{new OrderedProduct(position, createdProduct)});
 			}
 		}
 	}

@@ -73,8 +73,8 @@ public class QuickplayDealPopupControl : AnimatedPopupControl
             if (_animator != null)
             {
                 _animator.enabled = true;
+                _animator.SetBool("Wobble", true);
             }
-            _animator.SetBool("Wobble", true);
             _finalCountdown = true;
         }
         return FormatTime(span);

@@ -33,9 +33,9 @@ namespace Purchasing
                 switch (result)
                 {
                     case Ads.AdResult.Failed:
+                        receipt.error = "Ad Failed";
                         ParseModule.SupportController.RecordFailedPurchase(FileIO.Serialize(receipt), null);
                         FailurePopup(ScriptLocalization.Get("ADFAIL_Failed"));
-                        receipt.error = "Ad Failed";
                         callback(PurchaseResult.Failed, receipt);
                         break;
                     case Ads.AdResult.Finished:

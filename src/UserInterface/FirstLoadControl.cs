@@ -19,7 +19,8 @@ namespace UserInterface
 
         public void BeginLoader()
         {
-            // Clears _loading so that a later EndLoader can start the download again.
+            // Clears both flags so that only a later EndLoader starts the download again.
+            _loaded = false;
             _loading = false;
         }
 
