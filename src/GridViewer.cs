@@ -9,7 +9,7 @@ public class GridViewer : MonoBehaviour
     GridElement[] grid;
     public Grid gridCreator;
     public static GridViewer Instance;
-    int gridHeight;
+    int gridWidth;
     bool showPaths = true;
     PuzzleData loadedPuzzle;
     bool _advancedRender;
@@ -50,10 +50,9 @@ public class GridViewer : MonoBehaviour
             Puzzle.Instance.InitPuzzle(puzzle, puzzle.lineData.Count, puzzle.moves, puzzle.gridSize.x * puzzle.gridSize.y, false);
             grid = gridCreator.Init(puzzle.gridSize);
             gridCreator.SetCameraSize(puzzle.gridSize);
-            gridHeight = puzzle.gridSize.y;
-            // Pickup counts for up to six lines; AddPickupPoints indexes this by line, so puzzles
-            // with more lines exceed it.
-            pickUps = new int[6];
+            gridWidth = puzzle.gridSize.x;
+            // Pickup counts, one per line; AddPickupPoints indexes this by line.
+            pickUps = new int[puzzle.lineData.Count];
         }
         else
         {
@@ -83,7 +82,7 @@ public class GridViewer : MonoBehaviour
 
         for (int i = 0; i < puzzle.collectionItems.Count; i++)
         {
-            grid[TranslateIndex(puzzle.collectionItems[i].position, gridHeight)].node.Sprite.sprite = GridSprites.Instance.GetSprite(puzzle.collectionItems[i].id, SpriteDefinitions.SpriteTypes.CollectionItem);
+            grid[TranslateIndex(puzzle.collectionItems[i].position, gridWidth)].node.Sprite.sprite = GridSprites.Instance.GetSprite(puzzle.collectionItems[i].id, SpriteDefinitions.SpriteTypes.CollectionItem);
         }
 
         if (blockedPoints != null)
@@ -181,7 +180,7 @@ public class GridViewer : MonoBehaviour
         Direction nextDir = FindRelDirection(current, next);
 
         SpriteDefinitions.SpriteTypes spriteType = SelectSprite(prevDir, nextDir);
-        int index = TranslateIndex(current, gridHeight);
+        int index = TranslateIndex(current, gridWidth);
         // Only the advanced view merges overlapping cells; otherwise the later line just
         // overwrites the cell.
         if (_advancedRender && sprites[index] != null)
@@ -398,10 +397,9 @@ public class GridViewer : MonoBehaviour
         }
     }
 
-    int TranslateIndex(IntVector2 coord, int gridHeight)
+    int TranslateIndex(IntVector2 coord, int gridWidth)
     {
-        // Rows are laid out with gridHeight as their width, which only matches x-major layout when
-        // the grid is square: (2,1) on 5x5 gives 7.
-        return coord.y * gridHeight + coord.x;
+        // Rows of gridWidth cells, as the grid lays them out: (2,1) on 5x5 gives 7.
+        return coord.y * gridWidth + coord.x;
     }
 }

@@ -63,7 +63,7 @@ public class GridViewerPanel : MonoBehaviour
             for (int j = 0; j < data.lineData[i].Count; j++)
             {
                 IntVector2 point = data.lineData[i][j];
-                points.Remove((point.y * data.gridSize.y) + point.x);
+                points.Remove((point.y * data.gridSize.x) + point.x);
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -58,8 +59,67 @@ namespace Tests
                 Object.FindObjectOfType<GridViewerPanel>().OffsetPuzzle(1);
                 Engine.Run(2);
                 Assert.Equal("Index: 1 Puzzle 1.bytes", fileName.text);
+
+                // Puzzle 1's lines cross at 2,2 on a bridge; the next puzzle's 5x5 grid is drawn without it.
+                Assert.Equal(27, Object.FindObjectsOfType<GridElement>().Length);
+                Object.FindObjectOfType<GridViewerPanel>().OffsetPuzzle(1);
+                Engine.Run(2);
+                Assert.Equal("Index: 2 Puzzle 2.bytes", fileName.text);
+                Assert.Equal(25, Object.FindObjectsOfType<GridElement>().Length);
                 Assert.Empty(Engine.Exceptions);
             });
+        }
+
+        [Fact]
+        public void The_viewer_draws_a_level_wider_than_high_in_its_cells_and_saves_one_of_seven_lines()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot(false);
+                Player.Program.OpenScreen("GridViewer");
+                Engine.Run(2);
+                GridViewerPanel panel = Object.FindObjectOfType<GridViewerPanel>();
+
+                // Seven two-cell lines down the lower rows of a 7x3 grid; the top row is left empty, so blocked.
+                PuzzleData level = new PuzzleData { moves = 7, time = 90, gridSize = new IntVector2(7, 3), isTutorial = "" };
+                level.lineData = new List<List<IntVector2>>();
+                level.spriteIds = new List<int>();
+                for (int x = 0; x < 7; x++)
+                {
+                    level.lineData.Add(new List<IntVector2> { new IntVector2(x, 1), new IntVector2(x, 2) });
+                    level.spriteIds.Add(x);
+                }
+                level.collectionItems = new List<CollectionItem>();
+                string folder = ViewerFolder();
+                File.WriteAllBytes(folder + "Puzzle 0.bytes", FileIO.Serialize(level, false));
+
+                panel.OffsetPuzzle(0);
+                Engine.Run(2);
+                Sprite bramble = GridSprites.Instance.GetGlobalSprite(0);
+                for (int x = 0; x < 7; x++)
+                {
+                    Assert.Equal(bramble, Grid.Get(x, 0).node.Sprite.sprite);
+                    Assert.Equal(GridSprites.Instance.GetSprite(x, SpriteDefinitions.SpriteTypes.StartDown), Grid.Get(x, 1).node.Sprite.sprite);
+                    Assert.Equal(GridSprites.Instance.GetSprite(x, SpriteDefinitions.SpriteTypes.StartUp), Grid.Get(x, 2).node.Sprite.sprite);
+                }
+
+                Object.FindObjectOfType<GridViewer>().SavePuzzle();
+                PuzzleData saved = FileIO.Deserialize<PuzzleData>(File.ReadAllBytes(folder + "level15.bytes"));
+                Assert.Equal(7, saved.lineData.Count);
+                Assert.Equal(new List<int> { 0, 1, 2, 3, 4, 5, 6 }, saved.spriteIds);
+                Assert.Empty(Engine.Exceptions);
+            });
+        }
+
+        /// <summary>
+        /// Points the viewer at an empty level folder of the test's own, once the screen has loaded its assets.
+        /// </summary>
+        private static string ViewerFolder()
+        {
+            Application.dataPath = GameHost.DataFolder;
+            string folder = GameHost.DataFolder + "/DevTools/ProceduralGenerator/GeneratedLevels/";
+            Directory.CreateDirectory(folder);
+            return folder;
         }
 
         [Fact]
