@@ -50,7 +50,10 @@ public class GridEditorInput : MonoBehaviour
                         break;
 
                     case 3:
-                        // Clicking the current line's own start or end leaves the path unchanged.
+                        // Clicking the current line's own start or end leaves the path unchanged,
+                        // as does a collider that is no square.
+                        if (tempSq == null)
+                            break;
                         if (tempSq.isStart && tempSq.lineId == gridInfo.globalIndex)
                         {
                             Debug.Log("Hit the start");
@@ -108,9 +111,9 @@ public class GridEditorInput : MonoBehaviour
                 }
             }
         }
-        if(Input.GetMouseButtonUp(0))
+        if(Input.GetMouseButtonUp(0) && inputIndex != 5)
         {
-            // Releasing the button always ends the mode, so path drawing lasts for one drag only.
+            // Releasing the button ends any mode but bridges, so path drawing lasts for one drag only.
             inputIndex = 0;
         }
 
@@ -123,6 +126,9 @@ public class GridEditorInput : MonoBehaviour
             if (Physics.Raycast(_ray, out _hit))
             {
                 EditorGridSquare tempSq = _hit.transform.GetComponent<EditorGridSquare>();
+                // A collider that is no square adds nothing; nothing follows it in this frame.
+                if (tempSq == null)
+                    return;
                 if (tempSq.isStart && tempSq.lineId == gridInfo.globalIndex)
                 {
                     Debug.Log("Hit the start");

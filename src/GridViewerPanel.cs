@@ -26,14 +26,17 @@ public class GridViewerPanel : MonoBehaviour
 
     public void OffsetPuzzle(int offset)
     {
-        // An empty folder makes Max -1, and the clamp then yields -1, which LoadPuzzle cannot
-        // index.
+        // An empty folder makes Max -1, and the clamp then yields -1; LoadPuzzle then loads nothing.
         index = Mathf.Clamp(index + offset, 0, Max);
         LoadPuzzle();
     }
 
     void LoadPuzzle()
     {
+        if (Max < 0)
+        {
+            return;
+        }
         loadedPuzzle = Files[index];
         PuzzleData puzzle = FileIO.Deserialize<PuzzleData>(File.ReadAllBytes(loadedPuzzle));
 
@@ -74,7 +77,7 @@ public class GridViewerPanel : MonoBehaviour
     {
         File.Delete(loadedPuzzle);
         // Keeps the index within range after the file list shrinks, so deleting the last file
-        // shows the new last one.
+        // shows the new last one; deleting the only file leaves the folder empty and nothing loads.
         index = Mathf.Clamp(index, 0, Max);
         LoadPuzzle();
     }
