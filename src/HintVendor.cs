@@ -24,7 +24,7 @@ public static class HintVendor
         List<GridElement> hintPath = new List<GridElement>();
         for (int i = 0; i < path.Count; i++)
         {
-            hintPath.Add(grid[TranslateIndex(path[i], puzzlePlan.gridSize.y)]);
+            hintPath.Add(grid[TranslateIndex(path[i], puzzlePlan.gridSize.x)]);
         }
         // Eligibility is checked only after the path is built. The time penalty is charged only
         // when it passes.
@@ -43,7 +43,7 @@ public static class HintVendor
         List<GridElement> hintPath = new List<GridElement>();
         for (int i = 0; i < path.Count; i++)
         {
-            hintPath.Add(grid[TranslateIndex(path[i], puzzlePlan.gridSize.y)]);
+            hintPath.Add(grid[TranslateIndex(path[i], puzzlePlan.gridSize.x)]);
         }
         return hintPath;
     } 
@@ -66,7 +66,7 @@ public static class HintVendor
             int lineProgress = 0;
             for (int j = 0; j < puzzlePlan.lineData[i].Count; j++)
             {
-                int linePoint = TranslateIndex(puzzlePlan.lineData[i][j], puzzlePlan.gridSize.y);
+                int linePoint = TranslateIndex(puzzlePlan.lineData[i][j], puzzlePlan.gridSize.x);
                 if (TileCorrectlyFilled(linePoint, i))
                 {
                     lineProgress++;
@@ -141,10 +141,10 @@ public static class HintVendor
     }
 
     /// <summary>
-    /// Row-major index. Example: coord (2,3) with gridHeight 5 gives 3*5 + 2 = 17.
+    /// Row-major index. Example: coord (2,3) with gridWidth 5 gives 3*5 + 2 = 17.
     /// </summary>
-    private static int TranslateIndex(IntVector2 coord, int gridHeight)
+    private static int TranslateIndex(IntVector2 coord, int gridWidth)
     {
-        return ((coord.y * gridHeight) + coord.x);
+        return ((coord.y * gridWidth) + coord.x);
     }
 }
