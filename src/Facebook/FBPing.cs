@@ -65,7 +65,15 @@ namespace Facebook
 				bool forceStop = false;
 				Dns.BeginGetHostEntry(_SERVER_HOST_NAME, result =>
 				{
-					var h = Dns.EndGetHostEntry(result);
+					IPHostEntry h = null;
+					try
+					{
+						h = Dns.EndGetHostEntry(result);
+					}
+					catch (Exception e)
+					{
+						LastError = e.ToString();
+					}
 					if (h == null || h.AddressList == null || h.AddressList.Length < 1)
 					{
 						Debug.Log("FBPing : GetHostEntry - ForceStop");
