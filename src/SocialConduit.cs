@@ -81,7 +81,7 @@ public static class SocialConduit
         {
             if (callback != null)
             {
-                callback(new global::SocialModule.Result(Facebook.FBPing.LastError, "Ping failed so init aborted"));
+                callback(new global::SocialModule.Result(Facebook.FBPing.LastError ?? "Ping failed", "Ping failed so init aborted"));
             }
             return;
         }
@@ -318,8 +318,7 @@ public static class SocialConduit
         }
 
         // The server-side copy, gating update and sound happen only when the social request shows
-        // no error and was not cancelled. The callback reports !cancelled, so it is true even when
-        // an error occurred.
+        // no error and was not cancelled. The callback reports the same.
         SocialNetwork.Service.SendRequest(GetMessageText(message.type), recipient, ScriptLocalization.Get("FBPOPUP_Request"), (result, cancelled) =>
         {
             Debug.Log(string.Format("Message sent: {1} error {0}", result.error,cancelled));
@@ -333,7 +332,7 @@ public static class SocialConduit
             }
             if(callback != null)
             {
-                callback(!cancelled);
+                callback(string.IsNullOrEmpty(result.error) && !cancelled);
             }
         });
     }
@@ -365,7 +364,7 @@ public static class SocialConduit
                 }
                 if (callback != null)
                 {
-                    callback(!cancelled);
+                    callback(string.IsNullOrEmpty(result.error) && !cancelled);
                 }
             });
     }

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using ParseModule.LocalData;
+using UnityEngine;
+using UserInterface.System;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The social side as far as it runs here: nobody signs in to Facebook, and the game hears its answers.
+    /// </summary>
+    public class SocialTests
+    {
+        [Fact]
+        public void Social_init_reports_failure_offline_and_when_the_name_lookup_fails()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot(false);
+                List<SocialModule.Result> answers = new List<SocialModule.Result>();
+                SocialConduit.Init(answers.Add);
+                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+                SocialConduit.Init(answers.Add);
+                Assert.Equal(2, answers.Count);
+                Assert.False(answers[0].Succeeded);
+                Assert.False(answers[1].Succeeded);
+                Assert.Contains("SocketException", answers[1].error);
+            });
+        }
+
+        [Fact]
+        public void A_request_that_Facebook_answers_with_an_error_is_reported_to_the_sender_as_not_sent()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                GameHost.RunUntil(() => Reachability.IsServerReachable, "the server reachable", 5000);
+                List<bool> sent = new List<bool>();
+                SocialConduit.SendMessage("1001", new Message("Life"), sent.Add);
+                SocialConduit.SendMessages(new List<string> { "1001", "1002" }, new Message("Life"), sent.Add);
+                Assert.Equal(new[] { false, false }, sent);
+            });
+        }
+    }
+}
