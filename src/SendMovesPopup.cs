@@ -8,7 +8,7 @@ public class SendMovesPopup : SelectFriendsPopup
         _data = new SelectFriendData(
             (selected, onSent) =>
             {
-                SocialConduit.SendMessages(selected, new ParseModule.LocalData.Message("Moves"), null);
+                SocialConduit.SendMessages(selected, new ParseModule.LocalData.Message("Moves"), onSent);
             },
             "SMVS_Title",
             "SMVS_Tagline",
