@@ -42,9 +42,9 @@ namespace SocialModule
                 {
                     Achievements.Init();
                 }
-                // The callback only runs when no user has been cached yet, so a sign-in after User
-                // has been read does not notify the caller.
-                if (callback != null && _user == null) callback.Invoke(new Result(signedIn ? string.Empty : "Couldn't Sign in"), User);
+                // The cached user is dropped, so the caller gets the profile of this sign-in.
+                _user = null;
+                if (callback != null) callback.Invoke(new Result(signedIn ? string.Empty : "Couldn't Sign in"), User);
             });
         }
 

@@ -45,12 +45,14 @@ namespace SocialModule
                     // Achievements.Init runs on every successful sign-in, not only the first one.
                     Achievements.Init();
                 }
+                _user = null;
                 if (callback != null) callback.Invoke(new Result(signedIn ? string.Empty : "Couldn't Sign in", string.Empty), User);
             });
         }
 
         public void Logout()
         {
+            _user = null;
             PlayGamesPlatform.Instance.SignOut();
         }
 
