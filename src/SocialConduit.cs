@@ -754,10 +754,8 @@ public static class SocialConduit
         result.Add(FriendAsMiniScore(player, position + 1, GetScore(player)));
 
         
-        // The upper bound uses Friends.Count, not sortedFriends.Count, so the two lists must match
-        // in length when a custom list is passed. Positions skip one to leave room for the
-        // player's row.
-        for (int i = position; i < Mathf.Min(Mathf.Max(position + 1, 5), Friends.Count); i++)
+        // Positions skip one to leave room for the player's row.
+        for (int i = position; i < Mathf.Min(Mathf.Max(position + 1, 5), sortedFriends.Count); i++)
         {
             if (GetScore(sortedFriends[i]) == 0) { break; }
             result.Add(FriendAsMiniScore(sortedFriends[i], i + 2, GetScore(sortedFriends[i])));
@@ -925,12 +923,12 @@ public static class SocialConduit
     }
 
     /// <summary>
-    /// Referral statuses are updated only once per session. Accepted referrals are looked up by
-    /// display name in friendByName, not by id.
+    /// Referral statuses are updated only once per session, once friends have been cached.
+    /// Accepted referrals are looked up by display name in friendByName, not by id.
     /// </summary>
     public static List<ISocialUser> RetreiveReferrals()
     {
-        if (!referralsUpdated)
+        if (!referralsUpdated && newFriends != null)
         {
             UpdateReferrals();
             referralsUpdated = true;

@@ -29,6 +29,19 @@ namespace Tests
         }
 
         [Fact]
+        public void Referrals_sent_earlier_are_read_without_friends_retrieved()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                ParseModule.SocialController.AddNewReferral("1001");
+                Assert.Empty(SocialConduit.RetreiveReferrals());
+                Assert.Equal(new[] { "1001" }, ParseModule.SocialController.Social.ReferralsSent);
+            });
+        }
+
+        [Fact]
         public void A_request_that_Facebook_answers_with_an_error_is_reported_to_the_sender_as_not_sent()
         {
             Isolated.Run(() =>
