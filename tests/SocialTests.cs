@@ -42,6 +42,18 @@ namespace Tests
         }
 
         [Fact]
+        public void Ones_own_picture_asked_for_before_signing_in_answers_without_one()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot(false);
+                List<Texture2D> pictures = new List<Texture2D>();
+                SocialModule.SocialNetwork.Service.RetrieveProfilePicture(SocialModule.SocialNetwork.Service.UserId, (result, picture) => pictures.Add(picture));
+                Assert.Equal(new Texture2D[] { null }, pictures);
+            });
+        }
+
+        [Fact]
         public void A_request_that_Facebook_answers_with_an_error_is_reported_to_the_sender_as_not_sent()
         {
             Isolated.Run(() =>

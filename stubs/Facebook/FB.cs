@@ -19,6 +19,11 @@ namespace Facebook.Unity
             get { return false; }
         }
 
+        public static string AppId
+        {
+            get { return string.Empty; }
+        }
+
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
             IsInitialized = true;

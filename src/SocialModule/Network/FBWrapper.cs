@@ -178,10 +178,10 @@ namespace SocialModule.Network
                             Debug.Log(assignUserResult.error + " " + string.IsNullOrEmpty(assignUserResult.error));
                             SyncPermissions();
 
-                            // This reports success even when loading the user failed. The user
-                            // result is only logged.
+                            // A user that failed to load reports its error; a missing picture
+                            // still counts as success.
                             if (callBack != null)
-                                callBack(new Result());
+                                callBack(user != null ? new Result() : assignUserResult);
                         }));
 
                     }
@@ -311,9 +311,8 @@ namespace SocialModule.Network
             if (_friendRegister != null && _friendRegister.ContainsKey(id))
                 return _friendRegister[id].Avatar;
 
-            // This assumes User is set whenever UserId is non-empty. Avoid calling it for your own
-            // id before the user is loaded.
-            if (id == UserId)
+            // Before the user is loaded there is no cached picture for your own id.
+            if (id == UserId && User != null)
                 return User.Avatar;
 
             return null;
@@ -459,7 +458,7 @@ namespace SocialModule.Network
                     {"description", description},
                     {"name", title},
                     {"picture", pictureURL},
-                    {"app_id",  UserId}
+                    {"app_id",  FB.AppId}
                 };
 
                     // toId is placed in both the path and the body. Only the path decides where
@@ -671,7 +670,7 @@ namespace SocialModule.Network
         private void RetrieveProfileBirthdayApproved(Action<Result, string> callBack = null)
         {
             // Returns the raw JSON, not a parsed date.
-            FB.API("me/birthday", HttpMethod.GET, result =>
+            FB.API("me?fields=birthday", HttpMethod.GET, result =>
             {
                 if (callBack != null)
                     callBack(new Result(result.Error, string.Empty), result.RawResult);
