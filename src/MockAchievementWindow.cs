@@ -11,7 +11,7 @@ public class MockAchievementWindow : MonoBehaviour
     List<MockAchievement> _achievements;
 
     /// <summary>
-    /// Static so only one window can be open at a time; reset when the window destroys itself.
+    /// Static so only one window can be open at a time; reset when the window is destroyed.
     /// </summary>
     static bool windowOpen = false;
 
@@ -43,6 +43,11 @@ public class MockAchievementWindow : MonoBehaviour
         yield return new WaitForEndOfFrame();
         windowOpen = false;
         Destroy(gameObject);
+    }
+
+    void OnDestroy()
+    {
+        windowOpen = false;
     }
 
     void OnGUI()

@@ -3,6 +3,7 @@ using I2.Loc;
 using ParseModule;
 using SocialModule;
 using System;
+using System.Globalization;
 using UnityEngine;
 using UserInterface.System;
 
@@ -76,12 +77,12 @@ namespace UserInterface
 
             // Calculate age
             int age = -1;
-            // Age stays -1 when no birthday is known. It is a difference of years only, so someone
-            // born in December and checked the next January counts as 1. DateTime.Parse throws if
-            // the string is not a date.
-            if (string.IsNullOrEmpty(SocialNetwork.Service.Birthday) == false)
+            // Age stays -1 when no birthday with a year is known (Facebook gives MM/DD/YYYY, MM/DD
+            // or YYYY). It is a difference of years only, so someone born in December and checked
+            // the next January counts as 1.
+            DateTime birthday;
+            if (DateTime.TryParseExact(SocialNetwork.Service.Birthday, new[] { "MM/dd/yyyy", "yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out birthday))
             {
-                DateTime birthday = DateTime.Parse(SocialNetwork.Service.Birthday);
                 age = DateTime.Now.Year - birthday.Year;
             }
             LevelAnalytics.SetDemographicData(SocialNetwork.Service.Gender, age);
@@ -166,6 +167,10 @@ namespace UserInterface
                         PopupMachine.Spawn(new ConflictPopup(ConflictPopup.Service.Facebook, user.Id, _onConnected));
                     }
                 });
+            }
+            else
+            {
+                Failure();
             }
 
         }
