@@ -81,7 +81,7 @@ public static class SocialConduit
         {
             if (callback != null)
             {
-                callback(new global::SocialModule.Result(Facebook.FBPing.LastError, "Ping failed so init aborted"));
+                callback(new global::SocialModule.Result(Facebook.FBPing.LastError ?? "Ping failed", "Ping failed so init aborted"));
             }
             return;
         }
@@ -318,8 +318,7 @@ public static class SocialConduit
         }
 
         // The server-side copy, gating update and sound happen only when the social request shows
-        // no error and was not cancelled. The callback reports !cancelled, so it is true even when
-        // an error occurred.
+        // no error and was not cancelled. The callback reports the same.
         SocialNetwork.Service.SendRequest(GetMessageText(message.type), recipient, ScriptLocalization.Get("FBPOPUP_Request"), (result, cancelled) =>
         {
             Debug.Log(string.Format("Message sent: {1} error {0}", result.error,cancelled));
@@ -333,7 +332,7 @@ public static class SocialConduit
             }
             if(callback != null)
             {
-                callback(!cancelled);
+                callback(string.IsNullOrEmpty(result.error) && !cancelled);
             }
         });
     }
@@ -365,7 +364,7 @@ public static class SocialConduit
                 }
                 if (callback != null)
                 {
-                    callback(!cancelled);
+                    callback(string.IsNullOrEmpty(result.error) && !cancelled);
                 }
             });
     }
@@ -755,10 +754,8 @@ public static class SocialConduit
         result.Add(FriendAsMiniScore(player, position + 1, GetScore(player)));
 
         
-        // The upper bound uses Friends.Count, not sortedFriends.Count, so the two lists must match
-        // in length when a custom list is passed. Positions skip one to leave room for the
-        // player's row.
-        for (int i = position; i < Mathf.Min(Mathf.Max(position + 1, 5), Friends.Count); i++)
+        // Positions skip one to leave room for the player's row.
+        for (int i = position; i < Mathf.Min(Mathf.Max(position + 1, 5), sortedFriends.Count); i++)
         {
             if (GetScore(sortedFriends[i]) == 0) { break; }
             result.Add(FriendAsMiniScore(sortedFriends[i], i + 2, GetScore(sortedFriends[i])));
@@ -926,12 +923,12 @@ public static class SocialConduit
     }
 
     /// <summary>
-    /// Referral statuses are updated only once per session. Accepted referrals are looked up by
-    /// display name in friendByName, not by id.
+    /// Referral statuses are updated only once per session, once friends have been cached.
+    /// Accepted referrals are looked up by display name in friendByName, not by id.
     /// </summary>
     public static List<ISocialUser> RetreiveReferrals()
     {
-        if (!referralsUpdated)
+        if (!referralsUpdated && newFriends != null)
         {
             UpdateReferrals();
             referralsUpdated = true;
