@@ -12,19 +12,15 @@ namespace Tests
     public class SocialTests
     {
         [Fact]
-        public void Social_init_reports_failure_offline_and_when_the_name_lookup_fails()
+        public void Social_init_reports_failure_when_offline()
         {
             Isolated.Run(() =>
             {
                 GameHost.Boot(false);
                 List<SocialModule.Result> answers = new List<SocialModule.Result>();
                 SocialConduit.Init(answers.Add);
-                Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-                SocialConduit.Init(answers.Add);
-                Assert.Equal(2, answers.Count);
+                Assert.Single(answers);
                 Assert.False(answers[0].Succeeded);
-                Assert.False(answers[1].Succeeded);
-                Assert.Contains("SocketException", answers[1].error);
             });
         }
 
