@@ -177,7 +177,7 @@ namespace ParseModule
         public static List<string> GetBundleContentNames(string bundleName)
         {
             List<string> names;
-            if (BundleCatalogue.TryGetValue(bundleName, out names))
+            if (BundleCatalogue.TryGetValue(bundleName.ToLower(), out names))
                 return names;
 
             if (Log.Validate(Log.Type.Server, Log.Verbosity.Warning))
@@ -189,7 +189,7 @@ namespace ParseModule
         public static int GetBundleContentCount(string bundleName)
         {
             List<string> names;
-            if (BundleCatalogue.TryGetValue(bundleName, out names))
+            if (BundleCatalogue.TryGetValue(bundleName.ToLower(), out names))
                 return names.Count;
 
             if (Log.Validate(Log.Type.Server, Log.Verbosity.Warning))
@@ -209,8 +209,8 @@ namespace ParseModule
         }
 
         /// <summary>
-        /// Expects an already lower-cased name. Returns null when no bundle holds the asset, and
-        /// the null is passed on to the loader.
+        /// Expects an already lower-cased name. Returns an empty name when no bundle holds the asset,
+        /// and the loader then finds no bundle by that name.
         /// </summary>
         private static string GetBundleName(string assetName)
         {
@@ -220,7 +220,7 @@ namespace ParseModule
                 if (Log.Validate(Log.Type.Server, Log.Verbosity.Error))
                     Debug.LogError("Bundle Load Error : Error loading asset bundle, no bundle found containing: " + assetName);
 
-            return bundleName;
+            return bundleName ?? string.Empty;
         }
 
         /// <summary>

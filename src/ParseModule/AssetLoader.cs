@@ -67,7 +67,7 @@ namespace ParseModule
 
             // The asset load starts only after the bundle is available; both steps run as
             // coroutines on the scene instance.
-            Instance.StartCoroutine(LoadAssetBundle(bundleName, bundle => { Instance.StartCoroutine(AsyncLoadAsset<T>(bundle.LoadAssetAsync(assetName), result =>
+            Instance.StartCoroutine(LoadAssetBundle(bundleName, bundle => { Instance.StartCoroutine(AsyncLoadAsset<T>(bundle != null ? bundle.LoadAssetAsync<T>(assetName) : null, result =>
             {
                 if (callback != null)
                     callback(result);
@@ -105,7 +105,7 @@ namespace ParseModule
 			else
 				_loadQueue.Add(bundleName, 1);
 
-			Instance.StartCoroutine(LoadAssetBundle(bundleName, bundle => { Instance.StartCoroutine(AsyncLoadAssets(bundle.LoadAllAssetsAsync(), result =>
+			Instance.StartCoroutine(LoadAssetBundle(bundleName, bundle => { Instance.StartCoroutine(AsyncLoadAssets(bundle != null ? bundle.LoadAllAssetsAsync() : null, result =>
 			{
 				if (callback != null)
 					callback(result);
@@ -153,10 +153,10 @@ namespace ParseModule
                 if (_loadingBundles.TryGetValue(bundleToLoad, out req))
                 {
                     // The waiter never adds the bundle to the pool itself; the first loader does
-                    // that.
-                    while (!req.isDone)
+                    // that, so the waiter takes the loaded bundle once that loader is done.
+                    while (_loadingBundles.ContainsKey(bundleToLoad))
                         yield return null;
-                    bundle = req.assetBundle;
+                    _loadedBundles.TryGetValue(bundleToLoad, out bundle);
                 }
                 else
                 {
@@ -170,11 +170,15 @@ namespace ParseModule
                             if (Log.Validate(Log.Type.Server, Log.Verbosity.Error))
                                 Debug.LogError("Bundle Load Exception : Error loading asset bundle " + bundleName + ". " + req.error);
 
-                        bundle = req.assetBundle;
-                        // The bundle is registered in the pool before it goes into _loadedBundles.
-                        // Eviction at this point can only unload bundles that are already present.
-                        Instance.ManageMemoryPool(bundleToLoad, req.bytesDownloaded);
-                        _loadedBundles.Add(bundleToLoad, bundle);
+                        // A synchronous load of the same bundle may have finished during the read;
+                        // its bundle is kept, and a bundle that failed to read is not kept.
+                        if (!_loadedBundles.TryGetValue(bundleToLoad, out bundle) && (bundle = req.assetBundle) != null)
+                        {
+                            // The bundle is registered in the pool before it goes into _loadedBundles.
+                            // Eviction at this point can only unload bundles that are already present.
+                            Instance.ManageMemoryPool(bundleToLoad, req.bytesDownloaded);
+                            _loadedBundles.Add(bundleToLoad, bundle);
+                        }
                         _loadingBundles.Remove(bundleToLoad);
                         req.Dispose();
                     }
@@ -204,8 +208,8 @@ namespace ParseModule
                 if (FileIO.FileExists(bundleName))
                 {
                     // A null placeholder marks the bundle as loading while the synchronous read
-                    // runs.
-                    _loadingBundles.Add(bundleToLoad, null);
+                    // runs; it takes the place of an async read of the same bundle still under way.
+                    _loadingBundles[bundleToLoad] = null;
                     var bytes = FileIO.ReadFromDisk<byte[]>(bundleName, FileIO.GetSaveLocationPrefix());
                     bundle = AssetBundle.LoadFromMemory(bytes);
                     Instance.ManageMemoryPool(bundleToLoad, bytes.Length);
@@ -231,7 +235,7 @@ namespace ParseModule
         {
             yield return bundleReq;
 
-            var asset = bundleReq.asset;
+            var asset = bundleReq != null ? bundleReq.asset : null;
 
             callback((T)asset);
         }
@@ -240,7 +244,7 @@ namespace ParseModule
         {
             yield return bundleReq;
 
-            var asset = bundleReq.allAssets;
+            var asset = bundleReq != null ? bundleReq.allAssets : new UnityEngine.Object[0];
 
             callback(asset);
         }
@@ -267,8 +271,8 @@ namespace ParseModule
             _bundlePoolOrder.Add(bundleName);
 
             // Uses >=, so a pool that reaches exactly 5120000 bytes also evicts. A single bundle
-            // at or above the cap evicts everything, including itself.
-            while (_currentPoolSize >= _MAX_MEMORY_POOL)
+            // at or above the cap evicts everything else, and is itself evicted by the next load.
+            while (_currentPoolSize >= _MAX_MEMORY_POOL && _bundlePoolOrder[0] != bundleName)
             {
                 var bundle = _bundlePoolOrder[0]; // remove 1st bundle in list (oldest)
                 _currentPoolSize -= _bundleMemoryPool[bundle];
