@@ -42,5 +42,6 @@ public class AsyncWebDownloader : MonoBehaviour {
         {
             callback(null);
         }
+        www.Dispose();
     }
 }

@@ -408,6 +408,7 @@ namespace ParseModule
                     ++completedSegments;
                     yield return null;
                 }
+                www.Dispose();
 			}
 
 			foreach(KeyValuePair<string, string[]> bundle in bundleContents)

@@ -86,7 +86,7 @@ namespace ParseModule
                 string[] t = triggers[i].Split(new char[] { '(' });
                 string paramname = t[0];
                 string[] splitValue = t[t.Length - 1].Split(new char[] { ')' });
-                string val = splitValue[0];
+                string val = t.Length > 1 ? splitValue[0] : null;
                 if (String.IsNullOrEmpty(val))
                     val = defaultVal;
                 triggersWithValues.Add(paramname, val);
