@@ -93,6 +93,52 @@ namespace Tests
         }
 
         [Fact]
+        public void Game_state_changes_made_with_a_callback_call_it_back_and_are_saved_at_once()
+        {
+            string folder = Isolated.NewDataFolder();
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                int calls = 0;
+                GameStateController.UpdateVirtualGoods(GameStateController.VirtualGoodType.Hint, 2, () => calls++);
+                Assert.Equal(1, calls);
+                GameStateController.UpdateFriendIDs("friend", () => calls++);
+                GameStateController.UpdateFriendIDs("friend", () => calls++);
+                Assert.Equal(3, calls);
+            }, folder);
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                Assert.Equal(5, GameStateController.GameState.Hints);
+                Assert.Equal(new[] { "friend" }, GameStateController.GameState.RbFriendIDs);
+            }, folder);
+        }
+
+        [Fact]
+        public void Progress_and_the_fresh_account_check_read_every_quest_played()
+        {
+            Isolated.Run(() =>
+            {
+                GameHost.Boot();
+                GameHost.RunUntil(() => StateMachine.State is SplashState, "the splash screen");
+                GameStateController.UpdateUserScore(new LevelData(0, 0, 0), 80f);
+                Assert.False(GameStateController.IsFreshAccount());
+
+                // The next quest reached, nothing scored there yet.
+                GameStateController.GameState.Scores[0].Add(new System.Collections.Generic.List<float> { 0f, 0f });
+                Assert.False(GameStateController.IsFreshAccount());
+                Assert.Equal(0, StorageMediator.Progress.CompareTo(new LevelData(0, 1, 1)));
+
+                // The next map reached, no quest there yet.
+                GameStateController.GameState.Scores.Add(new System.Collections.Generic.List<System.Collections.Generic.List<float>>());
+                Assert.Equal(0, StorageMediator.Progress.CompareTo(new LevelData(0, 1, 1)));
+                Assert.False(GameStateController.IsFreshAccount());
+            });
+        }
+
+        [Fact]
         public void Without_a_reachable_server_the_first_login_stays_local()
         {
             Isolated.Run(() =>

@@ -345,6 +345,8 @@ namespace ParseModule {
 				LifeTracker.Instance.AddLife(amount);
 				break;
 			}
+			GameState.Changes++;
+			UserController.Save(callback);
 		}
 		
 		//Update a user's selected animals
@@ -389,6 +391,8 @@ namespace ParseModule {
 				if(OnRoadBlockFriendsUpdated != null) OnRoadBlockFriendsUpdated();
 				UserController.Save(callback);
 			}
+			else
+				if (callback!=null) callback();
 		}
 		
 		public static void UpdateQuestCompletedTime(Action callback = null) {
@@ -421,13 +425,16 @@ namespace ParseModule {
 		}
 		
 		public static int CompletedLevels() {
-			// Counts levels with a positive score only in the quest of the current progress;
-			// IsFreshAccount relies on this.
+			// Counts levels with a positive score in every quest played, not only the quest of the
+			// current progress; IsFreshAccount relies on this.
 			if(StorageMediator.Progress.CompareTo(new LevelData(0,0,-1,string.Empty)) == 0) return 0;
-			List<float> questScores = GameState.Scores[GameState.Progress.map][GameState.Progress.quest];
 			int completedLevels = 0;
-			for(int k=0; k<questScores.Count; k++) {
-				if(questScores[k] > 0) completedLevels++;
+			foreach(List<List<float>> mapScores in GameState.Scores) {
+				foreach(List<float> questScores in mapScores) {
+					for(int k=0; k<questScores.Count; k++) {
+						if(questScores[k] > 0) completedLevels++;
+					}
+				}
 			}
 			return completedLevels;
 		}

@@ -300,10 +300,16 @@ namespace ParseModule.LocalData
 			}
 
 			// Takes the last map, its last quest and that quest's last level. For example, 2 maps
-			// whose last holds 3 quests, the last with 4 levels, gives map 1, quest 2, level 3. An
-			// empty inner list gives an index of -1.
-			int mapIndex = Scores.Count - 1,
-			questIndex = Scores[mapIndex].Count - 1,
+			// whose last holds 3 quests, the last with 4 levels, gives map 1, quest 2, level 3. A
+			// last map with no quest yet holds no progress, so the map before it is taken; an
+			// empty quest list gives a level index of -1.
+			int mapIndex = Scores.Count - 1;
+			while (mapIndex > 0 && Scores[mapIndex].Count == 0) mapIndex--;
+			if (Scores[mapIndex].Count == 0)
+			{
+				return new LevelData(0,0,-1,string.Empty);
+			}
+			int questIndex = Scores[mapIndex].Count - 1,
 			levelIndex = Scores[mapIndex][questIndex].Count - 1;
 			return new LevelData(){map = mapIndex, quest = questIndex, level = levelIndex};
 		}
