@@ -337,6 +337,7 @@ namespace ParseModule.LocalData
 			RbQuestsCompleted = serverGameState.RbQuestsCompleted;
 			RbFriendIDs = (serverGameState.RbFriendIDs != null) ? new List<string>(serverGameState.RbFriendIDs) : new List<string>();
 			RbQuestCompletedTime = serverGameState.RbQuestCompletedTime;
+			LastCompletedLevel = serverGameState.LastCompletedLevel;
 			IntroducedAnimals = serverGameState.IntroducedAnimals;
 			SelectedAnimals = (serverGameState.SelectedAnimals != null) ? new List<int>(serverGameState.SelectedAnimals) : new List<int>(Constants.INITIAL_SELECTED_ANIMALS);
 			LastDailyChestIndex = serverGameState.LastDailyChestIndex;

@@ -99,15 +99,15 @@ namespace ParseModule.ServerData
             // Null check
             SocialNetworkId = localUser.SocialNetworkId ?? string.Empty;
             GameServiceId = localUser.GameServiceId ?? string.Empty;
+            ModifiedAt = localUser.ModifiedAt;
 
             // Objects
-            Social = Social.Populate(localUser.Social);
-            // Each Populate is called on the object already held in the property, so Social,
-            // GameState, Wallet and Support must be assigned beforehand or this throws
-            // NullReferenceException. Messages is never filled from local data here.
-            GameState = GameState.Populate(localUser.GameState);
-            Wallet = Wallet.Populate(localUser.Wallet);
-            Support = Support.Populate(localUser.Support);
+            Social = (Social ?? new Social()).Populate(localUser.Social);
+            // Each Populate is called on the object already held in the property, or on a new one
+            // when the property was never assigned. Messages is never filled from local data here.
+            GameState = (GameState ?? new GameState()).Populate(localUser.GameState);
+            Wallet = (Wallet ?? new Wallet()).Populate(localUser.Wallet);
+            Support = (Support ?? new Support()).Populate(localUser.Support);
 
             // Returns this so creation and population can be chained.
             return this;
@@ -345,6 +345,7 @@ namespace ParseModule.ServerData
             RbQuestsCompleted = localGameState.RbQuestsCompleted;
             RbFriendIDs = localGameState.RbFriendIDs ?? new List<string>();
             RbQuestCompletedTime = localGameState.RbQuestCompletedTime;
+            LastCompletedLevel = localGameState.LastCompletedLevel;
             IntroducedAnimals = localGameState.IntroducedAnimals;
             // With no local selection, a new list is built from Constants.INITIAL_SELECTED_ANIMALS
             // rather than left empty.
