@@ -58,8 +58,8 @@ namespace ParseModule
         #region User_DeleteUser
         public void DeleteUser(string username, Action<ServerResult> callback)
         {
-            // If the fetch fails, the callback is never called, so a caller waiting on DeleteUser
-            // gets no reply when the user cannot be found or the query errors.
+            // If the fetch fails, the callback gets the fetch's error, so a caller waiting on
+            // DeleteUser hears back when the user cannot be found or the query errors.
             FetchUser(username, (ServerResult<ParseModule.ServerData.User> result) =>
             {
                 if(result.isSuccessful)
@@ -84,6 +84,10 @@ namespace ParseModule
                             callback(serverResult);
                         });
                     });
+                }
+                else
+                {
+                    callback(new ServerResult { isSuccessful = false, error = result.error });
                 }
             });
         }
@@ -418,14 +422,13 @@ namespace ParseModule
 
         #region ParseObject_CountObject
         /// <summary>
-        /// Counts by downloading the matching rows and taking the list length, so the count is
-        /// subject to the query's result limit and costs a full fetch; the SDK's own count query is
-        /// not used.
+        /// Counts through the SDK's count query, so no rows are downloaded and the count is not
+        /// capped by the query's result limit.
         /// </summary>
         public void CountObject<T>(string className , string field, T value, Action<ServerResult<int>> callback)
         {
             ParseQuery<ParseObject> parseQuery = ParseObject.GetQuery(className).WhereEqualTo(field, value);
-            parseQuery.FindAsync().ContinueWith(task => {
+            parseQuery.CountAsync().ContinueWith(task => {
                 ServerResult<int> result = new ServerResult<int>();
                 if(task.IsFaulted || task.IsCanceled) {
                     ThreadManager.SendToMainThread(() => {
@@ -438,12 +441,9 @@ namespace ParseModule
                 }
                 ThreadManager.SendToMainThread(() => {
                     result.isSuccessful = true;
-                    // FindAsync returns an IEnumerable; this cast assumes the SDK hands back a
-                    // list, and throws on the main thread if it does not.
-                    IList<ParseObject> payload = (IList<ParseObject>) task.Result;
                     // For example, three matching rows give a payload of 3; no matches give 0 with
                     // isSuccessful set to true.
-                    result.payload = payload.Count;
+                    result.payload = task.Result;
                     callback(result);
                 });
             });
@@ -454,9 +454,9 @@ namespace ParseModule
         public void SaveObject(ParseObject parseObject)
         {
             parseObject.SaveAsync().ContinueWith(t => {
-                // IsCompleted is also true for faulted and cancelled tasks, so a failed save still
-                // logs the success message when Info logging is on.
-                if (t.IsCompleted && Log.Validate(Log.Type.Server, Log.Verbosity.Info)) {
+                // IsCompleted is also true for faulted and cancelled tasks, so those are ruled out
+                // before the success message is logged.
+                if (!t.IsFaulted && !t.IsCanceled && Log.Validate(Log.Type.Server, Log.Verbosity.Info)) {
                     Debug.Log("ParseWrapper : Parse object successfully saved.");
                 }
                 else {

@@ -109,6 +109,11 @@ namespace Parse
             return LocalServer.Run(() => Execute().FirstOrDefault());
         }
 
+        public Task<int> CountAsync()
+        {
+            return LocalServer.Run(() => Execute().Count);
+        }
+
         private ParseQuery<T> Where(Func<Row, bool> filter)
         {
             return new ParseQuery<T>(_className, new List<Func<Row, bool>>(_filters) { filter }, _includes, _orderKey);
