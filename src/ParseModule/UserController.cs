@@ -345,7 +345,9 @@ namespace ParseModule {
 
             var cloudParams = new Dictionary<string, object> { { "Class", "User" }, { "Key", "socialNetworkId" }, { "Value", socialId } };
             Server.CloudCall<int>("countParseObject", cloudParams, result => {
-                callback(result.payload);
+                if(result.isSuccessful) {
+                    callback(result.payload);
+                }
             });
         }
 
@@ -401,6 +403,10 @@ namespace ParseModule {
                 } else {
                     if(Log.Validate(Log.Type.Server, Log.Verbosity.Warning)) {
                         Debug.LogWarning("UserController - LinkFacebook Failed with " + result.error);
+                    }
+
+                    if(callback != null) {
+                        callback();
                     }
                 }
             });
@@ -518,12 +524,20 @@ namespace ParseModule {
             // CurrentServerUsername
             var cloudParams = new Dictionary<string, object> { { "Key", "username" }, { "Value", LocalUser.Username } };
             Server.CloudCall<ServerResult>("deleteUser", cloudParams, result => {
-                Server.LoginWithFacebook(userId, accessToken, accessTokenExpiry, loginResult => {
-                    LocalUser.SocialNetworkId = userId;
-                    ServerUser = Server.FetchCurrentUser();
+                if(result.isSuccessful) {
+                    Server.LoginWithFacebook(userId, accessToken, accessTokenExpiry, loginResult => {
+                        if(loginResult.isSuccessful) {
+                            LocalUser.SocialNetworkId = userId;
+                            ServerUser = Server.FetchCurrentUser();
 
-                    Save(callback, true, true);
-                });
+                            Save(callback, true, true);
+                        } else if(callback != null) {
+                            callback();
+                        }
+                    });
+                } else if(callback != null) {
+                    callback();
+                }
             });
         }
 
@@ -536,11 +550,21 @@ namespace ParseModule {
             Server.CloudCall<ServerResult>("deleteUser", cloudParams, result => {
                 if(result.isSuccessful) {
                     Server.LoginWithFacebook(userId, accessToken, accessTokenExpiry, facebookResult => {
-                        ServerUser = Server.FetchCurrentUser();
-                        FetchUserData(() => SupportController.RecordSystemInfo(callback));
+                        if(facebookResult.isSuccessful) {
+                            ServerUser = Server.FetchCurrentUser();
+                            FetchUserData(() => SupportController.RecordSystemInfo(callback));
+                        } else if(callback != null) {
+                            callback();
+                        }
                     });
-                } else if(Log.Validate(Log.Type.Server, Log.Verbosity.Error)) {
-                    Debug.LogWarning("RetrieveFacebookAccount() : Failed to retrieve user account with : " + result.error);
+                } else {
+                    if(Log.Validate(Log.Type.Server, Log.Verbosity.Error)) {
+                        Debug.LogWarning("RetrieveFacebookAccount() : Failed to retrieve user account with : " + result.error);
+                    }
+
+                    if(callback != null) {
+                        callback();
+                    }
                 }
             });
         }
@@ -566,14 +590,24 @@ namespace ParseModule {
             // CurrentServerUsername
             var cloudParams = new Dictionary<string, object> { { "Key", "username" }, { "Value", LocalUser.Username } };
             Server.CloudCall<ServerResult>("deleteUser", cloudParams, result => {
-                Server.Login(username, VerifyPassword(username), loginResult => {
-                    if(loginResult.isSuccessful) {
-                        ServerUser = Server.FetchCurrentUser();
-                        Save(callback, true, true);
-                    } else if(Log.Validate(Log.Type.Server, Log.Verbosity.Error)) {
-                        Debug.LogError("UserController - OverwriteGameServiceAccount() : User Login Failed");
-                    }
-                });
+                if(result.isSuccessful) {
+                    Server.Login(username, VerifyPassword(username), loginResult => {
+                        if(loginResult.isSuccessful) {
+                            ServerUser = Server.FetchCurrentUser();
+                            Save(callback, true, true);
+                        } else {
+                            if(Log.Validate(Log.Type.Server, Log.Verbosity.Error)) {
+                                Debug.LogError("UserController - OverwriteGameServiceAccount() : User Login Failed");
+                            }
+
+                            if(callback != null) {
+                                callback();
+                            }
+                        }
+                    });
+                } else if(callback != null) {
+                    callback();
+                }
             });
         }
 
@@ -589,8 +623,14 @@ namespace ParseModule {
                     if(loginResult.isSuccessful) {
                         ServerUser = Server.FetchCurrentUser();
                         FetchUserData(() => SupportController.RecordSystemInfo(callback));
-                    } else if(Log.Validate(Log.Type.Server, Log.Verbosity.Error)) {
-                        Debug.LogError("UserController - OverwriteGameServiceAccount() : User Login Failed");
+                    } else {
+                        if(Log.Validate(Log.Type.Server, Log.Verbosity.Error)) {
+                            Debug.LogError("UserController - OverwriteGameServiceAccount() : User Login Failed");
+                        }
+
+                        if(callback != null) {
+                            callback();
+                        }
                     }
                 });
             });
