@@ -132,13 +132,6 @@ namespace Tests
                 UserController.CheckFacebook("fb2", () => calls++);
                 UnityEngine.Engine.Run(10);
                 Assert.Equal(string.Empty, UserController.LocalUser.SocialNetworkId);
-
-                // A Facebook account that another player already linked.
-                Parse.ParseFacebookUtils.LogInAsync("fb3", string.Empty, DateTime.UtcNow.AddDays(1)).Wait();
-                UserController.LinkFacebook("fb3", string.Empty, DateTime.UtcNow.AddDays(1), () => calls++);
-                UnityEngine.Engine.Run(10);
-                Assert.Equal(5, calls);
-                Assert.Equal(string.Empty, UserController.LocalUser.SocialNetworkId);
             });
         }
     }

@@ -404,10 +404,6 @@ namespace ParseModule {
                     if(Log.Validate(Log.Type.Server, Log.Verbosity.Warning)) {
                         Debug.LogWarning("UserController - LinkFacebook Failed with " + result.error);
                     }
-
-                    if(callback != null) {
-                        callback();
-                    }
                 }
             });
         }
