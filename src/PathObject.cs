@@ -96,7 +96,7 @@ public class PathObject : MonoBehaviour
         _lastTile = null;
         if (builder.adjustStartRotation)
         {
-            float[] rot = PathMediator.ReturnAnimalByID(_thisId).rightRot;
+            float[] rot = PathMediator.ReturnAnimalByID(_spriteId).rightRot;
             _animal.transform.rotation = Quaternion.Euler(rot[0], rot[1], rot[2]);
         }
     }
@@ -245,8 +245,8 @@ public class PathObject : MonoBehaviour
             {
                 // This compares array references with the arrays RotateAnimal stored, not their
                 // contents.
-                if (_lastRotation == PathMediator.ReturnAnimalByID(_thisId).upRot ||
-                    _lastRotation == PathMediator.ReturnAnimalByID(_thisId).downRot)
+                if (_lastRotation == PathMediator.ReturnAnimalByID(_spriteId).upRot ||
+                    _lastRotation == PathMediator.ReturnAnimalByID(_spriteId).downRot)
                 {
                     StartCoroutine(FaceInward(0));
                 }
@@ -363,16 +363,16 @@ public class PathObject : MonoBehaviour
             switch (position)
         {
             case TilePosition.Above:
-                rot = PathMediator.ReturnAnimalByID(_thisId).upRot;
+                rot = PathMediator.ReturnAnimalByID(_spriteId).upRot;
                 break;
             case TilePosition.Below:
-                rot = PathMediator.ReturnAnimalByID(_thisId).downRot;
+                rot = PathMediator.ReturnAnimalByID(_spriteId).downRot;
                 break;
             case TilePosition.Left:
-                rot = PathMediator.ReturnAnimalByID(_thisId).leftRot;
+                rot = PathMediator.ReturnAnimalByID(_spriteId).leftRot;
                 break;
             case TilePosition.Right:
-                rot = PathMediator.ReturnAnimalByID(_thisId).rightRot;
+                rot = PathMediator.ReturnAnimalByID(_spriteId).rightRot;
                 break;
             default:
                 break;
@@ -393,13 +393,13 @@ public class PathObject : MonoBehaviour
         {
             if (direction == 0)
             { 
-                float[] angle = PathMediator.ReturnAnimalByID(_thisId).leftRot;
+                float[] angle = PathMediator.ReturnAnimalByID(_spriteId).leftRot;
                 _animal.transform.rotation =
                     Quaternion.Slerp(_animal.transform.rotation, Quaternion.Euler(angle[0], angle[1], angle[2]), i);
             }
             else
             {
-                float[] angle = PathMediator.ReturnAnimalByID(_thisId).rightRot;
+                float[] angle = PathMediator.ReturnAnimalByID(_spriteId).rightRot;
                 _animal.transform.rotation =
                     Quaternion.Slerp(_animal.transform.rotation, Quaternion.Euler(angle[0], angle[1], angle[2]), i);
             }
