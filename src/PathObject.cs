@@ -263,13 +263,16 @@ public class PathObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Places the animal on a tile at once. It drops the queue and any pending bridge state, but
-    /// leaves _runningUnder as it is.
+    /// Places the animal on a tile at once. It drops the queue and any bridge state, then takes the
+    /// bridge state of the tile it lands on.
     /// </summary>
     public void SetNewPosition(GridElement element)
     {
         Vector3 startPoint = element.transform.position;
         builder.OnResetPositionBehaviour();
+        _depthPending = false;
+        _runningUnder = false;
+        _bridgeClearElement = null;
         if (element.node.GetType() == typeof(GridBridgeElement))
         {
             if (GetTilePosition(element.node.GetTileInput(element).node.GridPosition, element.node.GridPosition) == TilePosition.Left ||
@@ -300,8 +303,6 @@ public class PathObject : MonoBehaviour
             _movementActive = false;
         }
         _pathQue.Clear();
-        _depthPending = false;
-        _bridgeClearElement = null;
         _endPointReached = false;
         if (element.node.GetType() == typeof(GridBridgeElement))
         {
