@@ -32,6 +32,8 @@ public class PathObject : MonoBehaviour
 
     private bool _movementActive;
 
+    private int _moveRun;
+
     private bool _walk;
 
     private GridElement _lastTile;
@@ -147,6 +149,7 @@ public class PathObject : MonoBehaviour
     private IEnumerator MoveIcon()
     {
         _movementActive = true;
+        int run = ++_moveRun;
         GridElement element = _pathQue.Dequeue();
         Vector3 movePos;
         movePos = element.transform.position;
@@ -182,8 +185,9 @@ public class PathObject : MonoBehaviour
         float i = 0.0f;
         Vector3 startPoint = this.gameObject.transform.position;
         Vector3 endPoint = movePos;
-        // SetNewPosition clears _movementActive, which ends this loop early.
-        while (i < 1.0f && _movementActive)
+        // SetNewPosition clears _movementActive, which ends this loop early; a run started after it
+        // in the same frame sets the flag again, so this run also ends once it is no longer the latest.
+        while (i < 1.0f && _movementActive && run == _moveRun)
         {
             // Once the tile past the bridge has been reached, _bridgeClearElement is null and the
             // depth restore is scheduled.
@@ -220,6 +224,10 @@ public class PathObject : MonoBehaviour
                 _bridgeClearElement = null;
             }
             yield return null;
+        }
+        if (run != _moveRun)
+        {
+            yield break;
         }
         // Idle and facing are only applied when nothing else is queued, so a path plays as one
         // continuous run.
