@@ -24,13 +24,13 @@ public class OptionsSpawn : MonoBehaviour
         _ringAnimation.SetBool("Open", open);
 
         // Game input is toggled only in the game state for in-game rings. Opening while input is
-        // already stopped returns early, leaving RingOpen unchanged, so closing will not resume
-        // input that someone else stopped.
+        // already stopped returns early, leaving RingOpen unchanged, and closing returns early
+        // while RingOpen is unset, so closing will not resume input that someone else stopped.
         if ( _inGame && StateMachine.State.GetType() == typeof(GameState ) )
         {
             if ( GridInput.Instance != null )
             {
-                if ( open && GridInput.Instance.inputStopped )
+                if ( open ? GridInput.Instance.inputStopped : !RingOpen )
                 {
                     return;
                 }
