@@ -12,8 +12,8 @@ namespace UserInterface {
     LifeLossFall _lifeFall;
 
     /// <summary>
-    /// True while the life-loss animation plays; ReturnToMap, BuyMoves, OpenGoldStore, Close and
-    /// Escape do nothing during that time.
+    /// True while the life-loss animation plays; ReturnToMap, BuyMoves, OpenGoldStore, Close,
+    /// Retry and Escape do nothing during that time.
     /// </summary>
     bool _isLifeFalling;
 
@@ -102,6 +102,9 @@ namespace UserInterface {
     }
 
     public void Retry() {
+      if (_isLifeFalling)
+      { return; }
+
       if (IsAnimating) return;
       LosePopup popup = GetPopup<LosePopup>();
       if (popup != null) popup.RestartLevel();
