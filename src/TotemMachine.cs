@@ -85,10 +85,10 @@ public class TotemMachine : MonoBehaviour
 		}
 
 		spinClips = new AnimationClip[] {
-			spinClips [0] = animation.GetClip ("Spin 1"),
-			spinClips [1] = animation.GetClip ("Spin 2"),
-			spinClips [2] = animation.GetClip ("Spin 3"),
-			spinClips [3] = animation.GetClip ("Spin 4")
+			animation.GetClip ("Spin 1"),
+			animation.GetClip ("Spin 2"),
+			animation.GetClip ("Spin 3"),
+			animation.GetClip ("Spin 4")
 		};
 			
 		RandomStart ();
