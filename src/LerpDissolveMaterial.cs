@@ -49,6 +49,7 @@ public class LerpDissolveMaterial : LerpBehaviour {
         }
 
         _image.material = _loaded;
+        _overridden = true;
     }
 
     protected override void LerpUpdate(float progress) {
