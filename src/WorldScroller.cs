@@ -109,7 +109,7 @@ public class WorldScroller : MonoBehaviour
     private float _inertia;
     private float _inertiaDuration;
     private bool _lerping;
-    public AnimationCurve inertiaCurve = AnimationCurve.EaseInOut(0, 1, 1, 1);
+    public AnimationCurve inertiaCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
     private float _startTime;
     private float _progression;
     private float _targetPos;
@@ -129,6 +129,11 @@ public class WorldScroller : MonoBehaviour
         FindBounds();
         FindTilePoints();
         FitMapToScreen.OnScreenChanged += OnScreenChanged;
+    }
+
+    private void OnDestroy()
+    {
+        FitMapToScreen.OnScreenChanged -= OnScreenChanged;
     }
 
     private float DetermineCamZ()
