@@ -11,6 +11,8 @@ public class FadeCovers : MonoBehaviour
 
     public void CoversOn()
     {
+        // A fade-out still running would hide the parent again once it ends.
+        StopCoroutine("FadeSideCoversOut");
         coversParent.SetActive(true);
         // The parent must be active before the coroutine starts, or the covers fade in while
         // hidden.
@@ -19,7 +21,7 @@ public class FadeCovers : MonoBehaviour
 
     public void CoversOff()
     {
-        StartCoroutine(FadeSideCoversOut(0.25f));
+        StartCoroutine("FadeSideCoversOut", 0.25f);
     }
 
     // Use this for initialization

@@ -148,11 +148,13 @@ public static class LevelAnalytics
             {"analytics",analytics},
             {"cachedCalls",cachedLevelAnalytics},
         };
+        // Events recorded while this upload is pending go to a new cache, so they are neither
+        // dropped when it completes nor sent again with it.
+        cachedLevelAnalytics = new List<Dictionary<string, object>>();
         
         ParseModule.Server.CloudCall("RecordAnalytics", param, result =>
         {
             Debug.Log("LevelAnalytics : Analytics saved.");
-            cachedLevelAnalytics = new List<Dictionary<string, object>>();
         });
     }
 }
