@@ -60,6 +60,14 @@ namespace Tests
                 SpriteRenderer star = QuestIcons()[0].transform.Find("Stars/Star0").GetComponent<SpriteRenderer>();
                 Assert.Equal(Color.white, star.color);
                 Assert.Equal(1, StorageMediator.GetStarsAvg(0, 0));
+
+                // The quest popup opens on the quest's next level, 1: level 0 shows its stars and is cleared.
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<QuestPopup>() != null, "the quest popup on the next level");
+                Transform levels = Object.FindObjectOfType<QuestPopupControl>().transform.Find("Levels");
+                Assert.True(levels.Find("Level0/Cleared").gameObject.activeSelf);
+                Assert.All(levels.Find("Level0/Stars").GetComponentsInChildren<Image>(), image => Assert.Equal(Color.white, image.color));
+                Assert.True(levels.Find("Level1/Selected").gameObject.activeSelf);
+                Assert.False(levels.Find("Level0/Selected").gameObject.activeSelf);
             });
         }
 

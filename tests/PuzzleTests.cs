@@ -201,5 +201,88 @@ namespace Tests
                 Assert.Equal(1, Puzzle.Instance.CompletedPoints);
             });
         }
+
+        [Fact]
+        public void The_options_ring_opened_and_closed_after_a_win_leaves_the_finished_level_s_input_stopped()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 0, 0));
+                GameHost.Drag(GameHost.Cells(0, 0, 1, 0, 2, 0, 3, 0, 3, 1, 2, 1, 1, 1, 0, 1));
+                GameHost.Drag(GameHost.Cells(0, 2, 1, 2, 2, 2, 3, 2, 3, 3, 2, 3, 1, 3, 0, 3));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<WinPopup>() != null, "the win popup");
+                Assert.True(GridInput.Instance.inputStopped);
+
+                OptionsSpawn ring = Object.FindObjectOfType<OptionsSpawn>();
+                ring.ToggleRing();
+                Engine.Run(5);
+                ring.ToggleRing();
+                Engine.Run(5);
+                Assert.True(GridInput.Instance.inputStopped);
+            });
+        }
+
+        [Fact]
+        public void Retry_pressed_while_the_life_falls_on_the_way_to_the_map_is_ignored()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 0, 1));
+                for (int i = Puzzle.Instance.AllowedTurns; i > 0; i--) GameHost.Drag(GameHost.Cells(0, 0, 0, 1));
+                GameHost.RunUntil(() => PopupMachine.GetActiveOfType<LosePopup>() != null, "the lose popup");
+                Engine.Run(30);
+                int attempts = GameStateController.GameState.Attempts[0][0][1];
+
+                LosePopupControl popup = Object.FindObjectOfType<LosePopupControl>();
+                popup.ReturnToMap();
+                Engine.Run(2);
+                popup.Retry();
+                GameHost.RunUntil(() => StateMachine.State is MapState, "the map");
+                Engine.Run(60);
+                Assert.True(StateMachine.State is MapState);
+                Assert.Equal(attempts, GameStateController.GameState.Attempts[0][0][1]);
+            });
+        }
+
+        /// <summary>The line's animal, once it has walked what was drawn; a step ends within a frame's move of its tile.</summary>
+        private static Vector3 SettledAnimal(int line, int x, int y)
+        {
+            Engine.Run(120);
+            Vector3 animal = Object.FindObjectsOfType<PathObject>().First(a => a.GetId() == line).transform.position;
+            Vector3 tile = Grid.Get(x, y).transform.position;
+            Assert.Equal(tile.x, animal.x, 0.1);
+            Assert.Equal(tile.y, animal.y, 0.1);
+            return animal;
+        }
+
+        [Fact]
+        public void An_animal_put_back_on_its_line_walks_on_to_the_last_tile_left()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 0, 0));
+                // The step from (1,1) to (2,2) crosses the line's own (2,1) first: the line is cut back there and the
+                // animal, still walking, put back on it; then it walks on in the same frame.
+                GameHost.Drag(GameHost.Cells(0, 0, 1, 0, 2, 0, 2, 1, 1, 1, 2, 2, 2, 3, 3, 3));
+                SettledAnimal(0, 2, 3);
+            });
+        }
+
+        [Fact]
+        public void An_animal_put_back_while_under_a_bridge_walks_on_at_its_row_s_depth()
+        {
+            Isolated.Run(() =>
+            {
+                OpenLevel(new LevelData(0, 1, 0));
+                PathObject walker = Object.FindObjectsOfType<PathObject>().First(a => a.GetId() == 1);
+                float startDepth = walker.transform.position.z;
+                GameHost.Drag(GameHost.Cells(2, 0, 2, 1, 2, 2, 2, 3, 2, 4));
+                // Under the bridge the animal is held at z -0.15; the line is drawn again from its start meanwhile.
+                GameHost.RunUntil(() => walker.transform.position.z > -1f, "the animal under the bridge");
+                GameHost.Drag(GameHost.Cells(2, 0, 2, 1, 1, 1));
+                // One row lower than the start: 20 deeper.
+                Assert.Equal(startDepth - 20f, SettledAnimal(1, 2, 1).z, 2.0);
+            });
+        }
     }
 }
