@@ -32,6 +32,8 @@ public class PathObject : MonoBehaviour
 
     private bool _movementActive;
 
+    private int _moveRun;
+
     private bool _walk;
 
     private GridElement _lastTile;
@@ -96,7 +98,7 @@ public class PathObject : MonoBehaviour
         _lastTile = null;
         if (builder.adjustStartRotation)
         {
-            float[] rot = PathMediator.ReturnAnimalByID(_thisId).rightRot;
+            float[] rot = PathMediator.ReturnAnimalByID(_spriteId).rightRot;
             _animal.transform.rotation = Quaternion.Euler(rot[0], rot[1], rot[2]);
         }
     }
@@ -147,6 +149,7 @@ public class PathObject : MonoBehaviour
     private IEnumerator MoveIcon()
     {
         _movementActive = true;
+        int run = ++_moveRun;
         GridElement element = _pathQue.Dequeue();
         Vector3 movePos;
         movePos = element.transform.position;
@@ -182,8 +185,9 @@ public class PathObject : MonoBehaviour
         float i = 0.0f;
         Vector3 startPoint = this.gameObject.transform.position;
         Vector3 endPoint = movePos;
-        // SetNewPosition clears _movementActive, which ends this loop early.
-        while (i < 1.0f && _movementActive)
+        // SetNewPosition clears _movementActive, which ends this loop early; a run started after it
+        // in the same frame sets the flag again, so this run also ends once it is no longer the latest.
+        while (i < 1.0f && _movementActive && run == _moveRun)
         {
             // Once the tile past the bridge has been reached, _bridgeClearElement is null and the
             // depth restore is scheduled.
@@ -221,6 +225,10 @@ public class PathObject : MonoBehaviour
             }
             yield return null;
         }
+        if (run != _moveRun)
+        {
+            yield break;
+        }
         // Idle and facing are only applied when nothing else is queued, so a path plays as one
         // continuous run.
         if (_pathQue.Count == 0)
@@ -245,8 +253,8 @@ public class PathObject : MonoBehaviour
             {
                 // This compares array references with the arrays RotateAnimal stored, not their
                 // contents.
-                if (_lastRotation == PathMediator.ReturnAnimalByID(_thisId).upRot ||
-                    _lastRotation == PathMediator.ReturnAnimalByID(_thisId).downRot)
+                if (_lastRotation == PathMediator.ReturnAnimalByID(_spriteId).upRot ||
+                    _lastRotation == PathMediator.ReturnAnimalByID(_spriteId).downRot)
                 {
                     StartCoroutine(FaceInward(0));
                 }
@@ -263,13 +271,16 @@ public class PathObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Places the animal on a tile at once. It drops the queue and any pending bridge state, but
-    /// leaves _runningUnder as it is.
+    /// Places the animal on a tile at once. It drops the queue and any bridge state, then takes the
+    /// bridge state of the tile it lands on.
     /// </summary>
     public void SetNewPosition(GridElement element)
     {
         Vector3 startPoint = element.transform.position;
         builder.OnResetPositionBehaviour();
+        _depthPending = false;
+        _runningUnder = false;
+        _bridgeClearElement = null;
         if (element.node.GetType() == typeof(GridBridgeElement))
         {
             if (GetTilePosition(element.node.GetTileInput(element).node.GridPosition, element.node.GridPosition) == TilePosition.Left ||
@@ -300,8 +311,6 @@ public class PathObject : MonoBehaviour
             _movementActive = false;
         }
         _pathQue.Clear();
-        _depthPending = false;
-        _bridgeClearElement = null;
         _endPointReached = false;
         if (element.node.GetType() == typeof(GridBridgeElement))
         {
@@ -363,16 +372,16 @@ public class PathObject : MonoBehaviour
             switch (position)
         {
             case TilePosition.Above:
-                rot = PathMediator.ReturnAnimalByID(_thisId).upRot;
+                rot = PathMediator.ReturnAnimalByID(_spriteId).upRot;
                 break;
             case TilePosition.Below:
-                rot = PathMediator.ReturnAnimalByID(_thisId).downRot;
+                rot = PathMediator.ReturnAnimalByID(_spriteId).downRot;
                 break;
             case TilePosition.Left:
-                rot = PathMediator.ReturnAnimalByID(_thisId).leftRot;
+                rot = PathMediator.ReturnAnimalByID(_spriteId).leftRot;
                 break;
             case TilePosition.Right:
-                rot = PathMediator.ReturnAnimalByID(_thisId).rightRot;
+                rot = PathMediator.ReturnAnimalByID(_spriteId).rightRot;
                 break;
             default:
                 break;
@@ -393,13 +402,13 @@ public class PathObject : MonoBehaviour
         {
             if (direction == 0)
             { 
-                float[] angle = PathMediator.ReturnAnimalByID(_thisId).leftRot;
+                float[] angle = PathMediator.ReturnAnimalByID(_spriteId).leftRot;
                 _animal.transform.rotation =
                     Quaternion.Slerp(_animal.transform.rotation, Quaternion.Euler(angle[0], angle[1], angle[2]), i);
             }
             else
             {
-                float[] angle = PathMediator.ReturnAnimalByID(_thisId).rightRot;
+                float[] angle = PathMediator.ReturnAnimalByID(_spriteId).rightRot;
                 _animal.transform.rotation =
                     Quaternion.Slerp(_animal.transform.rotation, Quaternion.Euler(angle[0], angle[1], angle[2]), i);
             }
