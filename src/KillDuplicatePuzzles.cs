@@ -11,7 +11,7 @@ public class KillDuplicatePuzzles : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        int guard = 0;
+        int removed = 0;
         string[] paths = Directory.GetFiles(FolderPath, "*.bytes");
         for (int i = 0; i < paths.Length; i++)
         {
@@ -21,14 +21,14 @@ public class KillDuplicatePuzzles : MonoBehaviour
                 && lines.Zip(puzzle.lineData, (a, b) => a.SequenceEqual(b)).All(same => same)))
             {
                 File.Delete(paths[i]);
-                guard++;
+                removed++;
             }
             else
             {
                 loadedPuzzles.Add(puzzle.lineData);
             }
         }
-        // guard counts the files deleted in this pass.
-        Debug.Log("Removes " + guard + " duplicates");
+        // removed counts the files deleted in this pass.
+        Debug.Log("Removes " + removed + " duplicates");
     }
 }
