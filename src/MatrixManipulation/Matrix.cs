@@ -6,10 +6,10 @@ namespace MatrixManipulation
     public class Matrix
     {
         /// <summary>
-        /// Identity layout of x by x cells, stored row by row, where each entry holds its own
+        /// Identity layout of size by size cells, stored row by row, where each entry holds its own
         /// index.
         /// </summary>
-        public static int[] BlankMatrix(int x)
+        public static int[] BlankMatrix(int size)
         // Blank matrix, as a connection chain.
         {
             // To make it readable:
@@ -17,12 +17,12 @@ namespace MatrixManipulation
             // 4,  5,  6,  7,
             // 8,  9,  10, 11,
             // 12, 13, 14, 15            
-            int[] input = new int[x * x];
-            for (int i = 0; i < input.Length; i++)
+            int[] matrix = new int[size * size];
+            for (int i = 0; i < matrix.Length; i++)
             {
-                input[i] = i;
+                matrix[i] = i;
             }
-            return input;
+            return matrix;
         }
 
         /// <summary>
