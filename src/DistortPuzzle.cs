@@ -69,11 +69,11 @@ public class DistortPuzzle : MonoBehaviour
         // throws KeyNotFoundException.
         Dictionary<IntVector2, IntVector2> conversionTable = CreateConversionTable(distortionMap);
         // Initial positions
-        for (int stage = 0; stage < puzzle.lineData.Count; stage++)
+        for (int line = 0; line < puzzle.lineData.Count; line++)
         {
-            for (int start = 0; start < puzzle.lineData[stage].Count; start++)
+            for (int point = 0; point < puzzle.lineData[line].Count; point++)
             {
-                puzzle.lineData[stage][start] = conversionTable[puzzle.lineData[stage][start]];
+                puzzle.lineData[line][point] = conversionTable[puzzle.lineData[line][point]];
             }
         }
 
