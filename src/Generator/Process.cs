@@ -63,15 +63,15 @@ namespace Generator
 
         Color[] GetPixelRepresentation()
         {
-            Color[] arr = new Color[grid * grid];
+            Color[] pixels = new Color[grid * grid];
             Color freeCol = new Color(0.227f, 0.254f, 0.286f);
             Color blockedCol = new Color(0.121f, 0.133f, 0.16f);
             for (int i = 0; i < template.Length; i++)
             {
                 // Any non-zero cell is drawn in the blocked colour.
-                arr[i] = template[i] == 0 ? freeCol : blockedCol;
+                pixels[i] = template[i] == 0 ? freeCol : blockedCol;
             }
-            return arr;
+            return pixels;
         }
 
         public static Template EmptyTemplate()
