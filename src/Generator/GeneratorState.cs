@@ -179,8 +179,8 @@ namespace Generator
                 // setting 0 or less is stored but replaced with at least 1 on the next read.
                 if (_giveUpTime < 1)
                 {
-                    int check = PlayerPrefs.GetInt("giveUpTime");
-                    _giveUpTime = check < 1 ? 1 : check;
+                    int storedTime = PlayerPrefs.GetInt("giveUpTime");
+                    _giveUpTime = storedTime < 1 ? 1 : storedTime;
                 }
                 return _giveUpTime;
             }
