@@ -45,7 +45,7 @@ public class GridEditorControl : MonoBehaviour
     /// without touching the grid when no such asset exists.
     /// </summary>
     public bool LoadLevel(int map, int quest,  int index){
-        TextAsset result = Resources.Load<TextAsset>("Levels/level_" + map + "_" + quest +"_"+ index) as TextAsset;
+        TextAsset result = Resources.Load<TextAsset>("Levels/level_" + map + "_" + quest +"_"+ index);
 		
 		if(result == null){
 			return false;
