@@ -51,8 +51,7 @@ public class GridEditorControl : MonoBehaviour
 			return false;
 		}
 
-		byte[] data = result.bytes;
-		PuzzleData puzzleData = FileIO.Deserialize<PuzzleData>(data, true);
+		PuzzleData puzzleData = FileIO.Deserialize<PuzzleData>(result.bytes, true);
 
 		GridElement[] gridElements = grid.CreateEditorGrid(puzzleData.gridSize.x, puzzleData.gridSize.y);
         BackgroundBuilder.Instance.BuildBackgroundGrid(gridElements);
@@ -156,8 +155,7 @@ public class GridEditorControl : MonoBehaviour
     /// </summary>
     int GetIntValue(string field)
     {
-        float result = float.Parse(field);
-        return ((int)result);
+        return (int)float.Parse(field);
     }
 
     public void UpdateGlobalIndex()
