@@ -19,7 +19,7 @@ public class EditorLine
 /// </summary>
 public class EditorGridInfo : MonoBehaviour
 {
-    private const int _FREE = -99;
+    public const int _FREE = -99;
 
     public int globalIndex;
     public Sprite blankSprite;

@@ -26,7 +26,7 @@ public class EditorGridSquare : MonoBehaviour
 		gridInfo = info;
 		// -99 marks a square owned by no line; the input handler compares against it to find free
 		// squares.
-		lineId = -99;
+		lineId = EditorGridInfo._FREE;
 		gridPosition = position;
 		sprite = gameObject.GetComponent<SpriteRenderer>();
 
@@ -39,8 +39,8 @@ public class EditorGridSquare : MonoBehaviour
 	{
         // Restores every flag to the same blank state Init sets up, including the -99 "no line"
         // marker for both line ids.
-        lineId = -99;
-        secondaryLineId = -99;
+        lineId = EditorGridInfo._FREE;
+        secondaryLineId = EditorGridInfo._FREE;
         isBridge = false;
         isEmpty = false;
         isBlocked = false;

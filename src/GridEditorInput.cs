@@ -28,7 +28,7 @@ public class GridEditorInput : MonoBehaviour
                 {
                     case 1:
                         // A start point goes only on a square no line occupies.
-                        if(gridInfo.CheckOccupiedSpot(tempSq) == -99)
+                        if(gridInfo.CheckOccupiedSpot(tempSq) == EditorGridInfo._FREE)
                             gridInfo.AddStartPoint(tempSq);
 
                         inputIndex = 0;
@@ -38,7 +38,7 @@ public class GridEditorInput : MonoBehaviour
                         // An end point needs a free path square that is not the current line's
                         // start; extra end points are cleaned up afterwards when several ends are
                         // found.
-                        if (gridInfo.CheckOccupiedPath(tempSq) == -99 
+                        if (gridInfo.CheckOccupiedPath(tempSq) == EditorGridInfo._FREE 
                             && tempSq && gridInfo.Lines[gridInfo.globalIndex].startPoint != tempSq)
                             gridInfo.AddEndPoint(tempSq);
 
@@ -83,7 +83,7 @@ public class GridEditorInput : MonoBehaviour
                     case 5:
                         // Bridges go only on squares no line owns. The mode stays set so several
                         // bridges can be placed.
-                        if(tempSq.lineId == -99)
+                        if(tempSq.lineId == EditorGridInfo._FREE)
                             gridInfo.AddBridgPoint(tempSq);
 
                         break;
@@ -94,7 +94,7 @@ public class GridEditorInput : MonoBehaviour
                         break;
 
                     case 100:
-                        if (gridInfo.CheckOccupiedSpot(tempSq) != -99)
+                        if (gridInfo.CheckOccupiedSpot(tempSq) != EditorGridInfo._FREE)
                         {
                             // Makes the clicked square's line the one being edited.
                             gridInfo.globalIndex = tempSq.lineId;
