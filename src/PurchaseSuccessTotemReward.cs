@@ -42,13 +42,11 @@ public class PurchaseSuccessTotemReward : MonoBehaviour
 
     public void SetType(int type)
     {
-        int val = (int)type;
-
         // Shows only the icon whose index equals the enum value, so the icon order must match the
         // enum order.
         for(int i = 0; i < _icons.Length; i++)
         {
-            _icons[i].SetActive(i == val);
+            _icons[i].SetActive(i == type);
         }
     }
 }
