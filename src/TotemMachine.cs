@@ -51,7 +51,7 @@ public class TotemMachine : MonoBehaviour
 	{
 		//this is so i can find the currently ative instance. I would use a singleton but we share the same prefab between machine and buffett :(
 		Instance = this;
-		totemPrefab = (GameObject) Instantiate (ParseModule.AssetLibrary.Load<GameObject> ("TotemPrefab"));
+		totemPrefab = Instantiate (ParseModule.AssetLibrary.Load<GameObject> ("TotemPrefab"));
 		animation = totemPrefab.GetComponent<Animation> ();
 
 		topLeft = (totemPrefab.transform.FindChild ("Dummy004/Totem_BoosterPlane_Top_Left")).GetComponent<MeshRenderer> ();
