@@ -126,9 +126,9 @@ public class TotemMachine : MonoBehaviour
 		// A fresh list is built on each pull. The row delays read indexes 0 to 2, so fewer than
 		// three results would throw when the spin starts.
 		_machineDisplayResults = new List<int> ();
-		List<int> tempList = Slots.GetSlotResults (3);
-		for (int i = 0; i < tempList.Count; i++) {
-			_machineDisplayResults.Add (tempList [i]);
+		List<int> slotResults = Slots.GetSlotResults (3);
+		for (int i = 0; i < slotResults.Count; i++) {
+			_machineDisplayResults.Add (slotResults [i]);
 		}
 
 		// A win is decided only by whether Slots holds a prize at pull time. The same prize is
