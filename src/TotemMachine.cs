@@ -331,15 +331,15 @@ public class TotemMachine : MonoBehaviour
 		bool top = false;
 		bool mid = false;
 		bool low = false;
-		// index rises from 0 to 1 over the clip length, so currentTime follows elapsed seconds. A
+		// progress rises from 0 to 1 over the clip length, so currentTime follows elapsed seconds. A
 		// lock time longer than the clip never fires its effect.
 		float degradeRate = 1 / time;
-		float index = 0;
-		index = 0;
+		float progress = 0;
+		progress = 0;
 		float currentTime = 0;			
-		while (index < 1) {
-			index += degradeRate * Time.deltaTime;
-			currentTime = Mathf.Lerp (0, time, index);
+		while (progress < 1) {
+			progress += degradeRate * Time.deltaTime;
+			currentTime = Mathf.Lerp (0, time, progress);
 			if (topTim <= currentTime && top == false) {
 				top = true;
 				topStop.Play ();
