@@ -335,7 +335,6 @@ public class TotemMachine : MonoBehaviour
 		// lock time longer than the clip never fires its effect.
 		float degradeRate = 1 / time;
 		float progress = 0;
-		progress = 0;
 		float currentTime = 0;			
 		while (progress < 1) {
 			progress += degradeRate * Time.deltaTime;
