@@ -120,11 +120,11 @@ public class UnlockPopupControl : AnimatedPopupControl
 		// The entry's left resource gives the page panel under the spawn parent.
 		SpawnPanel(entry.leftResource);
 
-		var values = GameStateController.RetrieveUserTotalStarCount();
+		var totalStars = GameStateController.RetrieveUserTotalStarCount();
 		if (_starCount != null)
 		{
 			// Shows at least the entry's star requirement, even if the player's total is lower.
-			_starCount.text = Mathf.Max(entry.starRequirement, values).ToString();
+			_starCount.text = Mathf.Max(entry.starRequirement, totalStars).ToString();
 		}
 	}
 	public void SetPuzzle(int index)
@@ -135,10 +135,10 @@ public class UnlockPopupControl : AnimatedPopupControl
 		_puzzleTitle.text = QuickplayMediator.GetPackName(index);
 		_puzzleDescription.text = QuickplayMediator.GetPackDescription(index);
 
-		var values = GameStateController.RetrieveUserTotalStarCount();
+		var totalStars = GameStateController.RetrieveUserTotalStarCount();
 		if (_starCount != null)
 		{
-			_starCount.text = values.ToString();
+			_starCount.text = totalStars.ToString();
 		}
 
 		var packIcon = QuickplayMediator.GetPackIcon(index);
