@@ -16,10 +16,10 @@ public class TotemLever : MonoBehaviour
     bool _isInit = false;
     bool _hasSpunOnce = false;
 
-    public void Init(Slider plug)
+    public void Init(Slider slider)
     {
         animation = TotemMachine.Instance.animation;
-        animSlider = plug;
+        animSlider = slider;
         _isInit = true;
         // The slider runs from 0 to the lever clip length, so its value maps straight onto clip
         // time while dragging.
