@@ -5,7 +5,7 @@ public class Spinner : MonoBehaviour {
 
 	public Image spinner;
 	public Sprite[] frames;
-	int i = 0;
+	int frameIndex = 0;
 
 	float frameTime = 0;
 	float frameLength = 0.06f;
@@ -18,7 +18,7 @@ public class Spinner : MonoBehaviour {
 		frameTime += Time.deltaTime;
 		if (frameTime > frameLength)
 		{
-			spinner.sprite = frames[i++ % frames.Length];
+			spinner.sprite = frames[frameIndex++ % frames.Length];
 			frameTime -= frameLength;
 		}
 	}
