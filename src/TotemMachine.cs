@@ -51,7 +51,7 @@ public class TotemMachine : MonoBehaviour
 	{
 		//this is so i can find the currently ative instance. I would use a singleton but we share the same prefab between machine and buffett :(
 		Instance = this;
-		totemPrefab = (GameObject) Instantiate (ParseModule.AssetLibrary.Load<GameObject> ("TotemPrefab"));
+		totemPrefab = Instantiate (ParseModule.AssetLibrary.Load<GameObject> ("TotemPrefab"));
 		animation = totemPrefab.GetComponent<Animation> ();
 
 		topLeft = (totemPrefab.transform.FindChild ("Dummy004/Totem_BoosterPlane_Top_Left")).GetComponent<MeshRenderer> ();
@@ -126,9 +126,9 @@ public class TotemMachine : MonoBehaviour
 		// A fresh list is built on each pull. The row delays read indexes 0 to 2, so fewer than
 		// three results would throw when the spin starts.
 		_machineDisplayResults = new List<int> ();
-		List<int> tempList = Slots.GetSlotResults (3);
-		for (int i = 0; i < tempList.Count; i++) {
-			_machineDisplayResults.Add (tempList [i]);
+		List<int> slotResults = Slots.GetSlotResults (3);
+		for (int i = 0; i < slotResults.Count; i++) {
+			_machineDisplayResults.Add (slotResults [i]);
 		}
 
 		// A win is decided only by whether Slots holds a prize at pull time. The same prize is
@@ -331,15 +331,14 @@ public class TotemMachine : MonoBehaviour
 		bool top = false;
 		bool mid = false;
 		bool low = false;
-		// index rises from 0 to 1 over the clip length, so currentTime follows elapsed seconds. A
+		// progress rises from 0 to 1 over the clip length, so currentTime follows elapsed seconds. A
 		// lock time longer than the clip never fires its effect.
 		float degradeRate = 1 / time;
-		float index = 0;
-		index = 0;
+		float progress = 0;
 		float currentTime = 0;			
-		while (index < 1) {
-			index += degradeRate * Time.deltaTime;
-			currentTime = Mathf.Lerp (0, time, index);
+		while (progress < 1) {
+			progress += degradeRate * Time.deltaTime;
+			currentTime = Mathf.Lerp (0, time, progress);
 			if (topTim <= currentTime && top == false) {
 				top = true;
 				topStop.Play ();
