@@ -44,7 +44,7 @@ namespace UserInterface.System {
                 }
 
                 GameObject canvasResource = Resources.Load<GameObject>("MainUiCanvas");
-                GameObject newUi = GameObject.Instantiate(canvasResource) as GameObject;
+                GameObject newUi = GameObject.Instantiate(canvasResource);
                 if (newUi == null) {
                     Debug.LogError("MAIN CANVAS UNABLE TO SPAWN");
                     // Leaves _mainCanvas null, so the next access tries to spawn the canvas again.
@@ -168,7 +168,7 @@ namespace UserInterface.System {
                 return null;
             }
 
-            GameObject newUi = (GameObject.Instantiate(toAdd) as GameObject);
+            GameObject newUi = GameObject.Instantiate(toAdd);
             if (newUi == null) {
                 return null;
             }
@@ -212,7 +212,7 @@ namespace UserInterface.System {
             // siblings, unlike the depth overloads.
             GameObject uiInstance = AddGameObject(toAdd.gameObject, useParent.transform, toName, lastSibling);
             if (uiInstance == null) {
-                return (T)null;
+                return null;
             }
 
             T monoInstance = uiInstance.GetComponent<T>();
@@ -223,7 +223,7 @@ namespace UserInterface.System {
             Debug.LogError("Spawned ui did not have requested component! Removing.");
             // The instance is destroyed so a spawn missing the component leaves nothing behind.
             GameObject.Destroy(uiInstance);
-            return (T)null;
+            return null;
         }
 
         /// <summary>
