@@ -73,11 +73,11 @@ namespace UserInterface
       if( _complete )
         return;
 
-      var goBack = MapConstants.IsQuestTutorial( _questData );
+      var isTutorial = MapConstants.IsQuestTutorial( _questData );
 
       // In a tutorial quest a level opens only once the one before it has a score above zero;
       // level 0 is always open. Outside tutorials every level is open.
-      var interact = !goBack || _questData.level == 0 || StorageMediator.GetScore( _questData.map, _questData.quest, _questData.level - 1 ).score > 0;
+      var interact = !isTutorial || _questData.level == 0 || StorageMediator.GetScore( _questData.map, _questData.quest, _questData.level - 1 ).score > 0;
       var lifeLeft = LifeTracker.Instance.Life > 0;
       var key = "QUEST_Play";
       if( !interact )
@@ -137,8 +137,8 @@ namespace UserInterface
 
       var score = StorageMediator.GetScore( _questData.map, _questData.quest, index );
       // A rounded score of 0 is shown as not completed, even if some stars were stored.
-      var s = Mathf.RoundToInt( score.score );
-      if( s > 0 )
+      var roundedScore = Mathf.RoundToInt( score.score );
+      if( roundedScore > 0 )
       {
         if( _starDisplay != null )
           _starDisplay.ShowStars( score.stars, false );
@@ -146,7 +146,7 @@ namespace UserInterface
           _starDisp.ShowStars( score.stars, false );
 
         if( _scoreDisplay != null )
-          _scoreDisplay.text = string.Format( "Score: {0}", s );
+          _scoreDisplay.text = string.Format( "Score: {0}", roundedScore );
       }
       else
       {
@@ -213,20 +213,20 @@ namespace UserInterface
 
       // The header shows quest averages here; StartPuzzle later swaps in the selected level's own
       // stars and score.
-      var s = StorageMediator.GetStarsAvg( _questData.map, _questData.quest );
-      var r = StorageMediator.GetScoresAvg( _questData.map, _questData.quest );
+      var averageStars = StorageMediator.GetStarsAvg( _questData.map, _questData.quest );
+      var averageScore = StorageMediator.GetScoresAvg( _questData.map, _questData.quest );
 
       if( _starDisplay != null )
-        _starDisplay.ShowStars( s, false );
+        _starDisplay.ShowStars( averageStars, false );
       else if( _starDisp != null )
-        _starDisp.ShowStars( s, false );
+        _starDisp.ShowStars( averageStars, false );
 
       if( _scoreDisplay != null )
       {
         if( !_complete )
-          _scoreDisplay.text = string.Format( "Average Quest Score: {0}", Mathf.FloorToInt( r ) );
+          _scoreDisplay.text = string.Format( "Average Quest Score: {0}", Mathf.FloorToInt( averageScore ) );
         else
-          _scoreDisplay.text = string.Format( "{0}", Mathf.FloorToInt( r ) );
+          _scoreDisplay.text = string.Format( "{0}", Mathf.FloorToInt( averageScore ) );
       }
     }
 
