@@ -100,7 +100,7 @@ namespace UserInterface
 
 			if (ParseModule.WalletController.Currency >= skip.Price(Currency.Virtual))
 			{
-                RoadblockSkipPopup deletePopup = new RoadblockSkipPopup(() => Purchasing.Store.Purchase
+                RoadblockSkipPopup skipPopup = new RoadblockSkipPopup(() => Purchasing.Store.Purchase
                     (skip, (result, receipt) =>
                     {
                         if (result == PurchaseResult.Succeeded)
@@ -113,7 +113,7 @@ namespace UserInterface
                         }
                     }));
 
-                System.PopupMachine.Spawn(deletePopup, true);
+                System.PopupMachine.Spawn(skipPopup, true);
 			}
 			else
 			{
