@@ -97,11 +97,11 @@ namespace UserInterface
             if (Reachability.IsServerReachable)
             {
 
-                UserController.CheckFacebookId(user.Id, (i) =>
+                UserController.CheckFacebookId(user.Id, (linkedUserCount) =>
                 {
                     // Branch order matters: the fresh-account pull and the conflict popup are
                     // reached only when the local user is not linked to Facebook.
-                    if (i == 0) // Facebook user not associated with a server user.
+                    if (linkedUserCount == 0) // Facebook user not associated with a server user.
                     {
                         if (UserController.IsLinkedWithFacebook())
                         {
