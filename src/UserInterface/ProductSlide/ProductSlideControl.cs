@@ -47,9 +47,9 @@ namespace UserInterface.ProductSlide
 		{
 			_data = data;
 			// Set names
-			var next = data.product.GetDisplayName();
-			_name.text = next;
-			_smallName.text = next;
+			var label = data.product.GetDisplayName();
+			_name.text = label;
+			_smallName.text = label;
 
 			// Set icons
 			_iconResource = data.product.GetStoreIcon();
@@ -69,9 +69,9 @@ namespace UserInterface.ProductSlide
 			// Fiat products show the large name; every other currency shows the small name.
 			UseLargeText(usingFiat);
 
-			next = data.product.GetPrice();
-			_price.text = next;
-			_priceSmall.text = next;
+			label = data.product.GetPrice();
+			_price.text = label;
+			_priceSmall.text = label;
 
 			// Advertisement-priced products also use the large price container, even when the
 			// slide's currency is not fiat.
@@ -97,8 +97,8 @@ namespace UserInterface.ProductSlide
 			var isAcornProd = data.product is AcornProduct;
 			if (data.product.OnSale())
 			{
-				string preResource = isAcornProd ? "StoreIcons/SaleAcorns" : "StoreIcons/SaleVirtual";
-				prefab = Resources.Load<GameObject>(preResource);
+				string saleResource = isAcornProd ? "StoreIcons/SaleAcorns" : "StoreIcons/SaleVirtual";
+				prefab = Resources.Load<GameObject>(saleResource);
 			}
 			else
 			{
