@@ -104,10 +104,10 @@ namespace UserInterface.MessageSlide
 
 			if(_iconParent != null && data.icon != null)
 			{
-				GameObject obj = Instantiate(data.icon);
-				if(obj != null)
+				GameObject icon = Instantiate(data.icon);
+				if(icon != null)
 				{
-					obj.transform.SetParent(_iconParent, false);
+					icon.transform.SetParent(_iconParent, false);
 				}
 			}
 

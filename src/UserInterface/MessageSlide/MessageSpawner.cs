@@ -18,21 +18,21 @@ namespace UserInterface.MessageSlide
 				return null;
 			}
 
-			MessageSlideControl obj = Object.Instantiate(prefab);
-			if(obj == null)
+			MessageSlideControl slide = Object.Instantiate(prefab);
+			if(slide == null)
 			{
 				Debug.LogError("Failed to spawn message slide!");
 				return null;
 			}
 
-			Transform t = obj.transform;
+			Transform t = slide.transform;
 			// Parenting happens before Init so the slide's layout is already under the list
 			// container when its content is filled.
 			t.SetParent(parentTransform, false);
 
-			obj.Init(data);
+			slide.Init(data);
 
-			return obj.gameObject;
+			return slide.gameObject;
 		}
 	}
 }
