@@ -25,10 +25,9 @@ namespace UserInterface.MessageSlide
 				return null;
 			}
 
-			Transform t = slide.transform;
 			// Parenting happens before Init so the slide's layout is already under the list
 			// container when its content is filled.
-			t.SetParent(parentTransform, false);
+			slide.transform.SetParent(parentTransform, false);
 
 			slide.Init(data);
 
