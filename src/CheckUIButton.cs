@@ -19,7 +19,7 @@ public class CheckUIButton : MonoBehaviour
 		}
 	}
 
-	private Button ButtonRaycast ()
+	private Button SelectedButton ()
 	{
 		if (EventSystem.current == null)
 			return null;
@@ -29,7 +29,7 @@ public class CheckUIButton : MonoBehaviour
 
     private void ValidateUp()
 	{
-		Button btn = ButtonRaycast();
+		Button btn = SelectedButton();
 		if (btn == null)
 			return;
 
