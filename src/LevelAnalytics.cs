@@ -25,8 +25,8 @@ public static class LevelAnalytics
             int Allocation = ConfigController.Config.AnalyticsAllocation;
             // Integer Range excludes the max, so it yields 1-99. Allocation 50 admits 49 of 99
             // draws, 1 or less admits none, and 100 or more admits all.
-            bool Result = UnityEngine.Random.Range(1, 100) < Allocation;
-            _shouldSubmit = Result ? 1 : 0; 
+            bool submit = UnityEngine.Random.Range(1, 100) < Allocation;
+            _shouldSubmit = submit ? 1 : 0; 
         }
         
         return _shouldSubmit == 1;
