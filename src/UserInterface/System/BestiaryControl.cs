@@ -232,11 +232,11 @@ namespace UserInterface.System {
         private void CheckIntroPref() {
             // The key is written before the popup is spawned, so the intro shows once per install
             // even if the popup is closed early.
-            if (PlayerPrefs.HasKey("pprefHasLoadedDiaryBefore")) {
+            if (PlayerPrefs.HasKey(BestiaryState.PPREF_LOADED_DIARY)) {
                 return;
             }
 
-            PlayerPrefs.SetInt("pprefHasLoadedDiaryBefore", 1);
+            PlayerPrefs.SetInt(BestiaryState.PPREF_LOADED_DIARY, 1);
 
             Action todo = null;
 
