@@ -194,8 +194,7 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 point)
         {
-            Vector3 p = rotation * Vector3.Scale(lossyScale, point) + position;
-            return p;
+            return rotation * Vector3.Scale(lossyScale, point) + position;
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)
