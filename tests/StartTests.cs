@@ -29,8 +29,7 @@ namespace Tests
                     FirstLoadControl firstLoad = UnityEngine.Object.FindObjectOfType<FirstLoadControl>();
                     if (firstLoad != null && shownName == null && ParseModule.UserController.LocalUser != null)
                     {
-                        UnityEngine.UI.Text[] texts = firstLoad.GetComponentsInChildren<UnityEngine.UI.Text>();
-                        foreach (UnityEngine.UI.Text text in texts)
+                        foreach (UnityEngine.UI.Text text in firstLoad.GetComponentsInChildren<UnityEngine.UI.Text>())
                             if (text.text == ParseModule.UserController.LocalUser.Username) shownName = text.text;
                     }
                     return state is SplashState;
