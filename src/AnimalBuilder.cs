@@ -59,7 +59,7 @@ public class AnimalBuilder : MonoBehaviour
     /// </summary>
     public GameObject SpawnAnimal(bool bestiary)
     {
-        GameObject model = Instantiate(_model) as GameObject;
+        GameObject model = Instantiate(_model);
         model.name = _model.name;
         model.SetActive(true);
         if (!bestiary)

@@ -68,6 +68,6 @@ public class GameBackground : MonoBehaviour {
 
     private float ScreenRatio() //What portion of the background can be seen in the screen assuming no side clamping
     {
-        return (float)Screen.width / (float)Screen.height;
+        return (float)Screen.width / Screen.height;
     }
 }

@@ -53,7 +53,7 @@ public class Grid : MonoBehaviour
             for (int x = 0; x < size.x; x++)
             {
                 Vector3 position = new Vector3(x - (size.x - 1) * 0.5f, (size.y - 1) * 0.5f - y, 0f);
-                GameObject cell = Instantiate(prefab, position, Quaternion.identity) as GameObject;
+                GameObject cell = Instantiate(prefab, position, Quaternion.identity);
                 cell.name = "Cell_" + x + "_" + y;
                 cell.transform.parent = _cellRoot;
 

@@ -33,7 +33,7 @@ public class GridEffects : MonoBehaviour
 	{
 		// Loaded from Resources on every call, so an "EffectTile" prefab must exist under a
 		// Resources folder or Instantiate receives null.
-		GameObject undoTile = Instantiate(Resources.Load<GameObject>("EffectTile"),Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject undoTile = Instantiate(Resources.Load<GameObject>("EffectTile"),Vector3.zero, Quaternion.identity);
 		// Assigning parent directly keeps the spawn world position at the origin rather than
 		// re-deriving it relative to parentObject.
 		undoTile.transform.parent = parentObject;
@@ -50,7 +50,7 @@ public class GridEffects : MonoBehaviour
 		/// <param name="sourceSprite">The last tile.</param>
 	public void SpawnTileEffect(Sprite targetSprite, Transform newTrans, SpriteRenderer sourceSprite, GridEmptyElement emptyElement)
 	{
-		GameObject undoTile = Instantiate(Resources.Load<GameObject>("EffectTile"),Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject undoTile = Instantiate(Resources.Load<GameObject>("EffectTile"),Vector3.zero, Quaternion.identity);
 		undoTile.transform.parent = parentObject;
 		GridTileEffect gb = undoTile.GetComponent<GridTileEffect>();
 
@@ -78,7 +78,7 @@ public class GridEffects : MonoBehaviour
 			zValue = 0.5f;
 		//create the custom trail particle
 		GameObject newParticle = 
-			(GameObject)Instantiate(GridSprites.Instance.GetParticle(id), new Vector3(element.transform.position.x,element.transform.position.y, element.transform.position.z - zValue), Quaternion.Euler(270,0,0));
+			Instantiate(GridSprites.Instance.GetParticle(id), new Vector3(element.transform.position.x,element.transform.position.y, element.transform.position.z - zValue), Quaternion.Euler(270,0,0));
 		
 		//play the trail loop effect.
 		if (newParticle != null)
@@ -97,7 +97,7 @@ public class GridEffects : MonoBehaviour
 	{
 		// Placed one unit in front of the element on z, between the two trail depths.
 		GameObject newParticle = 
-			(GameObject)Instantiate(GridSprites.Instance.GetPathBreakParticle(), new Vector3(element.transform.position.x,element.transform.position.y, element.transform.position.z - 1.0f), Quaternion.Euler(270,0,0));
+			Instantiate(GridSprites.Instance.GetPathBreakParticle(), new Vector3(element.transform.position.x,element.transform.position.y, element.transform.position.z - 1.0f), Quaternion.Euler(270,0,0));
 		
 		//play the trail loop effect.
 		if (newParticle != null)

@@ -81,7 +81,7 @@ public class GridNodeInitialiser : MonoBehaviour
     /// </summary>
     public void AddEndElement(int id, GridElement gridPoint, IGridElement element, List<GridElement> requiredPoints, int spriteId)
     {
-        GameObject bridge = Instantiate(Resources.Load<GameObject>("GameExtras/BridgeTemplate"), new Vector3(gridPoint.transform.position.x, gridPoint.transform.position.y, -0.2f), Quaternion.identity) as GameObject;
+        GameObject bridge = Instantiate(Resources.Load<GameObject>("GameExtras/BridgeTemplate"), new Vector3(gridPoint.transform.position.x, gridPoint.transform.position.y, -0.2f), Quaternion.identity);
         IntVector2 prevPos = gridPoint.node.GridPosition;
 
         gridPoint.node = element;
@@ -108,7 +108,7 @@ public class GridNodeInitialiser : MonoBehaviour
     /// </summary>
     public void AddMultiEndPoint(GridElement gridPoint, int id1, int id2, int spriteId)
     {
-        GameObject bridge = Instantiate(Resources.Load<GameObject>("GameExtras/BridgeTemplate"), new Vector3(gridPoint.transform.position.x, gridPoint.transform.position.y, -0.2f), Quaternion.identity) as GameObject;
+        GameObject bridge = Instantiate(Resources.Load<GameObject>("GameExtras/BridgeTemplate"), new Vector3(gridPoint.transform.position.x, gridPoint.transform.position.y, -0.2f), Quaternion.identity);
         IntVector2 prevPos = gridPoint.node.GridPosition;
 
         gridPoint.node = new GridMultiEndElement();
@@ -145,8 +145,8 @@ public class GridNodeInitialiser : MonoBehaviour
     {
         // Two overlays at z -1 and -1.5, one for each crossing direction, both in front of the
         // cell sprite.
-        GameObject bridge = Instantiate(Resources.Load<GameObject>("GameExtras/BridgeTemplate"), new Vector3(gridPoint.transform.position.x, gridPoint.transform.position.y, -1f), Quaternion.identity) as GameObject;
-        GameObject horiBridge = Instantiate(Resources.Load<GameObject>("GameExtras/BridgeTemplate"), new Vector3(gridPoint.transform.position.x, gridPoint.transform.position.y, -1.5f), Quaternion.identity) as GameObject;
+        GameObject bridge = Instantiate(Resources.Load<GameObject>("GameExtras/BridgeTemplate"), new Vector3(gridPoint.transform.position.x, gridPoint.transform.position.y, -1f), Quaternion.identity);
+        GameObject horiBridge = Instantiate(Resources.Load<GameObject>("GameExtras/BridgeTemplate"), new Vector3(gridPoint.transform.position.x, gridPoint.transform.position.y, -1.5f), Quaternion.identity);
         IntVector2 prevPos = gridPoint.node.GridPosition;
 
         gridPoint.node = new GridBridgeElement();

@@ -79,7 +79,7 @@ public class PathObject : MonoBehaviour
         this.gameObject.transform.position = new Vector3(newPosition.position.x, newPosition.position.y, newDepth);
         var Shadow = (GameObject) (GameObject.Instantiate(Resources.Load("Animal", typeof (GameObject))));
         _shadow = Shadow.transform;
-        var go = GameObject.Instantiate(AssetLibrary.Load<GameObject>("Animal_" + PathMediator.ReturnAnimalByID(id).id)) as GameObject;
+        var go = GameObject.Instantiate(AssetLibrary.Load<GameObject>("Animal_" + PathMediator.ReturnAnimalByID(id).id));
         builder = go.GetComponent<AnimalBuilder>();
         go = builder.SpawnAnimal(false);
         _animal = go.transform;

@@ -90,7 +90,7 @@ public class TutorialSequencer : MonoBehaviour
             return;
         }
         if (sequencer._pointer == null)
-            sequencer._pointer = Instantiate(sequencer._pointerPrefab) as GameObject;
+            sequencer._pointer = Instantiate(sequencer._pointerPrefab);
         sequencer._progress = 0f;
         sequencer.PlacePointer();
     }
