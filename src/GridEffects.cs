@@ -37,9 +37,9 @@ public class GridEffects : MonoBehaviour
 		// Assigning parent directly keeps the spawn world position at the origin rather than
 		// re-deriving it relative to parentObject.
 		undoTile.transform.parent = parentObject;
-		GridTileEffect gb = undoTile.GetComponent<GridTileEffect>();
+		GridTileEffect tileEffect = undoTile.GetComponent<GridTileEffect>();
 
-		gb.Init(targetSprite,newTrans,sourceSprite);
+		tileEffect.Init(targetSprite,newTrans,sourceSprite);
 	}
 	
 	/// <summary>
@@ -52,9 +52,9 @@ public class GridEffects : MonoBehaviour
 	{
 		GameObject undoTile = Instantiate(Resources.Load<GameObject>("EffectTile"),Vector3.zero, Quaternion.identity);
 		undoTile.transform.parent = parentObject;
-		GridTileEffect gb = undoTile.GetComponent<GridTileEffect>();
+		GridTileEffect tileEffect = undoTile.GetComponent<GridTileEffect>();
 
-		gb.Init(targetSprite, newTrans, sourceSprite, emptyElement);
+		tileEffect.Init(targetSprite, newTrans, sourceSprite, emptyElement);
 	}
 	
 	public bool lowerParticleDepth;

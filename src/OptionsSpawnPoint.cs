@@ -31,8 +31,8 @@ public class OptionsSpawnPoint : MonoBehaviour
             return;
         }
 
-        MonoBehaviour obj = MainCanvas.Add<MonoBehaviour>(prefab, rectTrans, "OptionsMenu", false);
-        if(obj == null)
+        MonoBehaviour options = MainCanvas.Add<MonoBehaviour>(prefab, rectTrans, "OptionsMenu", false);
+        if(options == null)
         {
             return;
         }

@@ -57,13 +57,13 @@ public class StarDisplaySpawn : MonoBehaviour
 
         // Places the prefab inside the container under the "OptionsMenu" name given here. The
         // result is null if adding fails.
-        MonoBehaviour go = MainCanvas.Add<MonoBehaviour>(starDisplay, container, "OptionsMenu", false);
-        if (go == null)
+        MonoBehaviour spawned = MainCanvas.Add<MonoBehaviour>(starDisplay, container, "OptionsMenu", false);
+        if (spawned == null)
         {
             return null;
         }
 
         // Null when the spawned prefab carries no StarDisplay.
-        return go.GetComponent<StarDisplay>();
+        return spawned.GetComponent<StarDisplay>();
     }
 }

@@ -11,10 +11,10 @@ public class TutorialHintPopup : Popup
     {
         base.End();
 
-        GameState g = StateMachine.State as GameState;
-        if (g != null)
+        GameState state = StateMachine.State as GameState;
+        if (state != null)
         {
-            g.EnableHintTutorial();
+            state.EnableHintTutorial();
         }
     }
 }
