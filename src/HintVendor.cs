@@ -12,10 +12,10 @@ public static class HintVendor
     private static PuzzleData puzzlePlan;
     private static GridElement[] grid;
 
-    public static void LinkVenderToPuzzle(PuzzleData plan, GridElement[] puzzle)
+    public static void LinkVenderToPuzzle(PuzzleData plan, GridElement[] cells)
     {
         puzzlePlan = plan;
-        grid = puzzle;
+        grid = cells;
     }
 
     public static void ShowHint()

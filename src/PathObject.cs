@@ -68,9 +68,9 @@ public class PathObject : MonoBehaviour
 
     private AnimalBuilder builder;
 
-    public void Init(int id, Transform newPosition, GridElement element, Transform parent, int bounds, int lineID)
+    public void Init(int spriteId, Transform newPosition, GridElement element, Transform parent, int bounds, int lineID)
     {
-        _spriteId = id;
+        _spriteId = spriteId;
         // _thisId must be set before the next line, because GetDepth subtracts it.
         _thisId = lineID;
         newDepth = GetDepth(newPosition.position.y);
@@ -79,7 +79,7 @@ public class PathObject : MonoBehaviour
         this.gameObject.transform.position = new Vector3(newPosition.position.x, newPosition.position.y, newDepth);
         var Shadow = (GameObject) (GameObject.Instantiate(Resources.Load("Animal", typeof (GameObject))));
         _shadow = Shadow.transform;
-        var go = GameObject.Instantiate(AssetLibrary.Load<GameObject>("Animal_" + PathMediator.ReturnAnimalByID(id).id));
+        var go = GameObject.Instantiate(AssetLibrary.Load<GameObject>("Animal_" + PathMediator.ReturnAnimalByID(spriteId).id));
         builder = go.GetComponent<AnimalBuilder>();
         go = builder.SpawnAnimal(false);
         _animal = go.transform;
@@ -167,15 +167,15 @@ public class PathObject : MonoBehaviour
             TilePosition inputPosition = GetTilePosition(element.node.GridPosition, _lastTile.node.GridPosition);
             if (inputPosition == TilePosition.Above || inputPosition == TilePosition.Below)
             {
-                GridElement _belowTile = Grid.Get(element.node.GridPosition.x, element.node.GridPosition.y + 1);
-                GridElement _aboveTile = Grid.Get(element.node.GridPosition.x, element.node.GridPosition.y - 1);
+                GridElement belowTile = Grid.Get(element.node.GridPosition.x, element.node.GridPosition.y + 1);
+                GridElement aboveTile = Grid.Get(element.node.GridPosition.x, element.node.GridPosition.y - 1);
                 if (inputPosition == TilePosition.Above)
                 {
-                    SetBridgeDepth(false, _belowTile);
+                    SetBridgeDepth(false, belowTile);
                 }
                 if (inputPosition == TilePosition.Below)
                 {
-                    SetBridgeDepth(false, _aboveTile);
+                    SetBridgeDepth(false, aboveTile);
                 }
             }
         }
@@ -293,15 +293,15 @@ public class PathObject : MonoBehaviour
             TilePosition inputPosition = GetTilePosition(element.node.GetTileInput(element).node.GridPosition, element.node.GridPosition);
             if (inputPosition == TilePosition.Above || inputPosition == TilePosition.Below)
             {
-                GridElement _belowTile = Grid.Get(element.node.GridPosition.x, element.node.GridPosition.y + 1);
-                GridElement _aboveTile = Grid.Get(element.node.GridPosition.x, element.node.GridPosition.y - 1);
+                GridElement belowTile = Grid.Get(element.node.GridPosition.x, element.node.GridPosition.y + 1);
+                GridElement aboveTile = Grid.Get(element.node.GridPosition.x, element.node.GridPosition.y - 1);
                 if (inputPosition == TilePosition.Above)
                 {
-                    SetBridgeDepth(false, _belowTile);
+                    SetBridgeDepth(false, belowTile);
                 }
                 if (inputPosition == TilePosition.Below)
                 {
-                    SetBridgeDepth(false, _aboveTile);
+                    SetBridgeDepth(false, aboveTile);
                 }
             }
         }
