@@ -27,7 +27,7 @@ public class GridBridgeElement : GridNode
     {
         if (element == null || IsSelf(element))
             return _slot;
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < Slots; i++)
         {
             if (TileInputs[i] == element || TileOutputs[i] == element)
                 return i;
@@ -64,7 +64,7 @@ public class GridBridgeElement : GridNode
     /// </summary>
     private int HeadSlot()
     {
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < Slots; i++)
         {
             if (Filled(i) && TileOutputs[i] == null)
                 return i;
@@ -141,7 +141,7 @@ public class GridBridgeElement : GridNode
     private int ActiveSlot()
     {
         int active = GridInput.Instance.activeLineId;
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < Slots; i++)
         {
             if (Filled(i) && LineIds[i] == active && TileOutputs[i] == null)
                 return i;
@@ -183,7 +183,7 @@ public class GridBridgeElement : GridNode
 
     public override void ResetElement()
     {
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < Slots; i++)
         {
             TileInputs[i] = null;
             TileOutputs[i] = null;
