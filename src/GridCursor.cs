@@ -19,14 +19,14 @@ public class GridCursor : MonoBehaviour {
         _rend = cursor.gameObject.GetComponent<SpriteRenderer>();
     }
 	
-    public void MoveMouseCursor(int lineID)
+    public void MoveMouseCursor(int spriteId)
     {
         cursor.gameObject.SetActive(true);
         _updateCursor = true;
         // The colour is chosen once per drag. EndMouseCursor resets the flag for the next drag.
         if (!_colorUpdated)
         {
-            UpdateCursorColour(lineID);
+            UpdateCursorColour(spriteId);
         }
         _colorUpdated = true;
     }
@@ -58,7 +58,7 @@ public class GridCursor : MonoBehaviour {
 
     private void UpdateCursorColour(int id)
     {
-        // Each line id has its own tint at alpha 80 of 255. Ids outside 0–8 keep the previous
+        // Each sprite id has its own tint at alpha 80 of 255. Ids outside 0–8 keep the previous
         // colour.
         switch (id)
         {
