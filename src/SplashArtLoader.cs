@@ -20,15 +20,15 @@ public class SplashArtLoader : MonoBehaviour
             return;
         }
 
-        Sprite br = GetBgSprite();
+        Sprite sprite = GetBgSprite();
 
         // Keeps the sprite set in the scene if even the default art cannot be loaded.
-        if (br == null)
+        if (sprite == null)
         {
             return;
         }
 
-        _bgSprite.sprite = br;
+        _bgSprite.sprite = sprite;
     }
 
     private Sprite GetBgSprite()

@@ -22,13 +22,13 @@ public class SplashThemeSwap : MonoBehaviour
 
     private void Start()
     {
-        Sprite br = GetSprite();
+        Sprite sprite = GetSprite();
 
-        _actingSprite.sprite = br;
+        _actingSprite.sprite = sprite;
 
         if (_resizeSprite)
         {
-            UpdateSpriteSize(br);
+            UpdateSpriteSize(sprite);
         }
     }
 
@@ -53,7 +53,7 @@ public class SplashThemeSwap : MonoBehaviour
     }
 
 
-    private void UpdateSpriteSize(Sprite newSize)
+    private void UpdateSpriteSize(Sprite sprite)
     {
         RectTransform rt = _actingSprite.transform as RectTransform;
         if (rt == null)
@@ -61,6 +61,6 @@ public class SplashThemeSwap : MonoBehaviour
 
         // Sets the rect to the sprite's native pixel size, e.g. bounds of 2 units at 100 pixels
         // per unit gives 200.
-        rt.sizeDelta = newSize.bounds.size * newSize.pixelsPerUnit;
+        rt.sizeDelta = sprite.bounds.size * sprite.pixelsPerUnit;
     }
 }
