@@ -194,8 +194,8 @@ public class BestiaryAnimalDisplay : MonoBehaviour
         else
         {
             _noInternet.SetActive(false);
-            GameObject object3 = Instantiate(ParseModule.AssetLibrary.Load<GameObject>("Animal_" + animalIndex));
-            _spawnedAnimal = object3.GetComponent<AnimalBuilder>().SpawnBestiaryAnimal();
+            GameObject builder = Instantiate(ParseModule.AssetLibrary.Load<GameObject>("Animal_" + animalIndex));
+            _spawnedAnimal = builder.GetComponent<AnimalBuilder>().SpawnBestiaryAnimal();
             // Resets any spin left from the previous animal so each model starts facing the same
             // way; the x tilt set by DisplayProgressMore is kept.
             _spawnParent.localEulerAngles = new Vector3(_spawnParent.localEulerAngles.x, _initialRotation, _spawnParent.localEulerAngles.z);
@@ -206,7 +206,7 @@ public class BestiaryAnimalDisplay : MonoBehaviour
             _animator = _spawnedAnimal.AddComponent<BestiaryAnimalAnimator>();
             // Only the builder template is destroyed; the animal it spawned lives on under
             // _spawnParent.
-            Destroy(object3);
+            Destroy(builder);
         }
     }
 
@@ -289,18 +289,17 @@ public class BestiaryAnimalDisplay : MonoBehaviour
 
         bool isLocked = !_currentProduct.IsConsumed();
         _lockIcon.SetActive(isLocked);
-        // "locked" means not buyable with fiat, unlike isLocked, which means not owned; an
-        // unowned, unbuyable animal hides the lock and price and shows the chest with its progress
-        // prompt.
-        bool locked = !_currentProduct.IsPurchasable(Currency.Fiat);
+        // An unowned animal that cannot be bought with real money hides the lock and price and
+        // shows the chest with its progress prompt.
+        bool notPurchasable = !_currentProduct.IsPurchasable(Currency.Fiat);
 
         if (isLocked)
         {
-            _purchaseButton.SetActive(!locked);
-            DisplayProgressMore(locked);
-            if (locked)
+            _purchaseButton.SetActive(!notPurchasable);
+            DisplayProgressMore(notPurchasable);
+            if (notPurchasable)
                 _lockIcon.SetActive(false);
-            _purchasePrice.text = locked ? string.Empty : _currentProduct.GetPrice();
+            _purchasePrice.text = notPurchasable ? string.Empty : _currentProduct.GetPrice();
         }
         else
         {

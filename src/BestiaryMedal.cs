@@ -78,11 +78,11 @@ public class BestiaryMedal : MonoBehaviour {
     private void SetHead() {
         // The head and name are shown when the animal has been consumed or can be bought with real
         // money; otherwise a chest icon replaces them and the name is cleared.
-        var isConsumed = _animal.IsConsumed() || _animal.IsPurchasable(Purchasing.Currency.Fiat);
-        _chestIcon.SetActive(!isConsumed);
-        _headImage.enabled = isConsumed;
+        var showHead = _animal.IsConsumed() || _animal.IsPurchasable(Purchasing.Currency.Fiat);
+        _chestIcon.SetActive(!showHead);
+        _headImage.enabled = showHead;
 
-        if (isConsumed) {
+        if (showHead) {
             _headImage.sprite = _animal.AnimalHead();
         } else {
             // This clears the name set just before in Init, so locked medals show no name.
@@ -122,14 +122,14 @@ public class BestiaryMedal : MonoBehaviour {
     private void SetMedalSprite(Sprite newSprite) {
         _medalImage.sprite = newSprite;
 
-        var parent = transform as RectTransform;
-        if (parent == null) {
+        var rectTransform = transform as RectTransform;
+        if (rectTransform == null) {
             return;
         }
 
         // Resizes the medal to the sprite's native pixel size, for example 2 by 2 units at 100
         // pixels per unit gives 200 by 200.
-        parent.sizeDelta = newSprite.bounds.size * newSprite.pixelsPerUnit;
+        rectTransform.sizeDelta = newSprite.bounds.size * newSprite.pixelsPerUnit;
     }
 
     // Animation execution

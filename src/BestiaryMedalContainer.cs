@@ -199,8 +199,8 @@ public class BestiaryMedalContainer : MonoBehaviour {
         
         // An empty category still gets one page: 0 animals gives 0/6+1 = 1, 6 gives 5/6+1 = 1, and
         // 7 gives 6/6+1 = 2.
-        var totalAnimalCount = Mathf.Max(_categoryAnimals.Count - 1, 0);
-        var totalPageCount = (totalAnimalCount / _MEDALS_PER_PAGE) + 1;
+        var lastAnimalIndex = Mathf.Max(_categoryAnimals.Count - 1, 0);
+        var totalPageCount = (lastAnimalIndex / _MEDALS_PER_PAGE) + 1;
 
         // Only the pips are spawned here; medals appear when a pip is selected.
         _pipContainer.SpawnPips(totalPageCount, page);
