@@ -37,16 +37,16 @@ public class FadeCovers : MonoBehaviour
         // Each frame adds deltaTime / time to the progress, so with time 0.25 the fade finishes
         // after about a quarter second whatever the frame rate.
         float degradeRate = 1 / time;
-        float index = 0;
+        float progress = 0;
 
         // Progress may overshoot 1 on the last frame; Lerp clamps it, so alpha stops exactly at
         // 0.7.
-        while (index < 1)
+        while (progress < 1)
         {
-            index += degradeRate * Time.deltaTime;
+            progress += degradeRate * Time.deltaTime;
 
             //saves a gradient value in a float variable for every frame calculated
-            float gradient = Mathf.Lerp(0, 0.7f, index);
+            float gradient = Mathf.Lerp(0, 0.7f, progress);
 
             //generates a new color every frame with the gradient value as alpha value
             Color col = new Color(0, 0, 0, gradient);
@@ -61,14 +61,14 @@ public class FadeCovers : MonoBehaviour
     public System.Collections.IEnumerator FadeSideCoversOut(float time)
     {
         float degradeRate = 1 / time;
-        float index = 0;
+        float progress = 0;
 
-        while (index < 1)
+        while (progress < 1)
         {
-            index += degradeRate * Time.deltaTime;
+            progress += degradeRate * Time.deltaTime;
 
             //saves a gradient value in a float variable for every frame calculated
-            float gradient = Mathf.Lerp(0.7f, 0, index);
+            float gradient = Mathf.Lerp(0.7f, 0, progress);
 
             //generates a new color every frame with the gradient value as alpha value
             Color col = new Color(0, 0, 0, gradient);

@@ -49,10 +49,10 @@ public class GoblinTimer : MonoBehaviour
         goblinFall = fallParticle.GetComponent<ParticleSystem>();
         particle.transform.position = new Vector3(0f, 2.5f, 2f);
         roadblockCrumble = particle.GetComponent<ParticleSystem>();
-        float camScale = 0.65f;
+        float goblinScale = 0.65f;
 
 
-        goblin.transform.localScale = new Vector3(camScale, camScale, camScale);
+        goblin.transform.localScale = new Vector3(goblinScale, goblinScale, goblinScale);
         float worldY = -2.57f;
         // Each grid row below 5 raises the goblin by 0.25. A grid height of 7 puts it at -3.07.
         float temp = (5 - Grid.GridSize.y) * 0.25f;
@@ -111,7 +111,7 @@ public class GoblinTimer : MonoBehaviour
         }
         
         float rate = 1f / time;
-        float index = 1f;
+        float barValue = 1f;
         
         float traceTime = 0f;
         
@@ -127,10 +127,10 @@ public class GoblinTimer : MonoBehaviour
             particleTriggered = true;
         }
         
-        while (index > 0f && !gameFinished)
+        while (barValue > 0f && !gameFinished)
         {
             // The bar value falls from 1 to 0 over one interval, whatever the frame rate.
-            index -= Time.deltaTime * rate;
+            barValue -= Time.deltaTime * rate;
             traceTime += Time.deltaTime;
             if (traceTime >= playTime && !triggered)
             {
@@ -147,7 +147,7 @@ public class GoblinTimer : MonoBehaviour
 
             if (state != null)
             {
-                state.UpdateGoblinBar(index);
+                state.UpdateGoblinBar(barValue);
             }
 
             yield return null;
