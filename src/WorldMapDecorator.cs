@@ -321,14 +321,14 @@ public class WorldMapDecorator : MonoBehaviour
 		_crownedQuests.Add(map, quests);
 	}
 
-	bool UserHighestScore(ISocialPlayer user, int map, int questsToAvg)
+	bool UserHighestScore(ISocialPlayer user, int map, int quest)
 	{
 		for ( int i = 0; i < _friends.Count; ++i )
 		{
 			// A tie still counts as the best score; only a friend with a strictly higher average
 			// takes the crown away.
-			if ( user.GetLevelAverage(map, questsToAvg) 
-			     < _friends[i].GetLevelAverage(map, questsToAvg) )
+			if ( user.GetLevelAverage(map, quest) 
+			     < _friends[i].GetLevelAverage(map, quest) )
 			{
 				return false;
 			}

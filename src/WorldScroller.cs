@@ -178,10 +178,10 @@ public class WorldScroller : MonoBehaviour
 
     private Vector3 WorldPoint(Vector3 viewportPos)
     {
-        Ray mousePos = cam.ViewportPointToRay(viewportPos);
-        Debug.DrawRay(mousePos.origin, mousePos.direction * 100, Color.blue, 5f);
+        Ray ray = cam.ViewportPointToRay(viewportPos);
+        Debug.DrawRay(ray.origin, ray.direction * 100, Color.blue, 5f);
         RaycastHit hit;
-        Physics.Raycast(mousePos, out hit, 100f, scrollLayer);
+        Physics.Raycast(ray, out hit, 100f, scrollLayer);
         return hit.point;
     }
 
@@ -189,16 +189,16 @@ public class WorldScroller : MonoBehaviour
     {
         //Total height left around border,
         //Half is given to each side
-        float radius = (world.ChunkHeight * (world.ChunkAmount - 1) - screenBoxHeight) / 2f;
+        float margin = (world.ChunkHeight * (world.ChunkAmount - 1) - screenBoxHeight) / 2f;
 
         // Cutoffs sit 5% of the margin inside it so a chunk shift fires slightly before the view
         // reaches the edge.
-        float cutoffBuffer = radius * 0.05f;
+        float cutoffBuffer = margin * 0.05f;
 
         float totalHeight = world.ChunkHeight * world.ChunkAmount;
 
-        _chunkTileBaseCutoff = _contentBoundsBase + radius - cutoffBuffer;
-        _chunkTileRoofCutoff = totalHeight - radius - screenBoxHeight + cutoffBuffer;
+        _chunkTileBaseCutoff = _contentBoundsBase + margin - cutoffBuffer;
+        _chunkTileRoofCutoff = totalHeight - margin - screenBoxHeight + cutoffBuffer;
     }
 
     private void OnDrawGizmos()
@@ -230,27 +230,27 @@ public class WorldScroller : MonoBehaviour
             _lerping = false;
         }
 
-        float pos = 0f;
+        float delta = 0f;
 
         if(Input.GetMouseButton(0))
         {
             float moveCurrent = MouseWorldPos().z;
-            pos = moveCurrent - _lastPosition;
-            UpdateVelocitySamples(pos);
+            delta = moveCurrent - _lastPosition;
+            UpdateVelocitySamples(delta);
             // Equals moveCurrent, so the next frame's delta is measured from this frame's hit
             // point.
-            _lastPosition = moveCurrent - pos;
+            _lastPosition = moveCurrent - delta;
         }
 
         if(Mathf.Abs(Input.GetAxis("Mouse ScrollWheel")) > 0f)
         {
             // Wheel overrides any drag delta in the same frame; -15 sets direction and speed.
-            pos = Input.GetAxis("Mouse ScrollWheel") * -15;
+            delta = Input.GetAxis("Mouse ScrollWheel") * -15;
         }
 
-        if(pos != 0)
+        if(delta != 0)
         {
-            MovedDistane = Mathf.Clamp(MovedDistane - pos, _contentBoundsBase, _contentBoundsRoof);
+            MovedDistane = Mathf.Clamp(MovedDistane - delta, _contentBoundsBase, _contentBoundsRoof);
         }
 
         if(Input.GetMouseButtonUp(0))
@@ -378,9 +378,9 @@ public class WorldScroller : MonoBehaviour
     private Vector3 MouseWorldPos()
     {
         // Get the mouse world position
-        Ray mousePos = Camera.main.ScreenPointToRay(Input.mousePosition);
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit;
-        Physics.Raycast(mousePos, out hit, 100f, scrollLayer);
+        Physics.Raycast(ray, out hit, 100f, scrollLayer);
 
         return hit.point;
     }
