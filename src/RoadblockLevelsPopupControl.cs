@@ -135,8 +135,8 @@ public class RoadblockLevelsPopupControl : AnimatedPopupControl
 
 	private void UpdateTextDisplay()
 	{
-		bool timeHasElapsed = PuzzleAvailable();
-		if (timeHasElapsed == _currentTextDisplayed)
+		bool isAvailable = PuzzleAvailable();
+		if (isAvailable == _currentTextDisplayed)
         {
             return;
         }
@@ -147,25 +147,25 @@ public class RoadblockLevelsPopupControl : AnimatedPopupControl
 		for (int i = 0; i < _availableTextObjects.Length; ++i)
 		{
 			GameObject textObject = _availableTextObjects[i];
-			textObject.SetActive(timeHasElapsed);
+			textObject.SetActive(isAvailable);
 		}
 
 		// Enable a set of text for the timer display.
 		for (int i = 0; i < _timerTextObjects.Length; ++i)
 		{
 			GameObject textObject = _timerTextObjects[i];
-			textObject.SetActive(!timeHasElapsed);
+			textObject.SetActive(!isAvailable);
 		}
 
-		if (!timeHasElapsed)
+		if (!isAvailable)
 		{
 			InitToggle();
 		}
 
 		// Enable the play button once the timer goes off.
-		_playButton.SetActive(timeHasElapsed);
+		_playButton.SetActive(isAvailable);
 
-        _currentTextDisplayed = timeHasElapsed;
+        _currentTextDisplayed = isAvailable;
 	}
 
 	private void Update()
@@ -365,7 +365,7 @@ public class RoadblockLevelsPopupControl : AnimatedPopupControl
         {
             // The purchase starts only once the player confirms in the skip popup. On success the
             // reminder is cleared before this popup closes.
-            RoadblockSkipPopup deletePopup = new RoadblockSkipPopup(() => Purchasing.Store.Purchase
+            RoadblockSkipPopup skipPopup = new RoadblockSkipPopup(() => Purchasing.Store.Purchase
                 (skip, (result, receipt) =>
             {
                 if (result == PurchaseResult.Succeeded)
@@ -375,7 +375,7 @@ public class RoadblockLevelsPopupControl : AnimatedPopupControl
                 }
             }));
 
-            UserInterface.System.PopupMachine.Spawn(deletePopup, true);
+            UserInterface.System.PopupMachine.Spawn(skipPopup, true);
         }
         else
         {
