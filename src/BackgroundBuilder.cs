@@ -37,7 +37,7 @@ public class BackgroundBuilder : MonoBehaviour
         for (int i = 0; i < grid.Length; i++)
         {
             Vector3 position = grid[i].transform.position + new Vector3(0f, 0f, _depth);
-            GameObject tile = Instantiate(_tilePrefab, position, Quaternion.identity) as GameObject;
+            GameObject tile = Instantiate(_tilePrefab, position, Quaternion.identity);
             tile.transform.parent = _tileRoot;
         }
     }

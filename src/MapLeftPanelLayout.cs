@@ -31,7 +31,7 @@ public class MapLeftPanelLayout : MonoBehaviour
    {
       // The cast keeps the division from being an integer one; 1080x1920 gives 0.5625, which is
       // under 0.975, so the panel uses _underY.
-      float curAspect = (float)newRes.x / (float)newRes.y;
+      float curAspect = (float)newRes.x / newRes.y;
       _rectTransform.anchoredPosition = new Vector2(_rectTransform.anchoredPosition.x, curAspect > _overAspect ? _overY : _underY);
    }
 }

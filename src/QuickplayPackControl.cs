@@ -116,7 +116,7 @@ public class QuickplayPackControl : UiControl
                 break;
             }
 
-            pages += Mathf.CeilToInt((float)QuickplayMediator.GetPackSize(packIndex, i) / (float)_page.PageAmount);
+            pages += Mathf.CeilToInt((float)QuickplayMediator.GetPackSize(packIndex, i) / _page.PageAmount);
         }
 
         return pages + 1;

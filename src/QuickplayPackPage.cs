@@ -66,7 +66,7 @@ public class QuickplayPackPage : MonoBehaviour
 
             // Pages used by this sub-pack, rounded up. With 20 levels and 9 slots: 3 pages, so 27
             // slots are subtracted and page 3 starts sub-pack 1 at level 0.
-            int pageSubpackCount = Mathf.CeilToInt(( float )levelAmount / ( float )PageAmount);
+            int pageSubpackCount = Mathf.CeilToInt(( float )levelAmount / PageAmount);
             levelIndex -= pageSubpackCount * PageAmount;
         }
 

@@ -122,7 +122,7 @@ public class WorldMapDecorator : MonoBehaviour
 		var prefab = Resources.Load<GameObject>("NodePulse");
 		if ( prefab != null )
 		{
-			return Instantiate(prefab, pos, new Quaternion()) as GameObject;
+			return Instantiate(prefab, pos, new Quaternion());
 		}
 		return null;
 	}
