@@ -136,8 +136,7 @@ public class BestiaryMedalContainer : MonoBehaviour {
 
     // Selecting medals
     public void SelectAnimal(AnimalProduct animal, BestiaryMedal fromMedal) {
-        var index = animal.UniqueId;
-        _animalSelect.SetDisplayIndex(index, fromMedal);
+        _animalSelect.SetDisplayIndex(animal.UniqueId, fromMedal);
     }
 
     public BestiaryMedal GetMedalFromIndex(int index) {

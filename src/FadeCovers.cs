@@ -27,9 +27,8 @@ public class FadeCovers : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Color c = new Color(0, 0, 0, 0.7f);
         // Only the first material is ever faded; this sets the starting alpha to 0.7.
-        covers[0].color = c;
+        covers[0].color = new Color(0, 0, 0, 0.7f);
     }
 
     public System.Collections.IEnumerator FadeSideCoversIn(float time)

@@ -55,8 +55,7 @@ public class GoblinTimer : MonoBehaviour
         goblin.transform.localScale = new Vector3(goblinScale, goblinScale, goblinScale);
         float worldY = -2.57f;
         // Each grid row below 5 raises the goblin by 0.25. A grid height of 7 puts it at -3.07.
-        float temp = (5 - Grid.GridSize.y) * 0.25f;
-        worldY = temp + worldY;
+        worldY = (5 - Grid.GridSize.y) * 0.25f + worldY;
 
         Vector3 worldPoint = new Vector3(0f, worldY, -3f);
         goblin.transform.position = worldPoint;

@@ -19,8 +19,7 @@ public class RoadblockLevelsPopup : Popup
   {
     // The stored progress level is clamped to 0..LevelsPerRoadblock-1. Example: with 10 per
     // roadblock, level 12 gives 9.
-    var _innerbarLevel = StorageMediator.Progress.level;
-    return Mathf.Clamp(_innerbarLevel, 0, StorageMediator.LevelsPerRoadblock - 1);
+    return Mathf.Clamp(StorageMediator.Progress.level, 0, StorageMediator.LevelsPerRoadblock - 1);
     
   }
  

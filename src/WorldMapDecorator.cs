@@ -196,8 +196,7 @@ public class WorldMapDecorator : MonoBehaviour
 			// first marker in the list.
 			if ( _markersPerQuest[quest].Count == 2 )
 			{
-				GameObject gm = _markersPerQuest[quest][0].gameObject;
-				gm.AddComponent<MarkerGroup>();
+				_markersPerQuest[quest][0].gameObject.AddComponent<MarkerGroup>();
 			}
 
 			MarkerGroup group 
