@@ -274,7 +274,7 @@ public class WorldScroller : MonoBehaviour
     private void CheckForTile()
     {
         // Forward tiling only while three more maps remain past the current Index.
-        if(MovedDistane > TileRoofThreshold && WorldMapTiler.Instance.Index + 3 < MapConstants.MapAmount())
+        if(MovedDistane > TileRoofThreshold && WorldMapTiler.Instance.Index + WorldMapTiler._LOADED_CHUNKS < MapConstants.MapAmount())
         {
             world.TileChunk(true);
         }
