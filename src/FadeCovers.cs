@@ -27,9 +27,8 @@ public class FadeCovers : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Color c = new Color(0, 0, 0, 0.7f);
         // Only the first material is ever faded; this sets the starting alpha to 0.7.
-        covers[0].color = c;
+        covers[0].color = new Color(0, 0, 0, 0.7f);
     }
 
     public System.Collections.IEnumerator FadeSideCoversIn(float time)
@@ -37,16 +36,16 @@ public class FadeCovers : MonoBehaviour
         // Each frame adds deltaTime / time to the progress, so with time 0.25 the fade finishes
         // after about a quarter second whatever the frame rate.
         float degradeRate = 1 / time;
-        float index = 0;
+        float progress = 0;
 
         // Progress may overshoot 1 on the last frame; Lerp clamps it, so alpha stops exactly at
         // 0.7.
-        while (index < 1)
+        while (progress < 1)
         {
-            index += degradeRate * Time.deltaTime;
+            progress += degradeRate * Time.deltaTime;
 
             //saves a gradient value in a float variable for every frame calculated
-            float gradient = Mathf.Lerp(0, 0.7f, index);
+            float gradient = Mathf.Lerp(0, 0.7f, progress);
 
             //generates a new color every frame with the gradient value as alpha value
             Color col = new Color(0, 0, 0, gradient);
@@ -61,14 +60,14 @@ public class FadeCovers : MonoBehaviour
     public System.Collections.IEnumerator FadeSideCoversOut(float time)
     {
         float degradeRate = 1 / time;
-        float index = 0;
+        float progress = 0;
 
-        while (index < 1)
+        while (progress < 1)
         {
-            index += degradeRate * Time.deltaTime;
+            progress += degradeRate * Time.deltaTime;
 
             //saves a gradient value in a float variable for every frame calculated
-            float gradient = Mathf.Lerp(0.7f, 0, index);
+            float gradient = Mathf.Lerp(0.7f, 0, progress);
 
             //generates a new color every frame with the gradient value as alpha value
             Color col = new Color(0, 0, 0, gradient);

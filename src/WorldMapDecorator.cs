@@ -122,7 +122,7 @@ public class WorldMapDecorator : MonoBehaviour
 		var prefab = Resources.Load<GameObject>("NodePulse");
 		if ( prefab != null )
 		{
-			return Instantiate(prefab, pos, new Quaternion()) as GameObject;
+			return Instantiate(prefab, pos, new Quaternion());
 		}
 		return null;
 	}
@@ -196,8 +196,7 @@ public class WorldMapDecorator : MonoBehaviour
 			// first marker in the list.
 			if ( _markersPerQuest[quest].Count == 2 )
 			{
-				GameObject gm = _markersPerQuest[quest][0].gameObject;
-				gm.AddComponent<MarkerGroup>();
+				_markersPerQuest[quest][0].gameObject.AddComponent<MarkerGroup>();
 			}
 
 			MarkerGroup group 
@@ -321,14 +320,14 @@ public class WorldMapDecorator : MonoBehaviour
 		_crownedQuests.Add(map, quests);
 	}
 
-	bool UserHighestScore(ISocialPlayer user, int map, int questsToAvg)
+	bool UserHighestScore(ISocialPlayer user, int map, int quest)
 	{
 		for ( int i = 0; i < _friends.Count; ++i )
 		{
 			// A tie still counts as the best score; only a friend with a strictly higher average
 			// takes the crown away.
-			if ( user.GetLevelAverage(map, questsToAvg) 
-			     < _friends[i].GetLevelAverage(map, questsToAvg) )
+			if ( user.GetLevelAverage(map, quest) 
+			     < _friends[i].GetLevelAverage(map, quest) )
 			{
 				return false;
 			}
