@@ -39,7 +39,6 @@ public static class SocialConduit
     /// </summary>
     public static int MessageCount { get { return Messages.Count; } }
     public static Dictionary<int, int> LastScoreRetrievedPerMap = new Dictionary<int, int>();
-    private static Action aca;
 
     /// <summary>
     /// Lazily loads the persisted message list on first access, or starts empty when no "Messages"
