@@ -32,7 +32,7 @@ public class CrossPromotionPopupControl
             return;
         }
 
-        var spawnedPromotion = Instantiate(promotionObject) as GameObject;
+        var spawnedPromotion = Instantiate(promotionObject);
         if (spawnedPromotion == null)
         {
             Close();

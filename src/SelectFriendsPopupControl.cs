@@ -71,7 +71,7 @@ public class SelectFriendsPopupControl : AnimatedPopupControl
 
         if (data.UiAccent != null)
         {
-            GameObject child = Instantiate(data.UiAccent) as GameObject;
+            GameObject child = Instantiate(data.UiAccent);
             child.transform.SetParent(_accentParent, false);
         }
 
