@@ -83,14 +83,6 @@ public class ConflictPopup : Popup
     /// <inheritdoc />
     public override void End()
     {
-        // Connect Flow ends when Switch or New Account is done.
-        Action endFlow = () =>
-        {
-            // Reloading through SplashState shows the existing-account message once the switch is
-            // done.
-            StateMachine.LoadNewState(new SplashState(new GenericTextPopup(ScriptLocalization.Get("SPLASHFB_ExistingTitle"), ScriptLocalization.Get("SPLASHFB_Existing"), ScriptLocalization.Get("SPLASHFB_Continue"))));
-        };
-
         var state = StateMachine.State;
         // The splash reload runs only when the game state is active and isServer is set. Every
         // other case hands back to the caller's onClose, which may be null.
@@ -103,13 +95,12 @@ public class ConflictPopup : Popup
         }
         else
         {
-            if (endFlow != null)
-            {
-                endFlow();
-            }
+            // Connect Flow ends when Switch or New Account is done. Reloading through SplashState
+            // shows the existing-account message once the switch is done.
+            StateMachine.LoadNewState(new SplashState(new GenericTextPopup(ScriptLocalization.Get("SPLASHFB_ExistingTitle"), ScriptLocalization.Get("SPLASHFB_Existing"), ScriptLocalization.Get("SPLASHFB_Continue"))));
         }
 
-        // Both callbacks fire before base.End runs.
+        // Either path runs before base.End.
         base.End();
     }
 }
