@@ -264,9 +264,9 @@ public class AchievementTriggers : MonoBehaviour
         }
     }
 
-    public static void UnlockSafePassage(int amnt)
+    public static void UnlockSafePassage(int roadblocksCompleted)
     {
-        if(!CheckUnlockStatus("Safe Passage") && amnt == 2)
+        if(!CheckUnlockStatus("Safe Passage") && roadblocksCompleted == 2)
         {
             UnlockAchievement("Safe Passage", 100);
         }
