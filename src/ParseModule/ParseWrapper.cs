@@ -578,10 +578,6 @@ namespace ParseModule
             });
         }
 
-        /// <summary>
-        /// The cloud result is requested as int and then passed through Convert.ToInt32, which
-        /// returns the same value.
-        /// </summary>
         public void CloudCall(string functionName, IDictionary<string, object> dict, Action<ServerResult<int>> callback)
         {
             ParseCloud.CallFunctionAsync<int>(functionName, dict).ContinueWith(t => {
@@ -597,9 +593,7 @@ namespace ParseModule
                 }
                 ThreadManager.SendToMainThread(() => {
                     result.isSuccessful = true;
-                    // Convert.ToInt32 on an int returns it unchanged; a result the SDK cannot
-                    // decode as int already faults the task before reaching here.
-                    result.payload = System.Convert.ToInt32(t.Result);
+                    result.payload = t.Result;
                     callback(result);
                 });
             });
