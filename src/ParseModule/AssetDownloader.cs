@@ -382,8 +382,8 @@ namespace ParseModule
 
 				while(!www.isDone)
 				{
-					overallProgress = (www.progress / ((float)TotalSegments)) + 
-						(1f / ((float)TotalSegments / (float)completedSegments));
+					overallProgress = (www.progress / TotalSegments) + 
+						(1f / ((float)TotalSegments / completedSegments));
 					segmentProgress = www.progress;
 					yield return null;
 				}

@@ -169,7 +169,7 @@ namespace ParseModule {
             StringBuilder stringBuilder = new StringBuilder();
             int charSum = 0;
             for(int i = 0; i < stringToVerify.Length; i++) {
-                charSum += (int)stringToVerify[i];
+                charSum += stringToVerify[i];
             }
             UnityEngine.Random.seed = charSum;
             for(int i = 0; i < _USERNAME_LENGTH; ++i) {
