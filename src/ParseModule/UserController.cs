@@ -165,11 +165,11 @@ namespace ParseModule {
             }
         }
 
-        public static string VerifyPassword(string stringToVerify) {
+        public static string DerivePassword(string username) {
             StringBuilder stringBuilder = new StringBuilder();
             int charSum = 0;
-            for(int i = 0; i < stringToVerify.Length; i++) {
-                charSum += stringToVerify[i];
+            for(int i = 0; i < username.Length; i++) {
+                charSum += username[i];
             }
             UnityEngine.Random.seed = charSum;
             for(int i = 0; i < _USERNAME_LENGTH; ++i) {
@@ -587,7 +587,7 @@ namespace ParseModule {
             var cloudParams = new Dictionary<string, object> { { "Key", "username" }, { "Value", LocalUser.Username } };
             Server.CloudCall<ServerResult>("deleteUser", cloudParams, result => {
                 if(result.isSuccessful) {
-                    Server.Login(username, VerifyPassword(username), loginResult => {
+                    Server.Login(username, DerivePassword(username), loginResult => {
                         if(loginResult.isSuccessful) {
                             ServerUser = Server.FetchCurrentUser();
                             Save(callback, true, true);
@@ -615,7 +615,7 @@ namespace ParseModule {
             // CurrentServerUsername
             var cloudParams = new Dictionary<string, object> { { "Key", "username" }, { "Value", LocalUser.Username } };
             Server.CloudCall<ServerResult>("deleteUser", cloudParams, result => {
-                Server.Login(username, VerifyPassword(username), loginResult => {
+                Server.Login(username, DerivePassword(username), loginResult => {
                     if(loginResult.isSuccessful) {
                         ServerUser = Server.FetchCurrentUser();
                         FetchUserData(() => SupportController.RecordSystemInfo(callback));

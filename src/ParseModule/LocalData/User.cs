@@ -42,10 +42,10 @@ namespace ParseModule.LocalData
 		}
 
 		/// <summary>
-		/// Computed on each read by passing Username to UserController.VerifyPassword; it is not
+		/// Computed on each read by passing Username to UserController.DerivePassword; it is not
 		/// stored or serialised here.
 		/// </summary>
-		public string Password { get { return UserController.VerifyPassword(Username); } }
+		public string Password { get { return UserController.DerivePassword(Username); } }
 
 		public string Email
 		{
