@@ -5,8 +5,6 @@ using System.Text;
 using Parse;
 using UnityEngine;
 
-using Payload = ParseModule.LocalData.User;
-
 namespace ParseModule {
     public static class UserController {
         private const int _USERNAME_LENGTH = 10;
@@ -17,7 +15,7 @@ namespace ParseModule {
         public static bool DEBUG_MODE = true;
 
         #region <<-- PROPERTIES -->>
-        public static Payload LocalUser { get; private set; }
+        public static LocalData.User LocalUser { get; private set; }
         public static ServerData.User ServerUser { get; private set; }
 
         public static SerializedUser serializedUser;
@@ -187,7 +185,7 @@ namespace ParseModule {
             }
 
 #pragma warning disable 612, 618
-            LocalUser = new Payload {
+            LocalUser = new LocalData.User {
                 Username = username,
                 SocialNetworkId = string.Empty,
                 GameServiceId = string.Empty,
@@ -723,7 +721,7 @@ namespace ParseModule {
                 Debug.Log("UserController - Load()");
             }
 
-            LocalUser = FileIO.Deserialize<Payload>(FileIO.ReadFromDisk<byte[]>("LocalUser", string.Empty), true);
+            LocalUser = FileIO.Deserialize<LocalData.User>(FileIO.ReadFromDisk<byte[]>("LocalUser", string.Empty), true);
 
             ServerUser = Server.FetchCurrentUser();
 
