@@ -18,7 +18,7 @@ namespace ParseModule
             "animal_owl"
         };
 
-        private const string _FILE_TYPE_PREFIX = ".unity3d";
+        private const string _FILE_EXTENSION = ".unity3d";
 
         public static void CheckBundles()
         {
@@ -32,7 +32,7 @@ namespace ParseModule
             {
                 // Only packs present on disk are passed on, so catalogue edits run only when
                 // something is deleted.
-                if (FileIO.FileExists(_deprecatedBundles[i] + _FILE_TYPE_PREFIX, ""))
+                if (FileIO.FileExists(_deprecatedBundles[i] + _FILE_EXTENSION, ""))
                 {
                     bundleToRemove.Add(_deprecatedBundles[i]);
                 }
@@ -49,7 +49,7 @@ namespace ParseModule
                 Debug.Log("AssetDeprecation - ClearBundles");
             }
 
-            HashSet<string> removeFrom = new HashSet<string>(bundleNames);
+            HashSet<string> removedBundles = new HashSet<string>(bundleNames);
             Dictionary<string, string> newAssetCatalog = new Dictionary<string, string>();
             // Edited in place, then reassigned so the setter runs.
             Dictionary<string, List<string>> newBundleCatalog = AssetLibrary.BundleCatalogue;
@@ -57,7 +57,7 @@ namespace ParseModule
             {
                 // Drops every asset whose owning pack is being removed; the asset map is rebuilt
                 // rather than edited while iterating.
-                if (!removeFrom.Contains(kvp.Value))
+                if (!removedBundles.Contains(kvp.Value))
                 {
                     newAssetCatalog.Add(kvp.Key, kvp.Value);
                 }
@@ -72,7 +72,7 @@ namespace ParseModule
                 if (newBundleCatalog.ContainsKey(bundleNames[i]))
                     newBundleCatalog.Remove(bundleNames[i]);
 
-                FileIO.DeleteFile(bundleNames[i] + _FILE_TYPE_PREFIX, "");
+                FileIO.DeleteFile(bundleNames[i] + _FILE_EXTENSION, "");
             }
 
             AssetLibrary.AssetCatalogue = newAssetCatalog;
