@@ -83,10 +83,10 @@ namespace ParseModule
             {
                 // Parses "name(value)"; for example "map(3)" gives map → "3". A bare "required"
                 // gives required → the default "0". A name repeated in one list makes Add throw.
-                string[] t = triggers[i].Split(new char[] { '(' });
-                string paramname = t[0];
-                string[] splitValue = t[t.Length - 1].Split(new char[] { ')' });
-                string val = t.Length > 1 ? splitValue[0] : null;
+                string[] parts = triggers[i].Split(new char[] { '(' });
+                string paramname = parts[0];
+                string[] splitValue = parts[parts.Length - 1].Split(new char[] { ')' });
+                string val = parts.Length > 1 ? splitValue[0] : null;
                 if (String.IsNullOrEmpty(val))
                     val = defaultVal;
                 triggersWithValues.Add(paramname, val);
