@@ -131,7 +131,7 @@ namespace ParseModule
                     triggerMet = TriggerCondition.AdvStars;
                     break;
                 case "qpStars": case "QpStars":
-                    result = FpStarCount(Convert.ToInt32(value));
+                    result = QpStarCount(Convert.ToInt32(value));
                     triggerMet = TriggerCondition.QpStars;
                     break;
                 case "quest": case "Quest":
@@ -177,7 +177,7 @@ namespace ParseModule
 			return GameStateController.RetrieveUserTotalStarCount() >= starProgress;
         }
 
-        private static bool FpStarCount(int starProgress)
+        private static bool QpStarCount(int starProgress)
         {
             var qpStarProgress = GameStateController.GetTotalQpStarCount();
             return qpStarProgress >= starProgress;
