@@ -14,9 +14,7 @@ public class FastJsonWrapper : ISerialize
 
 	public byte[] Serialize(object obj, bool secure)
 	{
-		string str = Serialize(obj);
-
-		return ByteFromString(str);
+		return ByteFromString(Serialize(obj));
 	}
 
 	public T Deserialize<T>(string file)
@@ -26,9 +24,7 @@ public class FastJsonWrapper : ISerialize
 
 	public T Deserialize<T>(byte[] bytes, bool secure = false)
 	{
-		string str = StringFromBytes(bytes);
-
-		return Deserialize<T>(str);
+		return Deserialize<T>(StringFromBytes(bytes));
 	}
 
 	private byte[] ByteFromString(string input)

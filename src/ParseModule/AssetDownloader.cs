@@ -434,8 +434,7 @@ namespace ParseModule
 
 		private static bool IsPlatformCompatible(LocalAssetData metaData)
 		{
-			string current = GetCurrentPlatform(false);
-			return metaData.Platforms.Contains(current);
+			return metaData.Platforms.Contains(GetCurrentPlatform(false));
 		}
 
 		private static bool IsAssetQueued(LocalAssetData metaData)

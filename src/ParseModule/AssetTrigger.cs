@@ -179,8 +179,7 @@ namespace ParseModule
 
         private static bool QpStarCount(int starProgress)
         {
-            var qpStarProgress = GameStateController.GetTotalQpStarCount();
-            return qpStarProgress >= starProgress;
+            return GameStateController.GetTotalQpStarCount() >= starProgress;
         }
 
         private static bool QuestCount(int questProgress)

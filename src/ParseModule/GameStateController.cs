@@ -44,8 +44,7 @@ namespace ParseModule {
 				{"MapIds",mapIds}
 			};
 			Server.CloudCall("fetchFriendScores", kwargs, (ServerResult<IList<IList<IList<IList<float>>>>> result) => {
-				List<List<List<List<float>>>> scores = result.payload.CastNestedILists<float>();
-				callback(scores);
+				callback(result.payload.CastNestedILists<float>());
 			});
 		}
 		
