@@ -83,10 +83,10 @@ namespace ParseModule
             else
                 _loadQueue.Add(bundleName, 1);
 
-            AssetBundle request = LoadAssetBundleSync(bundleName);
+            AssetBundle bundle = LoadAssetBundleSync(bundleName);
             UnityEngine.Object target = null;
-            if (request != null)
-                target = request.LoadAsset<T>(assetName);
+            if (bundle != null)
+                target = bundle.LoadAsset<T>(assetName);
             else
             {
                 if (Log.Validate(Log.Type.Server, Log.Verbosity.Error))
@@ -121,10 +121,10 @@ namespace ParseModule
 			else
 				_loadQueue.Add(bundleName, 1);
 
-			AssetBundle request = LoadAssetBundleSync(bundleName);
+			AssetBundle bundle = LoadAssetBundleSync(bundleName);
 			UnityEngine.Object[] target = new UnityEngine.Object[0];
-			if (request != null)
-				target = request.LoadAllAssets();
+			if (bundle != null)
+				target = bundle.LoadAllAssets();
 			else
 			{
 				if (Log.Validate(Log.Type.Server, Log.Verbosity.Error))
@@ -244,9 +244,9 @@ namespace ParseModule
         {
             yield return bundleReq;
 
-            var asset = bundleReq != null ? bundleReq.allAssets : new UnityEngine.Object[0];
+            var assets = bundleReq != null ? bundleReq.allAssets : new UnityEngine.Object[0];
 
-            callback(asset);
+            callback(assets);
         }
 
         public static void ClearMemoryPool(bool unloadAssets = false)
