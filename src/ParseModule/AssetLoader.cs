@@ -46,7 +46,7 @@ namespace ParseModule
         /// Reference count of load requests per bundle. A bundle is unloaded only when eviction
         /// brings its count below 1.
         /// </summary>
-        private static Dictionary<string, int> _loadQueue;
+        private static Dictionary<string, int> _loadCounts;
 
         public void Awake()
         {
@@ -54,16 +54,16 @@ namespace ParseModule
             _bundleMemoryPool = new Dictionary<string, int>();
             _loadedBundles = new Dictionary<string, AssetBundle>();
             _loadingBundles = new Dictionary<string, WWW>();
-            _loadQueue = new Dictionary<string, int>();
+            _loadCounts = new Dictionary<string, int>();
         }
 
         public static void Load<T>(string assetName, string bundleName, Action<T> callback) where T : UnityEngine.Object
         {
             // Every load call adds one to the count, even when the bundle is already in memory.
-            if (_loadQueue.ContainsKey(bundleName))
-                _loadQueue[bundleName]++;
+            if (_loadCounts.ContainsKey(bundleName))
+                _loadCounts[bundleName]++;
             else
-                _loadQueue.Add(bundleName, 1);
+                _loadCounts.Add(bundleName, 1);
 
             // The asset load starts only after the bundle is available; both steps run as
             // coroutines on the scene instance.
@@ -78,10 +78,10 @@ namespace ParseModule
 
         public static T Load<T>(string assetName, string bundleName) where T : UnityEngine.Object
         {
-            if (_loadQueue.ContainsKey(bundleName))
-                _loadQueue[bundleName]++;
+            if (_loadCounts.ContainsKey(bundleName))
+                _loadCounts[bundleName]++;
             else
-                _loadQueue.Add(bundleName, 1);
+                _loadCounts.Add(bundleName, 1);
 
             AssetBundle bundle = LoadAssetBundleSync(bundleName);
             UnityEngine.Object target = null;
@@ -100,10 +100,10 @@ namespace ParseModule
         {
 			string bundleName = searchBundleName.ToLower();
 
-			if (_loadQueue.ContainsKey(bundleName))
-				_loadQueue[bundleName]++;
+			if (_loadCounts.ContainsKey(bundleName))
+				_loadCounts[bundleName]++;
 			else
-				_loadQueue.Add(bundleName, 1);
+				_loadCounts.Add(bundleName, 1);
 
 			Instance.StartCoroutine(LoadAssetBundle(bundleName, bundle => { Instance.StartCoroutine(AsyncLoadAssets(bundle != null ? bundle.LoadAllAssetsAsync() : null, result =>
 			{
@@ -116,10 +116,10 @@ namespace ParseModule
 
 		public static UnityEngine.Object[] Load(string bundleName)
 		{
-			if (_loadQueue.ContainsKey(bundleName))
-				_loadQueue[bundleName]++;
+			if (_loadCounts.ContainsKey(bundleName))
+				_loadCounts[bundleName]++;
 			else
-				_loadQueue.Add(bundleName, 1);
+				_loadCounts.Add(bundleName, 1);
 
 			AssetBundle bundle = LoadAssetBundleSync(bundleName);
 			UnityEngine.Object[] target = new UnityEngine.Object[0];
@@ -286,12 +286,12 @@ namespace ParseModule
         {
             // Each eviction takes away one load request; for example, a bundle requested three
             // times must be evicted three times before it is unloaded.
-            if (_loadQueue.ContainsKey(bundleName))
+            if (_loadCounts.ContainsKey(bundleName))
             {
-                _loadQueue[bundleName]--;
-                if (_loadQueue[bundleName] < 1)
+                _loadCounts[bundleName]--;
+                if (_loadCounts[bundleName] < 1)
                 {
-                    _loadQueue.Remove(bundleName);
+                    _loadCounts.Remove(bundleName);
                     AssetBundle bundle;
                     if (_loadedBundles.TryGetValue(bundleName, out bundle))
                     {
