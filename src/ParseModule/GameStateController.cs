@@ -275,9 +275,9 @@ namespace ParseModule {
 		}
 
 		public static int GetQpAttemptsCount(int pack, int level) {
-			int loadCount = 0;
-			if(pack < GameState.QpAttempts.Count && level < GameState.QpAttempts[pack].Count) loadCount = GameState.QpAttempts[pack][level];
-			return loadCount;
+			int attemptCount = 0;
+			if(pack < GameState.QpAttempts.Count && level < GameState.QpAttempts[pack].Count) attemptCount = GameState.QpAttempts[pack][level];
+			return attemptCount;
 		}
 
 		//Update a user's moves count on a particular level

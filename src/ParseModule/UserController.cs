@@ -359,8 +359,8 @@ namespace ParseModule {
             string fbUserId = Facebook.Unity.AccessToken.CurrentAccessToken == null ? string.Empty : Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
 
             if(Reachability.IsServerReachable) {
-                CheckFacebookId(userId, (i) => {
-                    if(i == 0) {
+                CheckFacebookId(userId, (linkedCount) => {
+                    if(linkedCount == 0) {
                         if(IsLinkedWithFacebook()) {
                             ReSignUp(() => {
                                 LinkFacebook(userId, accessToken, accessExpireTime, () => {

@@ -26,8 +26,8 @@ namespace Serialization
 
 		public T Deserialize<T>(byte[] bytes, bool secure = false)
 		{
-			byte[] b = secure ? ObfuscateBytes(bytes, false) : bytes;
-			string str = DeserializeBytes<string>(b);
+			byte[] packed = secure ? ObfuscateBytes(bytes, false) : bytes;
+			string str = DeserializeBytes<string>(packed);
 
 			return FastJson.Deserialize<T>(str);
 		}
