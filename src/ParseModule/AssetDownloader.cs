@@ -271,7 +271,7 @@ namespace ParseModule
 				Debug.Log("AssetDownloader - CheckForDownloads");
 			}
 
-			Dictionary<string, AssetTrigger.TriggerCondition> triggerTags = 
+			Dictionary<string, AssetTrigger.TriggerCondition> productIds = 
 				new Dictionary<string, AssetTrigger.TriggerCondition>();
 			List<LocalAssetData> queue = AssetDownloadQueue;
 
@@ -289,15 +289,15 @@ namespace ParseModule
 					continue;
 				}
 
-				string triggerTag = string.Empty;
+				string productId = string.Empty;
 				AssetTrigger.TriggerCondition triggerCon = AssetTrigger.TriggerCondition.Required;
-				if (AssetTrigger.IsBundleRequired(AssetLibrary.NonDownloadedBundles[i], false, ref triggerTag, ref triggerCon))
+				if (AssetTrigger.IsBundleRequired(AssetLibrary.NonDownloadedBundles[i], false, ref productId, ref triggerCon))
 				{
 					queue.Add(AssetLibrary.NonDownloadedBundles[i]);
 					AssetLibrary.NonDownloadedBundles.RemoveAt(i);
-					if(!string.IsNullOrEmpty(triggerTag) && !triggerTags.ContainsKey(triggerTag))
+					if(!string.IsNullOrEmpty(productId) && !productIds.ContainsKey(productId))
 					{
-						triggerTags.Add(triggerTag, triggerCon);
+						productIds.Add(productId, triggerCon);
 					}
 				}
 			}
@@ -322,7 +322,7 @@ namespace ParseModule
 			}
 			AssetDownloadQueue = queue;
 
-			return triggerTags;
+			return productIds;
 		}
 
 		public static void InitDownload(System.Action callback)
