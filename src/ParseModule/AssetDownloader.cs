@@ -271,7 +271,7 @@ namespace ParseModule
 				Debug.Log("AssetDownloader - CheckForDownloads");
 			}
 
-			Dictionary<string, AssetTrigger.TriggerCondition> triggerTags = 
+			Dictionary<string, AssetTrigger.TriggerCondition> productIds = 
 				new Dictionary<string, AssetTrigger.TriggerCondition>();
 			List<LocalAssetData> queue = AssetDownloadQueue;
 
@@ -289,15 +289,15 @@ namespace ParseModule
 					continue;
 				}
 
-				string triggerTag = string.Empty;
+				string productId = string.Empty;
 				AssetTrigger.TriggerCondition triggerCon = AssetTrigger.TriggerCondition.Required;
-				if (AssetTrigger.IsBundleRequired(AssetLibrary.NonDownloadedBundles[i], false, ref triggerTag, ref triggerCon))
+				if (AssetTrigger.IsBundleRequired(AssetLibrary.NonDownloadedBundles[i], false, ref productId, ref triggerCon))
 				{
 					queue.Add(AssetLibrary.NonDownloadedBundles[i]);
 					AssetLibrary.NonDownloadedBundles.RemoveAt(i);
-					if(!string.IsNullOrEmpty(triggerTag) && !triggerTags.ContainsKey(triggerTag))
+					if(!string.IsNullOrEmpty(productId) && !productIds.ContainsKey(productId))
 					{
-						triggerTags.Add(triggerTag, triggerCon);
+						productIds.Add(productId, triggerCon);
 					}
 				}
 			}
@@ -322,7 +322,7 @@ namespace ParseModule
 			}
 			AssetDownloadQueue = queue;
 
-			return triggerTags;
+			return productIds;
 		}
 
 		public static void InitDownload(System.Action callback)
@@ -382,8 +382,8 @@ namespace ParseModule
 
 				while(!www.isDone)
 				{
-					overallProgress = (www.progress / ((float)TotalSegments)) + 
-						(1f / ((float)TotalSegments / (float)completedSegments));
+					overallProgress = (www.progress / TotalSegments) + 
+						(1f / ((float)TotalSegments / completedSegments));
 					segmentProgress = www.progress;
 					yield return null;
 				}
@@ -434,8 +434,7 @@ namespace ParseModule
 
 		private static bool IsPlatformCompatible(LocalAssetData metaData)
 		{
-			string current = GetCurrentPlatform(false);
-			return metaData.Platforms.Contains(current);
+			return metaData.Platforms.Contains(GetCurrentPlatform(false));
 		}
 
 		private static bool IsAssetQueued(LocalAssetData metaData)

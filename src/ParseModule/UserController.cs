@@ -5,8 +5,6 @@ using System.Text;
 using Parse;
 using UnityEngine;
 
-using Payload = ParseModule.LocalData.User;
-
 namespace ParseModule {
     public static class UserController {
         private const int _USERNAME_LENGTH = 10;
@@ -17,7 +15,7 @@ namespace ParseModule {
         public static bool DEBUG_MODE = true;
 
         #region <<-- PROPERTIES -->>
-        public static Payload LocalUser { get; private set; }
+        public static LocalData.User LocalUser { get; private set; }
         public static ServerData.User ServerUser { get; private set; }
 
         public static SerializedUser serializedUser;
@@ -165,11 +163,11 @@ namespace ParseModule {
             }
         }
 
-        public static string VerifyPassword(string stringToVerify) {
+        public static string DerivePassword(string username) {
             StringBuilder stringBuilder = new StringBuilder();
             int charSum = 0;
-            for(int i = 0; i < stringToVerify.Length; i++) {
-                charSum += (int)stringToVerify[i];
+            for(int i = 0; i < username.Length; i++) {
+                charSum += username[i];
             }
             UnityEngine.Random.seed = charSum;
             for(int i = 0; i < _USERNAME_LENGTH; ++i) {
@@ -187,7 +185,7 @@ namespace ParseModule {
             }
 
 #pragma warning disable 612, 618
-            LocalUser = new Payload {
+            LocalUser = new LocalData.User {
                 Username = username,
                 SocialNetworkId = string.Empty,
                 GameServiceId = string.Empty,
@@ -361,8 +359,8 @@ namespace ParseModule {
             string fbUserId = Facebook.Unity.AccessToken.CurrentAccessToken == null ? string.Empty : Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
 
             if(Reachability.IsServerReachable) {
-                CheckFacebookId(userId, (i) => {
-                    if(i == 0) {
+                CheckFacebookId(userId, (linkedCount) => {
+                    if(linkedCount == 0) {
                         if(IsLinkedWithFacebook()) {
                             ReSignUp(() => {
                                 LinkFacebook(userId, accessToken, accessExpireTime, () => {
@@ -587,7 +585,7 @@ namespace ParseModule {
             var cloudParams = new Dictionary<string, object> { { "Key", "username" }, { "Value", LocalUser.Username } };
             Server.CloudCall<ServerResult>("deleteUser", cloudParams, result => {
                 if(result.isSuccessful) {
-                    Server.Login(username, VerifyPassword(username), loginResult => {
+                    Server.Login(username, DerivePassword(username), loginResult => {
                         if(loginResult.isSuccessful) {
                             ServerUser = Server.FetchCurrentUser();
                             Save(callback, true, true);
@@ -615,7 +613,7 @@ namespace ParseModule {
             // CurrentServerUsername
             var cloudParams = new Dictionary<string, object> { { "Key", "username" }, { "Value", LocalUser.Username } };
             Server.CloudCall<ServerResult>("deleteUser", cloudParams, result => {
-                Server.Login(username, VerifyPassword(username), loginResult => {
+                Server.Login(username, DerivePassword(username), loginResult => {
                     if(loginResult.isSuccessful) {
                         ServerUser = Server.FetchCurrentUser();
                         FetchUserData(() => SupportController.RecordSystemInfo(callback));
@@ -723,7 +721,7 @@ namespace ParseModule {
                 Debug.Log("UserController - Load()");
             }
 
-            LocalUser = FileIO.Deserialize<Payload>(FileIO.ReadFromDisk<byte[]>("LocalUser", string.Empty), true);
+            LocalUser = FileIO.Deserialize<LocalData.User>(FileIO.ReadFromDisk<byte[]>("LocalUser", string.Empty), true);
 
             ServerUser = Server.FetchCurrentUser();
 
